@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Callback that receives the AIGroup raising the event.
+/// </summary>
+public delegate void AIGroupHandler(AIGroup grp);

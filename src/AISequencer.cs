@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// A plain MonoBehaviour, not an AIBehaviourNode.
+/// </summary>
+public class AISequencer : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}

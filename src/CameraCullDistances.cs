@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// 	This class sets distances for layers that need to be drawn in the background.
+/// </summary>
+[RequireComponent(typeof(Camera))]
+public class CameraCullDistances : MonoBehaviour {
+	//=========================================================================
+	//	Layer Class
+	//=========================================================================
+	[System.Serializable]
+	public class Layer {
+		public string _LayerName;
+		public float _FarDistance = 100;
+	}
+	
+	//=========================================================================
+	//	Attributes 
+	//=========================================================================
+	public List<Layer> _Layers = new List<Layer>();
+	
+	Camera	_camera;
+	
+	//=========================================================================
+	//	Cycle Methods 
+	//=========================================================================
+	void Awake() { _camera = camera; }
+	void Start() {
+		// Works on a copy because the array has to be assigned back to the camera to take effect.
+		var cullConditions = _camera.layerCullDistances.Clone() as float[];
+		print(string.Format("Distance Length:{0}", cullConditions.Length));
+
+		int layer = 0;
+		foreach (var l in _Layers) {
+			if (l == null || string.IsNullOrEmpty(l._LayerName)) continue;
+			
+			// An unknown layer name stops the loop and returns before the assignment below, so
+			// none of the distances are applied.
+			if ((layer = LayerMask.NameToLayer(l._LayerName)) < 0 || layer >= 32) return;
+			
+			// With duplicate names the later entry wins.
+			cullConditions[layer] = l._FarDistance;
+		}
+		_camera.layerCullDistances = cullConditions;
+	}
+}

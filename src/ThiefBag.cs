@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class ThiefBag : MonoBehaviour
+{
+    /// <summary>
+    /// Empty Unity messages.
+    /// </summary>
+    void Start ()
+    {
+    
+    }
+    
+    void Update ()
+    {
+    
+    }
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Passes the damage amount received at the weak point.
+/// </summary>
+public delegate void WeakPointDelegate(WeakPoint point, int damage);
