@@ -1,0 +1,6 @@
+/// <summary>
+/// The agent a behaviour tree runs for
+/// </summary>
+public class AIAgent
+{
+}
