@@ -41,7 +41,7 @@ public class ParentConstraint : MonoBehaviour
 	}
 
 	void Update() {
-		if (_updateMethod == ConstraintUpdateMethods.Standard) UpdateConstraint();
+		if (_updateMethod == ConstraintUpdateMethods.Default) UpdateConstraint();
 	}
 	
 	void FixedUpdate() {
