@@ -85,8 +85,6 @@ namespace UnityEngine
             }
         }
 
-        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
-
         private static float KeyAxis(KeyCode plus, KeyCode plusAlt, KeyCode minus, KeyCode minusAlt)
         {
             float value = 0f;

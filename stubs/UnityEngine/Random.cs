@@ -10,18 +10,5 @@ namespace UnityEngine
 
         /// <summary>An int in [min, max), or min when max is not above it.</summary>
         public static int Range(int min, int max) { return max <= min ? min : s_random.Next(min, max); }
-
-        public static float value { get { return (float)s_random.NextDouble(); } }
-        public static Vector3 insideUnitSphere
-        {
-            get
-            {
-                Vector3 v;
-                do {
-                    v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-                } while (v.sqrMagnitude > 1f);
-                return v;
-            }
-        }
     }
 }

@@ -15,6 +15,5 @@ namespace UnityEngine
         public static float fixedDeltaTime { get { return 0.02f; } }
         public static float fixedTime { get { return (float)s_fixedTime; } }
         public static int frameCount { get { return s_frameCount; } }
-        public static float timeScale { get; set; } = 1f;
     }
 }

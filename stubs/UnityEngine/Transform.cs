@@ -82,11 +82,6 @@ namespace UnityEngine
         public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
         public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
 
-        public Matrix4x4 localToWorldMatrix
-        {
-            get { return Matrix4x4.TRS(position, rotation, lossyScale); }
-        }
-
         /// <summary>A point of this transform's space in world space (scale, rotation, position, then the parent's).</summary>
         public Vector3 TransformPoint(Vector3 point)
         {
@@ -115,9 +110,6 @@ namespace UnityEngine
                 rotation = Quaternion.LookRotation(dir, worldUp);
             }
         }
-
-        public void Translate(Vector3 translation) { position += rotation * translation; }
-        public void Rotate(Vector3 eulerAngles) { _localRotation = _localRotation * Quaternion.Euler(eulerAngles); }
         #endregion
     }
 }
