@@ -140,13 +140,12 @@ public class Bullet : Projectile
         if (_impartForce && other && other.rigidbody)
         {
             Rigidbody otherBody = other.rigidbody;
-            if (otherBody.isKinematic)
+            // Pushes along the incoming direction with a magnitude equal to the bullet speed;
+            // a kinematic body is not pushed.
+            if (!otherBody.isKinematic)
             {
-                return;
+                otherBody.AddForceAtPosition(-normal * _speed, point, ForceMode.Force);
             }
-
-            // Pushes along the incoming direction with a magnitude equal to the bullet speed.
-            otherBody.AddForceAtPosition(-normal * _speed, point, ForceMode.Force);
         }
         
         if (sound && _audio)
@@ -154,7 +153,7 @@ public class Bullet : Projectile
             AudioPlayer.PlayAtPoint(_audio, sound);
         }
 
-        // The bullet is always destroyed after its first impact that reaches this point.
+        // The bullet is always destroyed after its first impact.
         Destroy(gameObject);
 
     }

@@ -49,7 +49,14 @@ public class ComboStrike : MeleeStrike
         for (int i = 0; i < _strikes.Length; i++)
         {
             _strikes[i].index = i;
+            // A hit of a strike in the combo is reported as a hit of the combo.
+            _strikes[i].meleeStrike.OnStrike += Strike_OnStrike;
         }
+    }
+
+    void Strike_OnStrike(MeleeStrike strike, StrikeInfo info)
+    {
+        DealStrike(info);
     }
 
     public override bool canStrike
@@ -57,11 +64,17 @@ public class ComboStrike : MeleeStrike
         get { return true; }
     }
 
+    /// <summary>
+    /// Runs the next strike of the list, back to the first after the last.
+    /// </summary>
     public override void DoStrike()
     {
+        DoStrike((_strikeIndex + 1) % _strikes.Length);
     }
 
     public void DoStrike(int index)
     {
+        _strikeIndex = index;
+        _strikes[index].meleeStrike.DoStrike();
     }
 }

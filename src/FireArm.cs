@@ -174,10 +174,10 @@ public abstract class FireArm : GunComponent {
 
         if (_clip.totalAmmo > _clip.size) {
             _clip.ammo = _clip.size;
-            _clip.clips = Mathf.CeilToInt(totalAmmo/_clip.size);
+            _clip.clips = Mathf.CeilToInt((totalAmmo - _clip.size)/_clip.size);
         } else {
             _clip.ammo = _clip.totalAmmo;
-            _clip.clips = 1;
+            _clip.clips = 0;
         }
 
         return true;

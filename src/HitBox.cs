@@ -49,14 +49,14 @@ public class HitBox : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// The collider is switched off while enabled and on while disabled, the opposite of HitSphere.
+	/// The collider follows the component's enabled state, as in HitSphere.
 	/// </summary>
 	void OnEnable() {
-		_collider.enabled = false;
+		_collider.enabled = true;
 	}
 	
 	void OnDisable() {
-		_collider.enabled = true;	
+		_collider.enabled = false;	
 	}
 	
 	void OnTriggerEnter(Collider other) {

@@ -47,6 +47,8 @@ public class TunnelStrike : MeleeStrike {
     private void Awake()
     {
         _transform = transform;
+        // Backdated so no sweep runs before the first DoStrike.
+        _strikeTime = Time.time - _speed;
     }
     #endregion Monobehaviour Events
 
@@ -71,7 +73,7 @@ public class TunnelStrike : MeleeStrike {
     private void DoSweep()
     {
         int stepIndex = Mathf.RoundToInt(AnimUtil.RangeConvert(0, _speed, 0, this._steps, Time.fixedTime - _strikeTime));
-        if (stepIndex < _lastStepIndex)
+        if (stepIndex > _lastStepIndex)
         {
             // Width is used as the sphere radius. The hit point is the bounds centre, and the
             // normal points away from this transform.
@@ -89,11 +91,16 @@ public class TunnelStrike : MeleeStrike {
                 }
                 DealStrike(collider.bounds.center, (collider.bounds.center - _transform.position).normalized, collider);
             }
+            _lastStepIndex = stepIndex;
         }
     }
 
     private void FixedUpdate()
     {
+        if (Time.fixedTime - _strikeTime < _speed)
+        {
+            DoSweep();
+        }
     }
     #endregion Main Methods
 
