@@ -69,7 +69,7 @@ public class Dijkstra : IAIAlgorithm
         int current = 0;
         AINode n = null;
 
-        while (true)
+        while (!_IndexPQ.IsEmpty)
         {
             current = _IndexPQ.Pop();
             n = _graph.GetNode(current);
@@ -170,8 +170,7 @@ public class Dijkstra : IAIAlgorithm
     {
         path.Clear();
 
-        // Unlike A*, adding the start does not use up the budget here, so length 3 allows up to 4
-        // steps, giving 5 nodes.
+        // As in A*, adding the start uses up one of the budget, so length 3 gives at most 4 nodes.
         int count = length + 1; // count beginning node and remove checking condition
 
         AINode t = target;
@@ -200,6 +199,7 @@ public class Dijkstra : IAIAlgorithm
         int endIndex = _NodeIndices[t];
 
         path.Add(s);
+        count--;
 
         AINode n = s;
         while (index != endIndex && _SPT[index] != null && count > 0)

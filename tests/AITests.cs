@@ -1,0 +1,315 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>A controller with two data states, as HomeOwner registers and stores its own.</summary>
+public class TestGuard : AIController
+{
+    public readonly List<string> log = new List<string>();
+
+    [SerializeField] Wait.Data _waiting = new Wait.Data();
+    [SerializeField] Act.Data _acting = new Act.Data();
+
+    protected override void Awake()
+    {
+        base.Awake();
+
+        if (!IsRegistered(typeof(TestGuard))) {
+            RegisterState<Wait>(typeof(TestGuard));
+            RegisterState<Act>(typeof(TestGuard));
+        }
+
+        StoreData<Wait>(_waiting);
+        StoreData<Act>(_acting);
+    }
+
+    public class Wait : AIDataState<TestGuard, Wait.Data>
+    {
+        [Serializable]
+        public class Data : AIData
+        {
+            public float length = 1f;
+        }
+
+        protected override void OnBegin(TestGuard controller, Data data) { controller.log.Add("begin wait"); }
+
+        protected override void OnUpdate(TestGuard controller, Data data)
+        {
+            if (controller.stateTimer >= data.length) {
+                controller.SetState<Act>();
+                controller.log.Add("wait left");
+            }
+        }
+
+        protected override void OnEnd(TestGuard controller, Data data) { controller.log.Add("end wait " + data.length); }
+    }
+
+    public class Act : AIDataState<TestGuard, Act.Data>
+    {
+        [Serializable]
+        public class Data : AIData
+        {
+            public int updates;
+        }
+
+        protected override void OnBegin(TestGuard controller, Data data) { controller.log.Add("begin act"); }
+        protected override void OnUpdate(TestGuard controller, Data data) { data.updates++; }
+        protected override void OnEnd(TestGuard controller, Data data) { }
+    }
+}
+
+public class AITests
+{
+    public AITests() { Host.Reset(); }
+
+    private static void Scene(Action build)
+    {
+        Host.RegisterScene(0, build);
+        Host.LoadScene(0);
+    }
+
+    /// <summary>Waypoints under a graph, joined by the scene's connections (pairs of node indices).</summary>
+    private static AIGraph MakeGraph(AIPathGenerator.Algorithms algorithm, Vector3[] points, int[] links, out AINode[] nodes)
+    {
+        GameObject go = new GameObject("Graph");
+        AIGraph graph = go.AddComponent<AIGraph>();
+        nodes = new AINode[points.Length];
+        for (int i = 0; i < points.Length; i++) {
+            GameObject n = new GameObject("N" + i);
+            n.transform.parent = go.transform;
+            n.transform.position = points[i];
+            nodes[i] = n.AddComponent<AIWaypoint>();
+        }
+
+        AIGraph.Connection[] connections = new AIGraph.Connection[links.Length / 2];
+        for (int i = 0; i < connections.Length; i++) {
+            connections[i] = new AIGraph.Connection { node1 = nodes[links[2 * i]], node2 = nodes[links[2 * i + 1]] };
+        }
+        Host.SetField(graph, "_connections", connections);
+        Host.SetField(graph, "_algorithm", algorithm);
+        return graph;
+    }
+
+    private static AIController[] Live()
+    {
+        return UnityEngine.Object.FindObjectsOfType(typeof(AIController)).Cast<AIController>().ToArray();
+    }
+
+    private static AINode[] Points(AIPath path)
+    {
+        List<AINode> points = new List<AINode>();
+        foreach (AIPath.Node n in path) {
+            points.Add((AINode)n.Point);
+        }
+        return points.ToArray();
+    }
+
+    // A(0,0,0) - B(2,0,3) - C(4,0,0) is cheaper than A - D(2,0,-10) - C.
+    private static readonly Vector3[] Diamond = { new Vector3(0, 0, 0), new Vector3(2, 0, 3), new Vector3(4, 0, 0), new Vector3(2, 0, -10) };
+    private static readonly int[] DiamondLinks = { 0, 1, 1, 2, 0, 3, 3, 2 };
+
+    [Theory]
+    [InlineData(AIPathGenerator.Algorithms.AStar)]
+    [InlineData(AIPathGenerator.Algorithms.Dijkstra)]
+    public void PathGeneratorFindsTheCheapestRouteFromOffGraphStartToOffGraphTarget(AIPathGenerator.Algorithms algorithm)
+    {
+        AINode[] n = null;
+        AIPathGenerator generator = null;
+        Scene(() => {
+            AIGraph graph = MakeGraph(algorithm, Diamond, DiamondLinks, out n);
+            GameObject target = new GameObject("Target");
+            target.transform.position = new Vector3(5, 0, 0.5f);
+            GameObject go = new GameObject("Generator");
+            generator = go.AddComponent<AIPathGenerator>();
+            Host.SetField(generator, "_graph", graph);
+            Host.SetField(generator, "_Algorithms", algorithm);
+            Host.SetField(generator, "_target", target.AddComponent<AIWaypoint>());
+        });
+
+        AIPath dynamic = new AIPath();
+        generator.GetPath(new Vector3(-1, 0, 0), ref dynamic);
+        Assert.Equal(new[] { n[0], n[1], n[2] }, Points(dynamic));
+
+        AIPath pooled = new AIPath(generator.PathPool);
+        generator.GetPath(new Vector3(-1, 0, 0), ref pooled);
+        generator.GetPath(new Vector3(-1, 0, 0), ref pooled);
+        Assert.Equal(new[] { n[0], n[1], n[2] }, Points(pooled));
+    }
+
+    [Fact]
+    public void FixedLengthPathKeepsTheStartEnd()
+    {
+        AINode[] n = null;
+        AIPathGenerator generator = null;
+        Scene(() => {
+            AIGraph graph = MakeGraph(AIPathGenerator.Algorithms.AStar, Diamond, DiamondLinks, out n);
+            generator = new GameObject("Generator").AddComponent<AIPathGenerator>();
+            Host.SetField(generator, "_graph", graph);
+        });
+
+        AIPath path = new AIPath(2);
+        generator.GetPath(Vector3.zero, n[2], ref path);
+
+        Assert.Equal(new[] { n[0], n[1] }, Points(path));
+    }
+
+    [Theory]
+    [InlineData(AIPathGenerator.Algorithms.AStar)]
+    [InlineData(AIPathGenerator.Algorithms.Dijkstra)]
+    public void MaxLengthCountsTheStartNodeAlike(AIPathGenerator.Algorithms algorithm)
+    {
+        AINode[] n = null;
+        AIGraph graph = null;
+        Vector3[] line = Enumerable.Range(0, 6).Select(i => new Vector3(i * 2, 0, 0)).ToArray();
+        Scene(() => graph = MakeGraph(algorithm, line, new[] { 0, 1, 1, 2, 2, 3, 3, 4, 4, 5 }, out n));
+
+        AIPath path = new AIPath();
+        Assert.True(graph.GetPath(ref path, new Vector3(-1, 0, 0), new Vector3(11, 0, 0), 3));
+
+        Assert.Equal(new[] { n[0], n[1], n[2], n[3] }, Points(path));
+    }
+
+    [Theory]
+    [InlineData(AIPathGenerator.Algorithms.AStar)]
+    [InlineData(AIPathGenerator.Algorithms.Dijkstra)]
+    public void UnreachableTargetEndsTheSearchWithOnlyTheTarget(AIPathGenerator.Algorithms algorithm)
+    {
+        AINode[] n = null;
+        AIGraph graph = null;
+        Vector3[] points = { new Vector3(0, 0, 0), new Vector3(2, 0, 0), new Vector3(9, 0, 9) };
+        Scene(() => graph = MakeGraph(algorithm, points, new[] { 0, 1 }, out n));
+
+        AIPath path = new AIPath();
+        Assert.True(graph.GetPath(ref path, Vector3.zero, new Vector3(9, 0, 9)));
+
+        Assert.Equal(new[] { n[2] }, Points(path));
+    }
+
+    [Fact]
+    public void GraphJoinsEachConnectionOnceAndFindsGoalsByLabel()
+    {
+        AINode[] n = null;
+        AIGraph graph = null;
+        AIGoal stairs = null;
+        Scene(() => {
+            graph = MakeGraph(AIPathGenerator.Algorithms.AStar, Diamond, new[] { 0, 1, 1, 0, 1, 2 }, out n);
+            GameObject go = new GameObject("Stairs");
+            go.transform.parent = graph.transform;
+            stairs = go.AddComponent<AIGoal>();
+            Host.SetField(stairs, "_label", "Stairs");
+        });
+
+        Assert.Equal(2, graph.EdgeCount);
+        Assert.Equal(2, n[1].EdgeCount);
+        Assert.Same(n[2], n[1].GetEdge(1).NextFrom(n[1]));
+        Assert.Same(stairs, graph.GetGoal("Stairs"));
+        Assert.Null(graph.GetGoal("Attic"));
+        Assert.Same(n[3], graph.GetNearest(new Vector3(2, 5, -8)));
+        Assert.True(graph.Contains(graph.GetRandomNode()));
+    }
+
+    [Fact]
+    public void StateSetInsideAnotherStatesUpdateEndsItFirstAndEachGuardKeepsItsData()
+    {
+        TestGuard quick = null, slow = null;
+        Scene(() => {
+            quick = new GameObject("Quick").AddComponent<TestGuard>();
+            slow = new GameObject("Slow").AddComponent<TestGuard>();
+            Host.SetField(slow, "_waiting", new TestGuard.Wait.Data { length = 2f });
+            Host.SetField(quick, "_waiting", new TestGuard.Wait.Data { length = 0.5f });
+        });
+        quick.SetState<TestGuard.Wait>();
+        slow.SetState<TestGuard.Wait>();
+
+        Host.Run(1f);
+
+        Assert.Equal(new[] { "begin wait", "end wait 0.5", "begin act", "wait left" }, quick.log);
+        Assert.IsType<TestGuard.Act>(quick.CurrentState);
+        Assert.True(quick.stateTimer < 0.6f);
+        Assert.True(((TestGuard.Act.Data)quick.data).updates > 20);
+        Assert.IsType<TestGuard.Wait>(slow.CurrentState);
+        Assert.Equal(new[] { "begin wait" }, slow.log);
+
+        Host.Run(1.1f);
+        Assert.Equal("end wait 2", slow.log[1]);
+    }
+
+    [Fact]
+    public void SpawnerFillsItsSlotsInSequenceAndRefillsAReleasedOne()
+    {
+        AISpawner spawner = null;
+        int depleted = 0;
+        Scene(() => {
+            GameObject guard = Host.CreatePrefab("Guard");
+            guard.AddComponent<AIController>();
+            GameObject thug = Host.CreatePrefab("Thug");
+            GameObject body = new GameObject("Body");
+            body.transform.parent = thug.transform;
+            body.AddComponent<AIController>();
+
+            GameObject go = new GameObject("Spawner");
+            go.transform.position = new Vector3(3, 0, 0);
+            spawner = go.AddComponent<AISpawner>();
+            Host.SetField(spawner, "_enemyTypes", new[] { guard, thug });
+            Host.SetField(spawner, "_maxReleased", 2);
+            Host.SetField(spawner, "_maxSpawnable", 3);
+            Host.SetField(spawner, "_frequency", 1f);
+            Host.SetField(spawner, "_startDelay", 0f);
+            Host.SetField(spawner, "_spawnOffset", new Vector3(0, 1, 0));
+        });
+        spawner.Depleted += s => depleted++;
+
+        Host.Run(3f);
+        AIController[] live = Live();
+        Assert.Equal(new[] { "Guard(Clone)", "Thug(Clone)" }, live.Select(c => c.transform.root.name).ToArray());
+        Assert.Equal(new Vector3(3, 1, 0), live[0].position);
+        Assert.False(spawner.CanSpawn);
+
+        UnityEngine.Object.Destroy(live[0].gameObject);
+        Host.Run(1.5f);
+        Assert.Equal(2, Live().Length);
+        Assert.Equal(1, depleted);
+
+        UnityEngine.Object.Destroy(live[1].transform.root.gameObject);
+        Host.Run(1.5f);
+        Assert.Single(Live());
+    }
+
+    [Fact]
+    public void SpawnerPicksItsPointsAndTypesAtRandom()
+    {
+        Vector3[] points = { new Vector3(10, 0, 0), new Vector3(0, 0, 10) };
+        Scene(() => {
+            GameObject guard = Host.CreatePrefab("Guard");
+            guard.AddComponent<AIController>();
+            GameObject thug = Host.CreatePrefab("Thug");
+            thug.AddComponent<AIController>();
+
+            GameObject go = new GameObject("Spawner");
+            AISpawner spawner = go.AddComponent<AISpawner>();
+            foreach (Vector3 p in points) {
+                GameObject sp = new GameObject("Point");
+                sp.transform.parent = go.transform;
+                sp.transform.position = p;
+                sp.AddComponent<AISpawnPoint>();
+            }
+            Host.SetField(spawner, "_enemyTypes", new[] { guard, thug });
+            Host.SetField(spawner, "_maxReleased", 12);
+            Host.SetField(spawner, "_maxSpawnable", 12);
+            Host.SetField(spawner, "_frequency", 0.1f);
+            Host.SetField(spawner, "_startDelay", 0f);
+            Host.SetField(spawner, "_spawnMethod", AISpawner.SpawnMethod.Points);
+            Host.SetField(spawner, "_selectionMethod", AISpawner.SelectionMethod.Randomized);
+        });
+
+        Host.Run(2f);
+
+        AIController[] live = Live();
+        Assert.Equal(12, live.Length);
+        Assert.All(live, c => Assert.Contains(c.position, points));
+        Assert.Equal(2, live.Select(c => c.position).Distinct().Count());
+        Assert.Equal(2, live.Select(c => c.name).Distinct().Count());
+    }
+}
