@@ -57,7 +57,7 @@ namespace UnityEngine
         #region Raycasts
         public static bool Raycast(Vector3 origin, Vector3 direction)
         {
-            return Raycast(origin, direction, Mathf.Infinity, DefaultRaycastLayers);
+            return Raycast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers);
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float distance)
@@ -73,7 +73,7 @@ namespace UnityEngine
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
         {
-            return Raycast(origin, direction, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
+            return Raycast(origin, direction, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance)
