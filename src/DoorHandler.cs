@@ -7,6 +7,8 @@ public abstract class DoorHandler : MonoBehaviour, IDoorDelegate {
 
 	private	bool	_IsOpen;
 
+	public bool isOpen { get { return _IsOpen; } }
+
 	public void Open () {
 
 		if( _IsOpen ) {

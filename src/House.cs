@@ -61,10 +61,26 @@ public class House : MonoBehaviour
         // Taken in Start and not Awake, so the thief can register itself in its own Awake first.
         // Update reads _thief with no null check.
         _thief = ThiefController.GetThief();
+        _thief.OnEscape += Thief_OnEscape;
+        _thief.OnDeath += Thief_OnDeath;
 
         if (_playOnStart) {
             DoPlay();
         }
+    }
+    #endregion
+
+    #region Thief Handlers
+    private void Thief_OnEscape(ThiefController thief)
+    {
+        DoEscape();
+        ThiefGUI.Instance.ShowEscape(_playLength, thief);
+    }
+
+    private void Thief_OnDeath(ThiefController thief)
+    {
+        DoFail();
+        ThiefGUI.Instance.ShowFailed("The owner caught you!");
     }
     #endregion
 
@@ -228,8 +244,23 @@ public class House : MonoBehaviour
     {
         // Order matters: time stops for a subdued thief, after an escape and while paused, and
         // then no owner spawns.
-        if (_thief.isSubdued) { return; }
-        if (_escaped) { return; }
+        if (_thief.isSubdued || _escaped) {
+            // Space plays the level again, as the retry text says.
+            if (Input.GetKeyDown(KeyCode.Space)) {
+                Application.LoadLevel(Application.loadedLevel);
+            }
+            return;
+        }
+        // Escape, the key that frees the cursor, pauses and unpauses.
+        if (Input.GetKeyDown(KeyCode.Escape)) {
+            if (_isPlaying) {
+                DoPause();
+                ThiefGUI.Instance.ShowPaused();
+            } else {
+                DoUnpause();
+                ThiefGUI.Instance.HidePaused();
+            }
+        }
         if (!_isPlaying) { return; }
 
         _playLength += Time.deltaTime;

@@ -1,0 +1,9 @@
+/// <summary>
+/// Playback status of a sequence.
+/// </summary>
+public enum PlaybackMode
+{
+    Stopped,
+    Play,
+    Pause
+}
