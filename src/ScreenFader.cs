@@ -1,13 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// A full-screen overlay. FadeOut covers the screen with the texture over length seconds, FadeIn
-/// clears it again over the same time.
+/// A screen overlay, such as a quad in front of the camera. FadeOut brings its materials to full
+/// colour over length seconds, FadeIn clears them again over the same time.
 /// </summary>
 public class ScreenFader : MonoBehaviour
 {
     [SerializeField]
-    private Texture2D _texture = null;
+    private Renderer _overlay = null;
     [SerializeField]
     private Color _color = Color.red;
     [SerializeField]
@@ -27,14 +27,13 @@ public class ScreenFader : MonoBehaviour
     {
         float step = _length > 0f ? Time.deltaTime / _length : 1f;
         _alpha = Mathf.MoveTowards(_alpha, _targetAlpha, step);
-    }
 
-    private void OnGUI()
-    {
-        if (_texture && _alpha > 0f) {
-            GUI.color = new Color(_color.r, _color.g, _color.b, _color.a * _alpha);
-            GUI.DrawTexture(new Rect(0f, 0f, Screen.width, Screen.height), _texture);
-            GUI.color = Color.white;
+        if (_overlay) {
+            // The overlay is only drawn while any of it shows.
+            _overlay.enabled = _alpha > 0f;
+            foreach(Material material in _overlay.materials) {
+                material.color = new Color(_color.r, _color.g, _color.b, _color.a * _alpha);
+            }
         }
     }
     #endregion
