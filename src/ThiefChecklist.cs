@@ -96,14 +96,13 @@ public class ThiefChecklist : MonoBehaviour
 
     public bool DoStrikeOut(Stealable.Identity itemIdentity)
     {
-        if (!_identityTable.ContainsKey(itemIdentity)) {
+        // An item already struck out is not struck or counted again.
+        if (!CanTake(itemIdentity)) {
             return false;
         }
 
         Debug.Log("Striking out: " + itemIdentity.ToString());
 
-        // The count drops on every call, even for an item already struck out, so taking it twice
-        // counts twice.
         _itemsRemaining--;
         HandleStrikeout(_targetItems[_identityTable[itemIdentity]]);
         return true;

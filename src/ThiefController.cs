@@ -218,6 +218,8 @@ public class ThiefController : FPSController {
 			yield return new WaitForEndOfFrame();
 		}
 
+		// A death meanwhile leaves the blood faded out.
+		if (_isSubdued) { yield break; }
 		_death.bloodEffect.FadeIn();
 		while (!_death.bloodEffect.isFadedIn) {
 			yield return new WaitForEndOfFrame();
@@ -277,14 +279,13 @@ public class ThiefController : FPSController {
 	}
 
 	public bool TestInteract(out RaycastHit hit) {
-		// NameToLayer returns a layer index, not a bit mask, and the test below ANDs it with the
-		// layer index.
+		// NameToLayer returns a layer index, which the hit object's layer must equal.
 		int layerMask = LayerMask.NameToLayer("Interactive");
 
 		Transform ct = attachedCamera.transform;
 		Vector3 dir  = ct.forward;
 		if (Physics.Raycast(ct.position, dir, out hit, _interaction.pickDistance, _interaction.pickMask.value)) {
-			if ((hit.collider.gameObject.layer & layerMask) != 0) {
+			if (hit.collider.gameObject.layer == layerMask) {
 				return true;
 			}
 		}

@@ -224,4 +224,29 @@ public class HouseTests
         Assert.Equal(1, Application.loadedLevel);
     }
     #endregion
+
+    #region The thief's hands
+    [Fact]
+    public void ChecklistStrikesAnItemOutOnceSoADuplicateIsNotCountedAgain()
+    {
+        ThiefChecklist list = null;
+        TextMesh vase = null;
+        Scene(() => {
+            vase = new GameObject("VaseRow").AddComponent<TextMesh>();
+            list = Add<ThiefChecklist>(new GameObject("Checklist"), "_strikePrefabs", new[] { Host.CreatePrefab("Strike") },
+                "_targetItems", new[] {
+                    new ThiefChecklist.TargetItem { textMesh = vase, itemIdentity = Stealable.Identity.Vase },
+                    new ThiefChecklist.TargetItem { textMesh = new GameObject("TVRow").AddComponent<TextMesh>(), itemIdentity = Stealable.Identity.TV } });
+        });
+        Assert.Equal(2, list.itemsRemaining);
+        Assert.Equal("Vase", vase.text);
+
+        Assert.True(list.DoStrikeOut(Stealable.Identity.Vase));
+        Assert.Equal(1, vase.transform.childCount);
+        Assert.False(list.CanTake(Stealable.Identity.Vase));
+        Assert.False(list.DoStrikeOut(Stealable.Identity.Vase));
+        Assert.False(list.DoStrikeOut(Stealable.Identity.Radio));
+        Assert.Equal(1, list.itemsRemaining);
+    }
+    #endregion
 }
