@@ -224,6 +224,8 @@ public class FlamethrowerFirearm : FireArm
             return false;
         }
 
+        // The burst starts before its first flame, which is destroyed when the burst ends.
+        _startBurnTime = Time.time;
         CreateProjectile(_firePoint.position, _firePoint.forward);
 
         if (_particleGrp && !_particleGrp.isEmitting)
