@@ -7,10 +7,13 @@ public class CombatTests
 
     #region Scene helpers
 
-    private static GameObject BulletPrefab(float speed)
+    /// <summary>Fired rounds that don't touch anything (pellets spawn overlapping), or solid ones.</summary>
+    private static GameObject BulletPrefab(float speed, bool solid = false)
     {
         GameObject prefab = Host.CreatePrefab("Bullet");
-        prefab.AddComponent<Rigidbody>().useGravity = false;
+        Rigidbody body = prefab.AddComponent<Rigidbody>();
+        body.useGravity = false;
+        body.detectCollisions = solid;
         prefab.AddComponent<SphereCollider>().radius = 0.05f;
         Host.SetField(prefab.AddComponent<Bullet>(), "_speed", speed);
         return prefab;
