@@ -1,0 +1,85 @@
+using UnityEngine;
+using Xunit;
+
+public class MotorTests
+{
+    public MotorTests() { Host.Reset(); }
+
+    private static BoxCollider Box(Vector3 position, Vector3 size)
+    {
+        BoxCollider box = new GameObject("Box").AddComponent<BoxCollider>();
+        box.transform.position = position;
+        box.size = size;
+        return box;
+    }
+
+    /// <summary>A floor with its top at y = 0 and a first-person player standing on it facing +X.</summary>
+    private static FPSController MakePlayer(out Camera camera)
+    {
+        Box(new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 40f));
+        GameObject go = new GameObject("Player");
+        go.transform.position = new Vector3(0f, 1.02f, 0f);
+        go.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+        go.AddComponent<CharacterController>();
+        camera = new GameObject("Camera").AddComponent<Camera>();
+        camera.transform.parent = go.transform;
+        camera.transform.localPosition = new Vector3(0f, 0.8f, 0f);
+        camera.transform.localRotation = Quaternion.identity;
+        FPSController controller = go.AddComponent<FPSController>();
+        go.AddComponent<FPSInput>();
+        return controller;
+    }
+
+    private static void Hold(KeyCode key, float seconds)
+    {
+        Host.SetKey(key, true);
+        Host.Run(seconds);
+        Host.SetKey(key, false);
+        Host.Step();
+    }
+
+    [Fact]
+    public void PlayerWalksRelativeToFacingTurnsWithMouseAndLooksUp()
+    {
+        FPSController player = MakePlayer(out Camera camera);
+        Transform t = player.transform;
+        Host.Run(0.2f);
+        Vector3 start = t.position;
+
+        Hold(KeyCode.W, 1f);
+        Assert.InRange(t.position.x - start.x, 2.5f, 3.1f);
+        Assert.InRange(t.position.z - start.z, -0.01f, 0.01f);
+        Assert.InRange(t.position.y, start.y - 0.02f, start.y + 0.02f);
+
+        Host.Run(0.5f);
+        start = t.position;
+        Hold(KeyCode.D, 1f);
+        Assert.InRange(start.z - t.position.z, 2.5f, 3.1f);
+
+        Host.MoveMouse(0.2f, 0f);
+        Host.Run(0.1f);
+        Assert.InRange(t.eulerAngles.y, 92.9f, 93.1f);
+
+        Host.MoveMouse(0f, 2f);
+        Host.Step();
+        Assert.InRange(camera.transform.forward.y, 0.49f, 0.51f);
+    }
+
+    [Fact]
+    public void PlayerAcceleratesToSpeedAndIsStoppedByAWall()
+    {
+        FPSController player = MakePlayer(out _);
+        Box(new Vector3(3f, 1f, 0f), new Vector3(1f, 2f, 4f));
+        Host.Run(0.2f);
+
+        Host.SetKey(KeyCode.W, true);
+        Host.Run(0.05f);
+        Assert.InRange(player.movement.normalizedSpeed, 0.1f, 0.9f);
+        Host.Run(0.3f);
+        Assert.InRange(player.movement.normalizedSpeed, 0.99f, 1.01f);
+
+        Host.Run(2f);
+        Assert.InRange(player.transform.position.x, 1.9f, 2f);
+        Assert.Equal(0f, player.movement.normalizedSpeed, 2);
+    }
+}
