@@ -148,8 +148,10 @@ public class EmbeddedMotor
         }
 
         float acceleration = _isGrounded ? _movement.maxGroundAcceleration : _movement.maxAirAcceleration;
-        Vector3 horizontal = Vector3.MoveTowards(new Vector3(_velocity.x, 0f, _velocity.z),
-                                                 direction * _movement.maxForwardSpeed, acceleration * deltaTime);
+        Vector3 horizontal = new Vector3(_velocity.x, 0f, _velocity.z);
+        Vector3 change = direction * _movement.maxForwardSpeed - horizontal;
+        float maxChange = acceleration * deltaTime;
+        horizontal += change.magnitude > maxChange ? change.normalized * maxChange : change;
 
         float vertical = _velocity.y;
         if (_isGrounded) {
