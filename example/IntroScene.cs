@@ -1,0 +1,42 @@
+using UnityEngine;
+
+/// <summary>
+/// Scene 0, the intro: an IntroController with its start and exit sequencers, which show their
+/// GUITexts in turn. Space, once the start sequence has played, plays the exit and loads level 1.
+/// </summary>
+public static class IntroScene
+{
+    public static void Register()
+    {
+        Host.RegisterScene(0, Build);
+    }
+
+    private static void Build()
+    {
+        GameObject intro = new GameObject("Intro");
+        GUITextSequencer start = Sequence("StartSequence", intro.transform,
+            Scene.Text("Title", "BREAK-IN", intro.transform), 0.5f,
+            Scene.Text("Brief", "Take what is on your list, crack the safe and get out before the owner is home.", intro.transform), 1.0f,
+            Scene.Text("PressSpace", "Press 'Space' to start", intro.transform), 1.0f);
+        GUITextSequencer exit = Sequence("ExitSequence", intro.transform,
+            Scene.Text("Loading", "Breaking in...", intro.transform), 1.0f);
+
+        Scene.Add<IntroController>(intro,
+            "_startSequencer", start,
+            "_exitSequencer", exit);
+    }
+
+    /// <summary>
+    /// A GUITextSequencer of texts, each shown after its delay: text, delay, text, delay...
+    /// </summary>
+    private static GUITextSequencer Sequence(string name, Transform parent, params object[] textsAndDelays)
+    {
+        GUITextSequencer.Entry[] entries = new GUITextSequencer.Entry[textsAndDelays.Length / 2];
+        for (int i = 0; i < entries.Length; i++) {
+            entries[i] = new GUITextSequencer.Entry();
+            entries[i].text = (GUIText)textsAndDelays[2 * i];
+            entries[i].delay = (float)textsAndDelays[2 * i + 1];
+        }
+        return Scene.Add<GUITextSequencer>(Scene.Make(name, Vector3.zero, parent), "_sequence", entries);
+    }
+}

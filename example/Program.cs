@@ -1,0 +1,211 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// The host's part of the game, and no more: registers the two scenes, loads the intro, feeds input
+/// from a script, runs frames and prints what would be on screen (each GUIText and TextMesh when its
+/// text or visibility changes) and the Debug.Log lines, each with the game time.
+/// </summary>
+public static class Program
+{
+    private const float FrameTime = 1f / 60f;
+
+    private static TextWriter _out;
+    private static int _logsShown;
+    private static int _level = -1;
+    private static readonly Dictionary<Component, string> _shown = new Dictionary<Component, string>();
+    private static readonly Dictionary<Component, string> _names = new Dictionary<Component, string>();
+
+    public static int Main(string[] args)
+    {
+        _out = Console.Out;
+        // Debug.Log also writes to the console; the lines are printed here instead, with the time.
+        Console.SetOut(TextWriter.Null);
+        try {
+            TextReader script = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
+            return Play(script) ? 0 : 1;
+        } finally {
+            Console.SetOut(_out);
+        }
+    }
+
+    /// <summary>
+    /// Plays the script from the intro on; false when a line can't be read.
+    /// </summary>
+    public static bool Play(TextReader script)
+    {
+        Host.Reset();
+        IntroScene.Register();
+        HouseScene.Register();
+        _shown.Clear();
+        _names.Clear();
+        _logsShown = 0;
+        _level = -1;
+
+        Host.LoadScene(0);
+        Show();
+
+        string line;
+        int number = 0;
+        while ((line = script.ReadLine()) != null) {
+            number++;
+            int hash = line.IndexOf('#');
+            string[] words = (hash >= 0 ? line.Substring(0, hash) : line)
+                .Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) {
+                continue;
+            }
+            try {
+                Do(words);
+            } catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException) {
+                _out.WriteLine("script line {0}: {1} ({2})", number, line.Trim(), e.Message);
+                return false;
+            }
+        }
+        return true;
+    }
+
+    /// <summary>
+    /// One script line: wait, hold, tap, down, up, mouse, click, seed or where.
+    /// </summary>
+    private static void Do(string[] w)
+    {
+        switch (w[0].ToLowerInvariant()) {
+            case "wait":
+                Run(Number(w[1]));
+                break;
+            case "hold":
+                Host.SetKey(Key(w[1]), true);
+                Run(Number(w[2]));
+                Host.SetKey(Key(w[1]), false);
+                break;
+            case "tap":
+                Host.SetKey(Key(w[1]), true);
+                Frame();
+                Host.SetKey(Key(w[1]), false);
+                Frame();
+                break;
+            case "down":
+                Host.SetKey(Key(w[1]), true);
+                break;
+            case "up":
+                Host.SetKey(Key(w[1]), false);
+                break;
+            case "mouse": {
+                float dx = Number(w[1]), dy = Number(w[2]);
+                int frames = w.Length > 3 ? Math.Max(1, (int)Math.Round(Number(w[3]) / FrameTime)) : 1;
+                for (int i = 0; i < frames; i++) {
+                    Host.MoveMouse(dx / frames, dy / frames);
+                    Frame();
+                }
+                break;
+            }
+            case "click": {
+                int button = w.Length > 1 ? int.Parse(w[1], CultureInfo.InvariantCulture) : 0;
+                Host.SetMouseButton(button, true);
+                Frame();
+                Host.SetMouseButton(button, false);
+                Frame();
+                break;
+            }
+            case "seed":
+                Host.Seed(int.Parse(w[1], CultureInfo.InvariantCulture));
+                break;
+            case "where": {
+                GameObject player = GameObject.FindWithTag("Player");
+                if (player) {
+                    Transform t = player.transform;
+                    Print("where", string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2}) facing {3:F0}",
+                        t.position.x, t.position.y, t.position.z, t.eulerAngles.y));
+                }
+                break;
+            }
+            default:
+                throw new FormatException("unknown command");
+        }
+    }
+
+    private static float Number(string word)
+    {
+        return float.Parse(word, CultureInfo.InvariantCulture);
+    }
+
+    private static KeyCode Key(string word)
+    {
+        return (KeyCode)Enum.Parse(typeof(KeyCode), word, true);
+    }
+
+    private static void Run(float seconds)
+    {
+        for (int i = (int)Math.Round(seconds / FrameTime); i > 0; i--) {
+            Frame();
+        }
+    }
+
+    private static void Frame()
+    {
+        Host.Step(FrameTime);
+        Show();
+    }
+
+    /// <summary>
+    /// Prints the new log lines, a scene change, and each text that appeared, changed or went away.
+    /// Texts on inactive objects are found again once they become active.
+    /// </summary>
+    private static void Show()
+    {
+        for (; _logsShown < Host.Logs.Count; _logsShown++) {
+            Print("log", Host.Logs[_logsShown]);
+        }
+        if (Application.loadedLevel != _level) {
+            _level = Application.loadedLevel;
+            Print("scene", _level.ToString(CultureInfo.InvariantCulture));
+        }
+
+        List<Component> texts = new List<Component>(_shown.Keys);
+        foreach (Component c in Object.FindObjectsOfType(typeof(GUIText))) {
+            if (!_shown.ContainsKey(c)) { texts.Add(c); }
+        }
+        foreach (Component c in Object.FindObjectsOfType(typeof(TextMesh))) {
+            if (!_shown.ContainsKey(c)) { texts.Add(c); }
+        }
+        foreach (Component c in texts) {
+            string now = Seen(c);
+            string before;
+            _shown.TryGetValue(c, out before);
+            if (now == before) {
+                continue;
+            }
+            if (now == null) {
+                _shown.Remove(c);
+            } else {
+                _shown[c] = now;
+                _names[c] = c.name;
+            }
+            Print(c is GUIText ? "GUIText" : "TextMesh", _names[c] + ": " + (now ?? "(hidden)"));
+        }
+    }
+
+    /// <summary>
+    /// The quoted text while on screen, else null.
+    /// </summary>
+    private static string Seen(Component c)
+    {
+        if (!c || !c.gameObject.activeInHierarchy) {
+            return null;
+        }
+        GUIText gt = c as GUIText;
+        if (gt) {
+            return gt.enabled ? "\"" + gt.text + "\"" : null;
+        }
+        return "\"" + ((TextMesh)c).text + "\"";
+    }
+
+    private static void Print(string kind, string what)
+    {
+        _out.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0,8:F2}  {1,-8} {2}", Time.time, kind, what));
+    }
+}
