@@ -1,4 +1,5 @@
-// Stands in for the Unity engine: Light, Renderer, Material, ParticleSystem (bare declarations; the physics part fills them).
+// Stands in for the Unity engine: Light, Renderer, Material and ParticleSystem. Nothing is drawn;
+// the members hold their values.
 namespace UnityEngine
 {
     public class Light : Behaviour
@@ -8,21 +9,53 @@ namespace UnityEngine
 
     public class Material : Object
     {
+        public Material(string contents) { }
+
+        public Material(Material source)
+        {
+            name = source.name;
+            color = source.color;
+            mainTextureOffset = source.mainTextureOffset;
+        }
+
         public Color color { get; set; } = Color.white;
         public Vector2 mainTextureOffset { get; set; }
     }
 
     public class Renderer : Component
     {
+        private Material[] _materials = new Material[0];
+
         public bool enabled { get; set; } = true;
-        public Material[] materials { get; set; } = new Material[0];
+
+        public Material[] materials
+        {
+            get { return (Material[])_materials.Clone(); }
+            set { _materials = (Material[])value.Clone(); }
+        }
     }
 
+    /// <summary>Plays from Play until Stop, or for its duration when not looping.</summary>
     public class ParticleSystem : Component
     {
-        public float duration { get { return 5f; } }
+        private bool _playing;
+        private float _startTime;
+
+        public float duration { get; internal set; } = 5f;
+        public bool loop { get; set; } = true;
         public bool enableEmission { get; set; } = true;
-        public void Play() { }
-        public void Stop() { }
+
+        public bool isPlaying
+        {
+            get { return _playing && (loop || Time.time - _startTime < duration); }
+        }
+
+        public void Play()
+        {
+            _playing = true;
+            _startTime = Time.time;
+        }
+
+        public void Stop() { _playing = false; }
     }
 }
