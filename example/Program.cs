@@ -21,22 +21,23 @@ public static class Program
 
     public static int Main(string[] args)
     {
-        _out = Console.Out;
+        TextWriter console = Console.Out;
         // Debug.Log also writes to the console; the lines are printed here instead, with the time.
         Console.SetOut(TextWriter.Null);
         try {
             TextReader script = args.Length > 0 ? new StreamReader(args[0]) : Console.In;
-            return Play(script) ? 0 : 1;
+            return Play(script, console) ? 0 : 1;
         } finally {
-            Console.SetOut(_out);
+            Console.SetOut(console);
         }
     }
 
     /// <summary>
-    /// Plays the script from the intro on; false when a line can't be read.
+    /// Plays the script from the intro on, printing to output; false when a line can't be read.
     /// </summary>
-    public static bool Play(TextReader script)
+    public static bool Play(TextReader script, TextWriter output)
     {
+        _out = output;
         Host.Reset();
         IntroScene.Register();
         HouseScene.Register();
@@ -60,7 +61,7 @@ public static class Program
             }
             try {
                 Do(words);
-            } catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException) {
+            } catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException) {
                 _out.WriteLine("script line {0}: {1} ({2})", number, line.Trim(), e.Message);
                 return false;
             }
@@ -135,7 +136,11 @@ public static class Program
 
     private static KeyCode Key(string word)
     {
-        return (KeyCode)Enum.Parse(typeof(KeyCode), word, true);
+        KeyCode key;
+        if (!Enum.TryParse(word, true, out key)) {
+            throw new FormatException("unknown key " + word);
+        }
+        return key;
     }
 
     private static void Run(float seconds)
@@ -166,10 +171,10 @@ public static class Program
         }
 
         List<Component> texts = new List<Component>(_shown.Keys);
-        foreach (Component c in Object.FindObjectsOfType(typeof(GUIText))) {
+        foreach (Component c in UnityEngine.Object.FindObjectsOfType(typeof(GUIText))) {
             if (!_shown.ContainsKey(c)) { texts.Add(c); }
         }
-        foreach (Component c in Object.FindObjectsOfType(typeof(TextMesh))) {
+        foreach (Component c in UnityEngine.Object.FindObjectsOfType(typeof(TextMesh))) {
             if (!_shown.ContainsKey(c)) { texts.Add(c); }
         }
         foreach (Component c in texts) {
