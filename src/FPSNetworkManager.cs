@@ -54,7 +54,7 @@ public class FPSNetworkManager : MonoBehaviour {
 		_refreshing = true;
 	}
 
-	private void SpawnPlayer()
+	public void SpawnPlayer()
 	{
 		// The spawned object is replicated to every peer on network group 0.
 		GameObject player = Network.Instantiate(_playerPrefab, _spawnPoint.position, Quaternion.identity, 0) as GameObject;
