@@ -132,7 +132,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Moves by delta in short steps; when the body's solid colliders would overlap another solid
+        /// Moves by delta in short steps; when the body's solid colliders would touch another solid
         /// collider, it stops at the last free place (found by halving) and returns false.
         /// </summary>
         private bool MoveBy(Vector3 delta)
@@ -187,7 +187,7 @@ namespace UnityEngine
                     Shape otherShape = other.GetShape();
                     Vector3 pa, pb;
                     if (shape != null && otherShape != null && Physics.BoundsTouch(shape.Bounds, otherShape.Bounds, 0f)
-                        && Physics.Gap(shape, otherShape, out pa, out pb) < -1e-4f) {
+                        && Physics.Gap(shape, otherShape, out pa, out pb) < 1e-4f) {
                         return true;
                     }
                 }
