@@ -11,8 +11,11 @@ public abstract class Projectile : MonoBehaviour
     [SerializeField]
     private int _dealDamage;
 
+    /// <summary>
+    /// Every layer but Ignore Raycast, where the projectile itself belongs so its casts miss it.
+    /// </summary>
     [SerializeField]
-    private LayerMask _layerMask = -1;
+    private LayerMask _layerMask = Physics.DefaultRaycastLayers;
 
     #endregion Variables
 

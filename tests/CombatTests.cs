@@ -14,6 +14,7 @@ public class CombatTests
         Rigidbody body = prefab.AddComponent<Rigidbody>();
         body.useGravity = false;
         body.detectCollisions = solid;
+        prefab.layer = 2;
         prefab.AddComponent<SphereCollider>().radius = 0.05f;
         Host.SetField(prefab.AddComponent<Bullet>(), "_speed", speed);
         return prefab;
@@ -22,6 +23,7 @@ public class CombatTests
     private static GameObject FlamePrefab()
     {
         GameObject prefab = Host.CreatePrefab("Flame");
+        prefab.layer = 2;
         prefab.AddComponent<Rigidbody>().useGravity = false;
         prefab.AddComponent<SphereCollider>().radius = 0.25f;
         prefab.AddComponent<Flame>();
@@ -55,6 +57,19 @@ public class CombatTests
         Host.Step();
         Host.SetKey(key, false);
         Host.Step();
+    }
+
+    private static GameObject Box(string name, Vector3 at, Vector3 size)
+    {
+        GameObject box = new GameObject(name);
+        box.transform.position = at;
+        box.AddComponent<BoxCollider>().size = size;
+        return box;
+    }
+
+    private static float Points(Health health)
+    {
+        return (float)Host.GetField(health, "_points");
     }
 
     private static int Count<T>() where T : Object
@@ -224,4 +239,112 @@ public class CombatTests
     }
 
     #endregion Firearms
+
+    #region Projectiles
+
+    [Fact]
+    public void BulletStopsAtAThinWallWithSparksAndAPushAndIsGoneAfterMaxDistance()
+    {
+        GameObject sparks = Host.CreatePrefab("Sparks");
+        sparks.AddComponent<ParticleSystem>();
+        GameObject prefab = BulletPrefab(100f, true);
+        Host.SetField(prefab.GetComponent<Bullet>(), "_genericParticles", sparks);
+        Host.SetField(prefab.GetComponent<Bullet>(), "_impartForce", true);
+        prefab.GetComponent<Bullet>().maxDistance = 8f;
+        Rigidbody wall = Box("Wall", new Vector3(0, 0, 5), new Vector3(2, 2, 0.02f)).AddComponent<Rigidbody>();
+        wall.useGravity = false;
+        Object shot = Object.Instantiate(prefab, Vector3.zero, Quaternion.identity);
+        Object miss = Object.Instantiate(prefab, new Vector3(0, 5, 0), Quaternion.identity);
+
+        Host.Run(0.2f);
+
+        Assert.False(shot);
+        Assert.False(miss);
+        Assert.True(wall.velocity.z > 0f);
+        ParticleSystem impact = Object.FindObjectOfType<ParticleSystem>();
+        Assert.True(impact.enableEmission);
+        Assert.Equal(5f, impact.transform.position.z, 1);
+    }
+
+    [Fact]
+    public void BulletStopsAtAKinematicBodyAndPassesLayersOutsideItsMask()
+    {
+        Host.DefineLayer(8, "Glass");
+        GameObject prefab = BulletPrefab(100f, true);
+        Host.SetField(prefab.GetComponent<Bullet>(), "_impartForce", true);
+        Box("Door", new Vector3(0, 0, 5), new Vector3(2, 2, 0.02f)).AddComponent<Rigidbody>().isKinematic = true;
+        Box("Glass", new Vector3(4, 0, 5), new Vector3(2, 2, 0.02f)).layer = 8;
+        Object atDoor = Object.Instantiate(prefab, Vector3.zero, Quaternion.identity);
+        GameObject atGlass = (GameObject)Object.Instantiate(prefab, new Vector3(4, 0, 0), Quaternion.identity);
+        Host.SetField(atGlass.GetComponent<Bullet>(), "_layerMask", (LayerMask)(Physics.DefaultRaycastLayers & ~(1 << 8)));
+
+        Host.Run(0.1f);
+
+        Assert.False(atDoor);
+        Assert.True(atGlass && atGlass.transform.position.z > 5f);
+    }
+
+    [Fact]
+    public void FlamePassesThroughDamagingHealthHittingWeakPointsAndIgniting()
+    {
+        GameObject barrel = Box("Barrel", new Vector3(0, 0, 2), Vector3.one);
+        Health health = barrel.AddComponent<Health>();
+        Flammable flammable = barrel.AddComponent<Flammable>();
+        int reported = 0;
+        barrel.AddComponent<WeakPoint>().OnHit += (point, damage) => reported += damage;
+        Health armour = Box("Armour", new Vector3(0, 0, 4), Vector3.one).AddComponent<Health>();
+        Host.SetField(armour, "_recieveProjectileDamage", false);
+        GameObject prefab = FlamePrefab();
+        prefab.GetComponent<SphereCollider>().radius = 0.1f;
+        Flame flame = prefab.GetComponent<Flame>();
+        Host.SetField(flame, "_castMethod", Flame.CastMethod.SphereCastAll);
+        flame.speed = 10f;
+        flame.maxDistance = 6f;
+        flame.dealDamage = 30;
+        Object shot = Object.Instantiate(prefab, Vector3.zero, Quaternion.identity);
+
+        Host.Run(0.4f);
+        Assert.True(shot);
+        Assert.True(Points(health) < 100f);
+        Assert.Equal((int)(100f - Points(health) + 1e-3f), reported);
+        Assert.True(flammable.IsOnFire);
+        Assert.Equal(100f, Points(armour));
+
+        Host.Run(0.4f);
+        Assert.False(shot);
+    }
+
+    [Fact]
+    public void VolleyControllerLaunchesAVolleyAtATarget()
+    {
+        GameObject volley = Host.CreatePrefab("Volley");
+        volley.AddComponent<Volley>();
+        for (int i = -1; i <= 1; i++) {
+            GameObject arrow = Object.Instantiate(BulletPrefab(20f), new Vector3(i, 0, 0), Quaternion.identity) as GameObject;
+            arrow.transform.parent = volley.transform;
+        }
+        GameObject launcher = new GameObject("Launcher");
+        launcher.SetActive(false);
+        VolleyController controller = launcher.AddComponent<VolleyController>();
+        Host.SetField(controller, "_volleyPrefab", volley);
+        launcher.SetActive(true);
+        Vector3 target = new Vector3(0, 5, 10);
+
+        Host.Run(1f);
+        Assert.True(controller.canFire);
+        controller.Fire(target);
+        Assert.False(controller.canFire);
+        Host.Run(0.2f);
+
+        Assert.Equal(0, Count<Volley>());
+        Bullet[] arrows = (Bullet[])Object.FindObjectsOfType(typeof(Bullet));
+        Assert.Equal(3, arrows.Length);
+        foreach (Bullet arrow in arrows) {
+            Vector3 toTarget = target - arrow.transform.position;
+            Assert.True(toTarget.magnitude < 10f);
+            Assert.True(Vector3.Dot(toTarget.normalized, arrow.transform.forward) > 0.999f);
+        }
+    }
+
+    #endregion Projectiles
 }
