@@ -221,19 +221,18 @@ namespace UnityEngine
             Dictionary<long, Collider[]> collisions = new Dictionary<long, Collider[]>();
             List<Collision[]> entered = new List<Collision[]>();
             Shape[] shapes = new Shape[live.Count];
+            Rigidbody[] bodies = new Rigidbody[live.Count];
             for (int i = 0; i < live.Count; i++) {
                 shapes[i] = live[i].GetShape();
+                bodies[i] = live[i].attachedRigidbody;
             }
 
             for (int i = 0; i < live.Count; i++) {
                 for (int j = i + 1; j < live.Count; j++) {
-                    Collider a = live[i], b = live[j];
-                    if (a.GetInstanceID() > b.GetInstanceID()) {
-                        a = live[j];
-                        b = live[i];
-                    }
-                    Shape sa = a == live[i] ? shapes[i] : shapes[j], sb = a == live[i] ? shapes[j] : shapes[i];
-                    Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    int first = live[i].GetInstanceID() < live[j].GetInstanceID() ? i : j, second = first == i ? j : i;
+                    Collider a = live[first], b = live[second];
+                    Shape sa = shapes[first], sb = shapes[second];
+                    Rigidbody ra = bodies[first], rb = bodies[second];
                     if (sa == null || sb == null || a.gameObject == b.gameObject || (ra != null && ra == rb)) {
                         continue;
                     }
