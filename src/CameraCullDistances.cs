@@ -35,9 +35,8 @@ public class CameraCullDistances : MonoBehaviour {
 		foreach (var l in _Layers) {
 			if (l == null || string.IsNullOrEmpty(l._LayerName)) continue;
 			
-			// An unknown layer name stops the loop and returns before the assignment below, so
-			// none of the distances are applied.
-			if ((layer = LayerMask.NameToLayer(l._LayerName)) < 0 || layer >= 32) return;
+			// An unknown layer name is skipped; the other distances still apply.
+			if ((layer = LayerMask.NameToLayer(l._LayerName)) < 0 || layer >= 32) continue;
 			
 			// With duplicate names the later entry wins.
 			cullConditions[layer] = l._FarDistance;

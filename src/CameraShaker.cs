@@ -40,7 +40,7 @@ public class CameraShaker : MonoBehaviour
 	}
 	
 	void Start() {
-		_StartPosition = _Camera.localPosition;
+		_LastShakePosition = _StartPosition = _Camera.localPosition;
 	}
 	
 	//======================================================
@@ -112,13 +112,14 @@ public class CameraShaker : MonoBehaviour
 		//========================================================
 		if (_InfinateShake || (!_InfinateShake && (_TotalShake < (_Length + _Speed)))) {
 			// Lerp back
+			_TotalShake += Time.deltaTime;
 			if (_CurrentShake == 0) {					
 				_Camera.localPosition = _LastShakePosition;
 			} else {
 				_Camera.localPosition = 
 					Vector3.Lerp(_LastShakePosition,
 								 _StartPosition, 
-								 Mathf.Clamp(_Speed / _CurrentShake, 0.0f, 1.0f));
+								 Mathf.Clamp(_CurrentShake / _Speed, 0.0f, 1.0f));
 			}
 		} else if (_DisableOnComplete) {
 			// Disable toe mainteance

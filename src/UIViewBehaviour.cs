@@ -80,18 +80,18 @@ public class UIViewBehaviour : MonoBehaviour
 	private void UpdateTransition()
 	{
 		UIAnimate animate = _AnimateQueue.Peek() as UIAnimate;
-		// dt is a per-frame step in units, not a fraction of the move. Length 2 with a 0.02 s
-		// frame gives 0.01 per frame, which is 1 unit every 2 seconds whatever the distance.
+		// dt is the fraction of the move made this frame, so the whole move takes Length seconds.
 		float dt = Time.deltaTime / animate.Length;
+		Vector2 step = (animate.TargetPosition - animate.StartPosition) * dt;
 		// A target angle of exactly 0 never rotates, even when queued through TransformTo.
 		if ( animate.TargetAngle != 0 )
 		{
 			Vector3 temppos = _transform.position;
 			Vector3 tempeuler = _transform.eulerAngles;
 			
-			temppos.x = Mathf.MoveTowards(temppos.x, animate.TargetPosition.x, dt);
-			temppos.y = Mathf.MoveTowards(temppos.y, animate.TargetPosition.y, dt);
-			tempeuler.z = Mathf.MoveTowardsAngle(tempeuler.z, animate.TargetAngle, dt);
+			temppos.x = Mathf.MoveTowards(temppos.x, animate.TargetPosition.x, Mathf.Abs(step.x));
+			temppos.y = Mathf.MoveTowards(temppos.y, animate.TargetPosition.y, Mathf.Abs(step.y));
+			tempeuler.z = Mathf.MoveTowardsAngle(tempeuler.z, animate.TargetAngle, Mathf.Abs(Mathf.DeltaAngle(animate.StartAngle, animate.TargetAngle)) * dt);
 			
 			_transform.position = temppos;
 			_transform.eulerAngles = tempeuler;
@@ -106,8 +106,8 @@ public class UIViewBehaviour : MonoBehaviour
 		{
 			Vector3 temppos = _transform.position;
 			
-			temppos.x = Mathf.MoveTowards(temppos.x, animate.TargetPosition.x, dt);
-			temppos.y = Mathf.MoveTowards(temppos.y, animate.TargetPosition.y, dt);
+			temppos.x = Mathf.MoveTowards(temppos.x, animate.TargetPosition.x, Mathf.Abs(step.x));
+			temppos.y = Mathf.MoveTowards(temppos.y, animate.TargetPosition.y, Mathf.Abs(step.y));
 
 			_transform.position = temppos;
 			

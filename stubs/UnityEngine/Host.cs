@@ -69,6 +69,7 @@ namespace UnityEngine
             s_layers[1] = "TransparentFX";
             s_layers[2] = "Ignore Raycast";
             s_layers[4] = "Water";
+            ResetMouseEvents();
             ResetPhysics();
             ResetNetwork();
         }
@@ -189,7 +190,8 @@ namespace UnityEngine
 
         /// <summary>
         /// One frame: Start for new behaviours, the fixed steps that are due (FixedUpdate, WaitForFixedUpdate,
-        /// physics), Update, coroutines, LateUpdate, OnGUI, WaitForEndOfFrame, destruction, pending LoadLevel.
+        /// physics), mouse messages, Update, coroutines, LateUpdate, OnGUI, WaitForEndOfFrame, destruction,
+        /// pending LoadLevel.
         /// </summary>
         public static void Step(float deltaTime = 1f / 60f)
         {
@@ -210,6 +212,7 @@ namespace UnityEngine
                 }
             }
             RunStarts();
+            SendMouseEvents();
             Broadcast("Update");
             ResumeCoroutines(null);
             Broadcast("LateUpdate");
