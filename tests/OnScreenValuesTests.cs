@@ -117,7 +117,7 @@ public class OnScreenValuesTests
     private static BlendTransitions.Blending Blend(float wait, TransitionDirection direction, float alpha)
     {
         return new BlendTransitions.Blending {
-            _Material = new Material(),
+            _Material = new Material(""),
             _StartWaitLength = wait,
             _StartFadeDirection = direction,
             _StartAlpha = alpha,
