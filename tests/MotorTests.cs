@@ -82,4 +82,25 @@ public class MotorTests
         Assert.InRange(player.transform.position.x, 1.9f, 2f);
         Assert.Equal(0f, player.movement.normalizedSpeed, 2);
     }
+
+    [Fact]
+    public void TurningIsCappedAtTurnSpeedPitchIsClampedAndDiagonalsAreNoFaster()
+    {
+        FPSController player = MakePlayer(out Camera camera);
+        Host.Run(0.2f);
+
+        player.turner.turnSpeed = 60f;
+        Host.MoveMouse(2f, 0f);
+        Host.Run(0.1f);
+        Assert.InRange(player.transform.eulerAngles.y, 90.9f, 91.1f);
+
+        Host.MoveMouse(0f, 10f);
+        Host.Step();
+        Assert.InRange(camera.transform.forward.y, 0.86f, 0.87f);
+
+        Host.SetKey(KeyCode.W, true);
+        Host.SetKey(KeyCode.D, true);
+        Host.Run(0.5f);
+        Assert.InRange(player.movement.normalizedSpeed, 0.99f, 1.01f);
+    }
 }
