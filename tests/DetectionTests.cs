@@ -169,12 +169,12 @@ public class DetectionTests
 
     #region Cache
     [Fact]
-    public void CacheTriggerCountsCollidersEnteringAndLeaving()
+    public void CacheTriggerCountsCollidersEnteringAndLeavingWithoutBlockingTheView()
     {
         AIDetector guard = null;
         GameObject thief = null;
         Scene(() => {
-            guard = Guard(false, true);
+            guard = Guard(true, true);
             thief = Thief(new Vector3(0f, 1f, 20f));
         });
         AIDetectorCache cache = guard.GetComponentInChildren<AIDetectorCache>();
@@ -184,10 +184,12 @@ public class DetectionTests
 
         Host.Step();
         Assert.Equal(0, cache.detectedCount);
-        thief.transform.position = new Vector3(0f, 1f, 9f);
+        thief.transform.position = new Vector3(0f, 1f, 7f);
         Host.Step();
         Assert.Equal(1, cache.detectedCount);
         Assert.Contains("Collided with: Thief", Host.Logs);
+        // The guard's eye is inside his own cache sphere, which does not hide the thief.
+        Assert.True(guard.InScope("Player"));
 
         // The sphere moves with the guard.
         guard.transform.position = new Vector3(0f, 0f, -5f);
