@@ -250,3 +250,90 @@ public class CameraTests
         Near(userTarget.position, user.transform.position);
     }
 }
+
+public class CameraFollowTests
+{
+    public CameraFollowTests() { Host.Reset(); }
+
+    private static void Near(Vector3 expected, Vector3 actual, float tolerance)
+    {
+        Assert.True((expected - actual).magnitude <= tolerance, "expected " + expected + " but was " + actual.x + ", " + actual.y + ", " + actual.z);
+    }
+
+    private static CameraController MakeRig(out Transform target, out Transform eye)
+    {
+        GameObject camera = new GameObject("Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        eye = camera.transform;
+        target = new GameObject("Thief").transform;
+        CameraController rig = new GameObject("Rig").AddComponent<CameraController>();
+        rig._target = target;
+        rig._layerMask = -1;
+        return rig;
+    }
+
+    private static void Wall(Vector3 center, string tag)
+    {
+        GameObject wall = new GameObject("Wall");
+        wall.tag = tag;
+        wall.transform.position = center;
+        wall.AddComponent<BoxCollider>().size = new Vector3(10f, 10f, 0.2f);
+    }
+
+    [Fact]
+    public void CameraFollowsItsTargetOutToItsFurthestDistance()
+    {
+        CameraController rig = MakeRig(out Transform target, out Transform eye);
+        Host.Run(1f);
+        // Pitched down by the lower limit of 5 degrees, looking at head height.
+        Vector3 behind = new Vector3(0f, 0.7f + 10f * Mathf.Sin(5f * Mathf.Deg2Rad), -10f * Mathf.Cos(5f * Mathf.Deg2Rad));
+        Near(behind, eye.position, 0.02f);
+        Near((new Vector3(0f, 0.7f, 0f) - eye.position).normalized, rig.forward, 0.01f);
+
+        target.position = new Vector3(5f, 0f, 0f);
+        Host.Run(1f);
+        Near(behind + new Vector3(5f, 0f, 0f), eye.position, 0.02f);
+    }
+
+    [Fact]
+    public void CameraPullsInBeforeAWallButNotForThePlayer()
+    {
+        CameraController rig = MakeRig(out Transform target, out Transform eye);
+        Wall(new Vector3(0f, 0f, -6f), "Player");
+        Host.Run(1f);
+        Assert.InRange(eye.position.z, -10f, -9.9f);
+
+        Wall(new Vector3(0f, 0f, -3f), "Untagged");
+        Host.Run(1f);
+        Assert.InRange(eye.position.z, -2.9f, -1.5f);
+        Near((new Vector3(0f, 0.7f, 0f) - eye.position).normalized, eye.forward, 0.01f);
+    }
+}
+
+public class BillboardTests
+{
+    public BillboardTests() { Host.Reset(); }
+
+    [Fact]
+    public void BillboardsTurnToFaceTheCamera()
+    {
+        GameObject eye = new GameObject("Camera");
+        eye.tag = "MainCamera";
+        eye.AddComponent<Camera>();
+        eye.transform.position = new Vector3(10f, 5f, 0f);
+        eye.transform.rotation = Quaternion.Euler(0f, 30f, 0f);
+        BillboardShare share = new GameObject("Share").AddComponent<BillboardShare>();
+        BillboardTransform own = new GameObject("Own").AddComponent<BillboardTransform>();
+        BillboardTransform shared = new GameObject("Shared").AddComponent<BillboardTransform>();
+        shared._Shared = share;
+        Host.Step();
+
+        Assert.True(own.transform.forward == Vector3.right, own.transform.forward.ToString());
+        Assert.True(shared.transform.forward == -eye.transform.forward, shared.transform.forward.ToString());
+
+        share._Flip = false;
+        Host.Step();
+        Assert.True(shared.transform.forward == eye.transform.forward, shared.transform.forward.ToString());
+    }
+}
