@@ -69,8 +69,8 @@ public static class HouseScene
 
         // What can be taken or carried.
         Item(h, "Vase", new Vector3(-7.7f, Eye, 0f), Stealable.Identity.Vase, 250f, Tags.Item);
-        Item(h, "Painting", new Vector3(6.3f, Eye, 11.8f), Stealable.Identity.Painting, 1200f, Tags.Item);
-        Item(h, "Goldbar", new Vector3(7.85f, Eye, 9f), Stealable.Identity.Goldbar, 5000f, Tags.Item);
+        Item(h, "Painting", new Vector3(4.5f, Eye, 11.8f), Stealable.Identity.Painting, 1200f, Tags.Item);
+        Item(h, "Goldbar", new Vector3(7.95f, Eye, 9f), Stealable.Identity.Goldbar, 5000f, Tags.Item);
         Item(h, "MoneyStack", new Vector3(-5.6f, Eye, -3.8f), Stealable.Identity.MoneyStack, 300f, Tags.Item);
         Item(h, "Radio", new Vector3(-7.7f, Eye, 2.5f), Stealable.Identity.Radio, 40f, Tags.Item);
         Item(h, "OfficeKey", new Vector3(-5.6f, Eye, 11.8f), Stealable.Identity.OfficeKey, 0f, Tags.OfficeKey);
@@ -269,8 +269,8 @@ public static class HouseScene
         }
 
         // The safe door swings out into the office; the gold bar lies behind it.
-        GameObject door = Scene.Make("SafeDoor", new Vector3(7.75f, 1.3f, 8.7f), safe.transform);
-        Scene.Add<Door>(door, "_openAngle", -90f);
+        GameObject door = Scene.Make("SafeDoor", new Vector3(7.75f, 1.3f, 9.3f), safe.transform);
+        Scene.Add<Door>(door, "_openAngle", 90f);
         Scene.Solid("SafeDoorPanel", new Vector3(7.75f, Eye, 9f), new Vector3(0.05f, 0.6f, 0.6f), door.transform, Interactive, Tags.CabinetDoor);
 
         Scene.Add<SafePuzzle>(safe,
@@ -381,6 +381,8 @@ public static class HouseScene
         ThiefController controller = Scene.Add<ThiefController>(thief,
             "_attachedCamera", camera,
             "_headTransform", head.transform);
+        // The thief walks at his walk speed until Shift is first pressed.
+        controller.movement.movement.maxForwardSpeed = 2.5f;
         ThiefController.Interaction interaction = (ThiefController.Interaction)Host.GetField(controller, "_interaction");
         interaction.pickMask = (1 << Interactive) | (1 << HouseLayer);
         interaction.pickDistance = 2.5f;

@@ -18,6 +18,7 @@ public static class Program
     private static int _level = -1;
     private static readonly Dictionary<Component, string> _shown = new Dictionary<Component, string>();
     private static readonly Dictionary<Component, string> _names = new Dictionary<Component, string>();
+    private static readonly List<Component> _seen = new List<Component>();
 
     public static int Main(string[] args)
     {
@@ -43,6 +44,7 @@ public static class Program
         HouseScene.Register();
         _shown.Clear();
         _names.Clear();
+        _seen.Clear();
         _logsShown = 0;
         _level = -1;
 
@@ -157,28 +159,31 @@ public static class Program
     }
 
     /// <summary>
-    /// Prints the new log lines, a scene change, and each text that appeared, changed or went away.
-    /// Texts on inactive objects are found again once they become active.
+    /// Prints the new log lines, a scene change, and each text that appeared, changed or went away,
+    /// in the order they were first seen. Texts on inactive objects are found once they are active.
     /// </summary>
     private static void Show()
     {
         for (; _logsShown < Host.Logs.Count; _logsShown++) {
             Print("log", Host.Logs[_logsShown]);
         }
-        if (Application.loadedLevel != _level) {
+        // A scene loaded at the end of this frame is first drawn after its Start, next frame:
+        // only the old scene's texts go now.
+        bool loaded = Application.loadedLevel != _level;
+        if (loaded) {
             _level = Application.loadedLevel;
             Print("scene", _level.ToString(CultureInfo.InvariantCulture));
+        } else {
+            foreach (System.Type type in new[] { typeof(GUIText), typeof(TextMesh) }) {
+                foreach (Component c in UnityEngine.Object.FindObjectsOfType(type)) {
+                    if (!_seen.Contains(c)) {
+                        _seen.Add(c);
+                    }
+                }
+            }
         }
-
-        List<Component> texts = new List<Component>(_shown.Keys);
-        foreach (Component c in UnityEngine.Object.FindObjectsOfType(typeof(GUIText))) {
-            if (!_shown.ContainsKey(c)) { texts.Add(c); }
-        }
-        foreach (Component c in UnityEngine.Object.FindObjectsOfType(typeof(TextMesh))) {
-            if (!_shown.ContainsKey(c)) { texts.Add(c); }
-        }
-        foreach (Component c in texts) {
-            string now = Seen(c);
+        foreach (Component c in _seen) {
+            string now = loaded && c ? null : Seen(c);
             string before;
             _shown.TryGetValue(c, out before);
             if (now == before) {
@@ -192,6 +197,7 @@ public static class Program
             }
             Print(c is GUIText ? "GUIText" : "TextMesh", _names[c] + ": " + (now ?? "(hidden)"));
         }
+        _seen.RemoveAll(c => !c);
     }
 
     /// <summary>

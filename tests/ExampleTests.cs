@@ -3,18 +3,27 @@ using Xunit;
 
 public class ExampleTests
 {
-    /// <summary>
-    /// The start: the README's intro script shows the intro texts, and Space loads the house.
-    /// </summary>
-    [Fact]
-    public void IntroScriptShowsTheIntroAndSpaceLoadsTheHouse()
+    private static string Play(string script)
     {
         StringWriter output = new StringWriter();
-        Assert.True(Program.Play(new StringReader(File.ReadAllText("../../../../example/scripts/intro.txt")), output));
+        Assert.True(Program.Play(new StringReader(File.ReadAllText("../../../../example/scripts/" + script)), output));
+        return output.ToString();
+    }
 
-        string screen = output.ToString();
-        Assert.Contains("GUIText  PressSpace: \"Press 'Space' to start\"", screen);
-        Assert.True(screen.IndexOf("PressSpace") < screen.IndexOf("scene    1"));
+    /// <summary>
+    /// The start: the intro, Space loads the house, and the thief plays it through to the result
+    /// screen, each line computed by src's classes from the script's input.
+    /// </summary>
+    [Fact]
+    public void WinScriptPlaysFromTheIntroToTheResultScreen()
+    {
+        string screen = Play("win.txt");
+
+        Assert.True(screen.IndexOf("PressSpace: \"Press 'Space' to start\"") < screen.IndexOf("scene    1"));
+        Assert.Contains("TextMesh SafeDisplay: \"OPEN\"", screen);
+        Assert.Contains("log      Striking out: Goldbar", screen);
+        Assert.Contains("GUIText  EscapedText: \"You escaped!\"", screen);
+        Assert.Contains("GUIText  LootResultText: \"with $6750 of loot\"", screen);
     }
 
     [Fact]
