@@ -103,4 +103,63 @@ public class MotorTests
         Host.Run(0.5f);
         Assert.InRange(player.movement.normalizedSpeed, 0.99f, 1.01f);
     }
+
+    /// <summary>A walker standing on the floor at the origin facing +Z, on a graph from the origin
+    /// to (4, 0) and on to (4, 4), headed for the last node.</summary>
+    private static AIGraphMovement MakeWalker()
+    {
+        Box(new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 40f));
+        GameObject graphObject = new GameObject("MotorGraph");
+        graphObject.SetActive(false);
+        Vector3[] points = { new Vector3(0f, 1f, 0f), new Vector3(4f, 1f, 0f), new Vector3(4f, 1f, 4f) };
+        AINode[] nodes = new AINode[points.Length];
+        for (int i = 0; i < points.Length; i++) {
+            nodes[i] = new GameObject("Node" + i).AddComponent<AIWaypoint>();
+            nodes[i].transform.parent = graphObject.transform;
+            nodes[i].transform.position = points[i];
+        }
+        AIGraph graph = graphObject.AddComponent<AIGraph>();
+        Host.SetField(graph, "_connections", new[] {
+            new AIGraph.Connection { node1 = nodes[0], node2 = nodes[1] },
+            new AIGraph.Connection { node1 = nodes[1], node2 = nodes[2] } });
+        graphObject.SetActive(true);
+
+        GameObject go = new GameObject("Walker");
+        go.transform.position = new Vector3(0f, 1.02f, 0f);
+        go.AddComponent<CharacterController>();
+        AIGraphMovement walker = go.AddComponent<AIGraphMovement>();
+        Host.SetField(walker, "_graph", graph);
+        Host.SetField(walker, "_destination", points[2]);
+        walker.speed = 2f;
+        walker.turnSpeed = 90f;
+        return walker;
+    }
+
+    [Fact]
+    public void WalkerTurnsTowardEachNodeBeforeWalkingThereAtSpeed()
+    {
+        AIGraphMovement walker = MakeWalker();
+        Transform t = walker.transform;
+
+        Host.Run(0.5f);
+        Assert.InRange(t.eulerAngles.y, 43f, 47f);
+        Assert.InRange(t.position.x, -0.01f, 0.01f);
+        Assert.Equal(0f, walker.normalizedSpeed, 2);
+
+        Host.Run(1f);
+        Assert.InRange(t.eulerAngles.y, 89.9f, 90.1f);
+        Assert.InRange(walker.velocity.magnitude, 1.95f, 2.05f);
+        Assert.InRange(walker.normalizedSpeed, 0.97f, 1.03f);
+
+        Host.Run(1.5f);
+        Assert.InRange(t.position.x, 2.9f, 3.1f);
+        Assert.InRange(t.eulerAngles.y, 0.1f, 89.9f);
+        Assert.InRange(t.position.z, -0.1f, 0.1f);
+
+        Host.Run(4f);
+        Vector3 last = new Vector3(4f, t.position.y, 4f);
+        Assert.True(walker.IsFacing(last));
+        Assert.InRange(Vector3.Distance(t.position, last), 0.85f, 1f);
+        Assert.Equal(0f, walker.normalizedSpeed, 2);
+    }
 }
