@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Collections;
 
 /// <summary>
 /// Singleton that owns the level timer, the breaker box wiring and the pause state. The last House
@@ -75,12 +76,25 @@ public class House : MonoBehaviour
     {
         DoEscape();
         ThiefGUI.Instance.ShowEscape(_playLength, thief);
+        StartCoroutine(HandleRetry());
     }
 
     private void Thief_OnDeath(ThiefController thief)
     {
         DoFail();
         ThiefGUI.Instance.ShowFailed("The owner caught you!");
+        StartCoroutine(HandleRetry());
+    }
+
+    private IEnumerator HandleRetry()
+    {
+        // Waits a frame first, so the press that ended the level does not also retry it.
+        do {
+            yield return null;
+        } while (!Input.GetKeyDown(KeyCode.Space));
+
+        // Space plays the level again, as the retry text says.
+        Application.LoadLevel(Application.loadedLevel);
     }
     #endregion
 
@@ -244,13 +258,8 @@ public class House : MonoBehaviour
     {
         // Order matters: time stops for a subdued thief, after an escape and while paused, and
         // then no owner spawns.
-        if (_thief.isSubdued || _escaped) {
-            // Space plays the level again, as the retry text says.
-            if (Input.GetKeyDown(KeyCode.Space)) {
-                Application.LoadLevel(Application.loadedLevel);
-            }
-            return;
-        }
+        if (_thief.isSubdued) { return; }
+        if (_escaped) { return; }
         // Escape, the key that frees the cursor, pauses and unpauses.
         if (Input.GetKeyDown(KeyCode.Escape)) {
             if (_isPlaying) {

@@ -118,11 +118,11 @@ public class ThiefInput : FPSInput {
                         ThiefGUI.Instance.ShowInteractHint();
                     }
 
-                    // The front door reads "Escape!" once the checklist is empty or the owner is
-                    // home, but only while the owner is inside.
+                    // The front door reads "Escape!" when DoInteract lets the thief out: once the
+                    // checklist is empty or while the owner is inside.
                     if (hit.collider.CompareTag(Tags.FrontDoor)) {
                         if(controller.checklist.itemsRemaining == 0 || House.Instance.isOwnerHome) {
-                            if (House.Instance.isOwnerInside) {
+                            if (controller.checklist.itemsRemaining == 0 || House.Instance.isOwnerInside) {
                                 ThiefGUI.Instance.SetActionText("Escape!");
                             } else {
                                 ThiefGUI.Instance.SetActionText("Owner is Outside!");

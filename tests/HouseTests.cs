@@ -90,6 +90,204 @@ public class HouseTests
         Assert.False(door.isOpen);
         Assert.Equal(0f, door.transform.localEulerAngles.y, 1);
     }
+
+    [Fact]
+    public void ThiefTogglesADoorALockedDoorStaysShutTheOfficeKeyUnlocksTheOfficeAndADrawerSlides()
+    {
+        Door door = null, office = null;
+        SlideDrawer drawer = null;
+        Level l = BuildLevel(1000f, lv => {
+            door = DoorAt("Door", Tags.Door, 0f, false);
+            office = DoorAt("Office", Tags.OfficeDoor, 90f, true);
+            GameObject front = Target("DrawerFront", Tags.Drawer, 180f);
+            drawer = Add<SlideDrawer>(new GameObject("Drawer"), "_slideDistance", 0.3f);
+            drawer.transform.position = front.transform.position;
+            front.transform.parent = drawer.transform;
+            Item("Key", Tags.OfficeKey, 270f, Stealable.Identity.OfficeKey, 0f);
+        });
+
+        Assert.Equal("Open", ActionAt(l, 0f));
+        Use(l, 0f);
+        Host.Run(1f);
+        Assert.True(door.isOpen);
+        Assert.Equal("Close", ActionAt(l, 0f));
+        Use(l, 0f);
+        Host.Run(1f);
+        Assert.False(door.isOpen);
+
+        Assert.Equal("Locked", ActionAt(l, 90f));
+        Use(l, 90f);
+        Host.Run(1f);
+        Assert.False(office.isOpen);
+
+        Assert.Equal("Take 'Office Key'", ActionAt(l, 270f));
+        Use(l, 270f);
+        Assert.True(l.thief.hasOfficeKey);
+        Assert.Equal("Unlock", ActionAt(l, 90f));
+        Use(l, 90f);
+        Assert.False(office.isLocked);
+        Assert.False(office.isOpen);
+        Use(l, 90f);
+        Assert.True(office.isOpen);
+
+        Assert.Equal("Open", ActionAt(l, 180f));
+        Use(l, 180f);
+        Host.Run(2f);
+        Assert.True(drawer.isOpen);
+        Assert.Equal("Close", ActionAt(l, 180f));
+    }
+
+    #endregion
+
+    #region Lights and the breaker box
+    [Fact]
+    public void SwitchTogglesItsLightsGreenCutsHousePowerAndRedSetsOffTheAlarmAndHalvesTheCountdown()
+    {
+        Light hall = null, shed = null;
+        LightSwitch shedSwitch = null;
+        Level l = BuildLevel(100f, lv => {
+            SwitchAt("Hall", 0f, lv.house.transform, out hall);
+            shedSwitch = SwitchAt("Shed", 45f, null, out shed);
+            WireAt(lv, BreakerBox.Wire.Green, 90f);
+            WireAt(lv, BreakerBox.Wire.Red, 180f);
+        });
+        Assert.False(hall.enabled);
+
+        Assert.Equal("Turn On", ActionAt(l, 0f));
+        Use(l, 0f);
+        Assert.True(hall.enabled);
+        Assert.Equal("Turn Off", ActionAt(l, 0f));
+
+        Assert.Equal("Disconnect", ActionAt(l, 90f));
+        Use(l, 90f);
+        Assert.False(l.house.hasPower);
+        Assert.False(hall.enabled);
+        Assert.Equal("No Power", ActionAt(l, 0f));
+        // Switches not under the House keep their power.
+        shedSwitch.DoToggle();
+        Assert.True(shed.enabled);
+
+        Look(l, 180f);
+        float before = l.house.ownerArrivalCount;
+        Press(KeyCode.Space);
+        Assert.InRange(l.house.ownerArrivalCount, before / 2f - 0.1f, before / 2f);
+        Assert.True(l.alarm.isActivated);
+        Assert.True(l.blinker.isBlinking);
+        Assert.True(l.house.GetComponent<AudioSource>().isPlaying);
+    }
+
+    [Fact]
+    public void BlueWireFirstMakesRedHarmlessAndAWireCutsOnlyOnce()
+    {
+        Level l = BuildLevel(100f, lv => {
+            WireAt(lv, BreakerBox.Wire.Red, 0f);
+            WireAt(lv, BreakerBox.Wire.Blue, 90f);
+        });
+        Use(l, 0f);
+        float halved = l.house.ownerArrivalCount;
+        Use(l, 0f);
+        Assert.InRange(l.house.ownerArrivalCount, halved - 0.1f, halved);
+        Assert.InRange(halved, 45f, 50f);
+
+        // Blue disables the alarm that red set off.
+        Use(l, 90f);
+        Assert.True(l.alarm.isDisabled);
+        Assert.False(l.blinker.isBlinking);
+
+        Level m = BuildLevel(100f, lv => {
+            WireAt(lv, BreakerBox.Wire.Red, 0f);
+            WireAt(lv, BreakerBox.Wire.Blue, 90f);
+        });
+        Use(m, 90f);
+        Use(m, 0f);
+        Assert.False(m.alarm.isActivated);
+        Assert.False(m.blinker.isBlinking);
+        Assert.InRange(m.house.ownerArrivalCount, 99f, 100f);
+    }
+    #endregion
+
+    #region The game's flow
+    [Fact]
+    public void EscapeEndsTheLevelWithItsResultsAndSpacePlaysItAgain()
+    {
+        Level l = BuildLevel(100f, lv => {
+            Item("Vase", Tags.Item, 0f, Stealable.Identity.Vase, 200f);
+            Item("TV", Tags.Item, 90f, Stealable.Identity.TV, 300f);
+            Item("Cash", Tags.Item, 180f, Stealable.Identity.MoneyStack, 50f);
+            Target("FrontDoor", Tags.FrontDoor, 270f);
+        });
+        Assert.Equal("Keep Searching!", ActionAt(l, 270f));
+        Use(l, 0f);
+        Use(l, 90f);
+        Use(l, 180f);
+        Host.Run(1f);
+        Assert.Equal("Escape!", ActionAt(l, 270f));
+
+        Use(l, 270f);
+        float count = l.house.ownerArrivalCount;
+        Assert.False(l.thief.GetComponent<ThiefInput>().enabled);
+        Assert.True(l.retry.enabled);
+        Assert.Equal("Press 'Space' play again", l.retry.text);
+        Host.Run(2.5f);
+        Assert.True(l.loot.enabled);
+        Assert.Equal("with $550 of loot", l.loot.text);
+        Assert.True(l.time.enabled);
+        Assert.Equal("0 minutes 1 seconds", l.time.text);
+        Assert.Equal(count, l.house.ownerArrivalCount);
+        Assert.Equal(1, l.loads);
+
+        Press(KeyCode.Space);
+        Assert.Equal(2, l.loads);
+        Assert.True(l.thief.GetComponent<ThiefInput>().enabled);
+        Assert.False(l.retry.enabled);
+    }
+
+    [Fact]
+    public void DeathFailsTheLevelLeavesTheBloodAndSpaceRetries()
+    {
+        Level l = BuildLevel(100f, lv => { });
+        Host.SetField(l.blood, "_length", 0.1f);
+        l.health.DealDamage(1f);
+        Host.Run(0.3f);
+        l.health.DealDamage(2f);
+        Host.Run(3f);
+
+        Assert.True(l.thief.isSubdued);
+        Assert.True(l.blood.isFadedOut);
+        Assert.False(l.thief.GetComponent<ThiefInput>().enabled);
+        Assert.True(l.failed.enabled);
+        Assert.Equal("Press 'Space' to Retry", l.retry.text);
+        float count = l.house.ownerArrivalCount;
+        Host.Run(1f);
+        Assert.Equal(count, l.house.ownerArrivalCount);
+
+        Press(KeyCode.Space);
+        Assert.Equal(2, l.loads);
+        Assert.False(l.thief.isSubdued);
+    }
+
+    [Fact]
+    public void EscapePausesAndUnpausesTheLevel()
+    {
+        Level l = BuildLevel(100f, lv => { });
+        Clock clock = ((Clock[])UnityEngine.Object.FindObjectsOfType(typeof(Clock)))[0];
+        Host.Run(1f);
+
+        Press(KeyCode.Escape);
+        float count = l.house.ownerArrivalCount;
+        Host.Run(1f);
+        Assert.True(l.paused.enabled);
+        Assert.False(l.thief.GetComponent<ThiefInput>().enabled);
+        Assert.False(clock.enabled);
+        Assert.Equal(count, l.house.ownerArrivalCount);
+
+        Press(KeyCode.Escape);
+        Host.Run(1f);
+        Assert.False(l.paused.enabled);
+        Assert.True(l.thief.GetComponent<ThiefInput>().enabled);
+        Assert.True(clock.enabled);
+        Assert.InRange(l.house.ownerArrivalCount, count - 1.1f, count - 0.9f);
+    }
     #endregion
 
     #region The safe
@@ -225,7 +423,268 @@ public class HouseTests
     }
     #endregion
 
+    #region The house level
+    private const int Interactive = 8, HouseLayer = 9;
+
+    /// <summary>The house level as the game joins it: the House, its breaker box and alarm, the owner's
+    /// spawner, the thief with his checklist, torch and blood overlay, and the HUD.</summary>
+    private class Level
+    {
+        public House house;
+        public ThiefController thief;
+        public Health health;
+        public ScreenFader blood;
+        public Torch torch;
+        public ThiefGUI gui;
+        public GUIText action, paused, failed, retry, loot, time, moveHint, torchHint, checklistHint, interactHint;
+        public BreakerBox breakerBox;
+        public SilentAlarm alarm;
+        public LightBlinker blinker;
+        public HomeOwnerSpawner spawner;
+        public AudioSource arrivalSound;
+        public GameObject ownerPrefab;
+        public int loads;
+    }
+
+    private static GUIText Text(string name)
+    {
+        return new GameObject(name).AddComponent<GUIText>();
+    }
+
+    private static GameObject Box(string name, string tag, int layer, Vector3 position, Vector3 size)
+    {
+        BoxCollider box = new GameObject(name).AddComponent<BoxCollider>();
+        box.transform.position = position;
+        box.size = size;
+        box.gameObject.tag = tag;
+        box.gameObject.layer = layer;
+        return box.gameObject;
+    }
+
+    /// <summary>Something to look at, 1 m from the thief's eyes along the given heading.</summary>
+    private static GameObject Target(string name, string tag, float yaw)
+    {
+        Vector3 at = new Vector3(Mathf.Sin(yaw * Mathf.Deg2Rad), 1.82f, Mathf.Cos(yaw * Mathf.Deg2Rad));
+        return Box(name, tag, Interactive, at, new Vector3(0.3f, 0.3f, 0.3f));
+    }
+
+    private static Level BuildLevel(float ownerArrival, Action<Level> build)
+    {
+        ThiefGUI.WillShowHints = true;
+        ThiefGUI.InteractHints = 0;
+        foreach (string tag in new[] { Tags.Item, Tags.Moveable, Tags.Door, Tags.Button, Tags.Drawer, Tags.HomeOwner, Tags.LightSwitch,
+            Tags.FrontDoor, Tags.OfficeKey, Tags.OfficeDoor, Tags.CabinetDoor, Tags.TorchLight, Tags.BreakerWire }) {
+            Host.DefineTag(tag);
+        }
+        Host.DefineLayer(Interactive, "Interactive");
+        Host.DefineLayer(HouseLayer, "House");
+        Level l = new Level();
+        Host.RegisterScene(0, () => {
+            l.loads++;
+            Box("Floor", "Untagged", HouseLayer, new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 40f));
+
+            GameObject gui = new GameObject("HUD");
+            l.gui = gui.AddComponent<ThiefGUI>();
+            l.action = Text("Action"); l.paused = Text("Paused"); l.failed = Text("Failed"); l.retry = Text("Retry");
+            l.loot = Text("Loot"); l.time = Text("Time"); l.moveHint = Text("MoveHint"); l.torchHint = Text("TorchHint");
+            l.checklistHint = Text("ChecklistHint"); l.interactHint = Text("InteractHint");
+            GUIText escaped = Text("Escaped");
+            GUITextSequencer results = Add<GUITextSequencer>(new GameObject("Results"), "_sequence", new[] {
+                new GUITextSequencer.Entry { text = escaped }, new GUITextSequencer.Entry { delay = 1f, text = l.loot },
+                new GUITextSequencer.Entry { delay = 1f, text = l.time } });
+            Host.SetField(l.gui, "_actionText", l.action); Host.SetField(l.gui, "_pausedText", l.paused);
+            Host.SetField(l.gui, "_failedText", l.failed); Host.SetField(l.gui, "_failedMessage", Text("FailedMessage"));
+            Host.SetField(l.gui, "_retryText", l.retry); Host.SetField(l.gui, "_lootResultText", l.loot);
+            Host.SetField(l.gui, "_escapeTimeText", l.time); Host.SetField(l.gui, "_escapeSequence", results);
+            Host.SetField(l.gui, "_moveHint", l.moveHint); Host.SetField(l.gui, "_runHint", Text("RunHint"));
+            Host.SetField(l.gui, "_torchHint", l.torchHint); Host.SetField(l.gui, "_checklistHint", l.checklistHint);
+            Host.SetField(l.gui, "_interactHint", l.interactHint); Host.SetField(l.gui, "_showHintDelay", 2f);
+
+            GameObject go = new GameObject("Thief");
+            go.tag = Tags.Player;
+            go.transform.position = new Vector3(0f, 1.02f, 0f);
+            go.AddComponent<CharacterController>();
+            Camera camera = Child(go, "Camera").AddComponent<Camera>();
+            camera.transform.localPosition = new Vector3(0f, 0.8f, 0f);
+            GameObject torch = Child(camera.gameObject, "Torch");
+            torch.AddComponent<Light>();
+            l.torch = torch.AddComponent<Torch>();
+            l.torch.enabled = false;
+            GameObject lookAt = Child(camera.gameObject, "LookAt");
+            lookAt.transform.localPosition = new Vector3(0f, 0f, 0.5f);
+            GameObject pocket = Child(go, "Pocket");
+            pocket.transform.localPosition = new Vector3(0.3f, 0.5f, 0f);
+            GameObject checklist = Host.CreatePrefab("Checklist");
+            Add<ThiefChecklist>(checklist, "_strikePrefabs", new[] { Host.CreatePrefab("Strike") }, "_targetItems", new[] {
+                new ThiefChecklist.TargetItem { textMesh = Child(checklist, "Vase").AddComponent<TextMesh>(), itemIdentity = Stealable.Identity.Vase },
+                new ThiefChecklist.TargetItem { textMesh = Child(checklist, "TV").AddComponent<TextMesh>(), itemIdentity = Stealable.Identity.TV } });
+            l.health = Add<Health>(go, "_points", 3f);
+            l.blood = new GameObject("Blood").AddComponent<ScreenFader>();
+            l.thief = Add<ThiefController>(go,
+                "_interaction", new ThiefController.Interaction { pickMask = (1 << Interactive) | (1 << HouseLayer), pickDistance = 2f, torch = l.torch },
+                "_checklist", new ThiefController.Checklist { checklistPrefab = checklist, lookAtPoint = lookAt.transform, pocketPoint = pocket.transform },
+                "_death", new ThiefController.Death { modelRenderer = Child(go, "Model").AddComponent<Renderer>(), headJoint = Child(go, "Head").transform,
+                    bloodEffect = l.blood, hitSound = go.AddComponent<AudioSource>() });
+            go.AddComponent<ThiefInput>();
+
+            GameObject house = new GameObject("House");
+            l.breakerBox = new GameObject("BreakerBox").AddComponent<BreakerBox>();
+            Light alarmLight = new GameObject("AlarmLight").AddComponent<Light>();
+            l.blinker = Add<LightBlinker>(new GameObject("Blinker"), "_lights", new[] { alarmLight });
+            AudioSource siren = house.AddComponent<AudioSource>();
+            siren.clip = Host.CreateClip("Siren", 5f);
+            l.alarm = Add<SilentAlarm>(new GameObject("Alarm"), "_blinker", l.blinker, "_activatedSound", siren);
+            l.ownerPrefab = Host.CreatePrefab("Owner");
+            l.arrivalSound = new GameObject("Car").AddComponent<AudioSource>();
+            l.arrivalSound.clip = Host.CreateClip("Car", 2f);
+            AudioSequencer arrival = Add<AudioSequencer>(new GameObject("Arrival"), "_audioSequence",
+                new[] { new AudioSequencer.Player { audioSource = l.arrivalSound } });
+            l.spawner = Add<HomeOwnerSpawner>(new GameObject("Spawner"), "_ownerPrefab", l.ownerPrefab, "_arrivalSequence", arrival);
+            l.house = Add<House>(house, "_ownerArrivalTimer", ownerArrival, "_breakerBox", l.breakerBox, "_silentAlarm", l.alarm,
+                "_ownerSpawner", l.spawner, "_playOnStart", true);
+            new GameObject("Clock").AddComponent<Clock>();
+            build(l);
+        });
+        Host.LoadScene(0);
+        Host.Step();
+        return l;
+    }
+
+    /// <summary>Turns the thief to a heading and lets the HUD take it in.</summary>
+    private static void Look(Level l, float yaw)
+    {
+        l.thief.transform.rotation = Quaternion.Euler(0f, yaw, 0f);
+        Host.Run(0.05f);
+    }
+
+    private static string ActionAt(Level l, float yaw)
+    {
+        Look(l, yaw);
+        return l.action.enabled ? l.action.text : null;
+    }
+
+    private static GameObject Item(string name, string tag, float yaw, Stealable.Identity identity, float value)
+    {
+        GameObject item = Target(name, tag, yaw);
+        item.AddComponent<Rigidbody>().useGravity = false;
+        Add<Stealable>(item, "_identity", identity, "_monataryValue", value);
+        return item;
+    }
+
+    private static Door DoorAt(string name, string tag, float yaw, bool locked)
+    {
+        GameObject panel = Target(name + "Panel", tag, yaw);
+        Door door = Add<Door>(new GameObject(name), "_isLocked", locked);
+        door.transform.position = panel.transform.position;
+        panel.transform.parent = door.transform;
+        return door;
+    }
+
+    private static LightSwitch SwitchAt(string name, float yaw, Transform parent, out Light light)
+    {
+        GameObject go = Target(name, Tags.LightSwitch, yaw);
+        go.transform.parent = parent;
+        light = new GameObject(name + "Light").AddComponent<Light>();
+        return Add<LightSwitch>(go, "_lights", new[] { light });
+    }
+
+    private static void WireAt(Level l, BreakerBox.Wire wire, float yaw)
+    {
+        Add<BreakerWire>(Target(wire + "Wire", Tags.BreakerWire, yaw), "_breakerBox", l.breakerBox, "_wire", wire);
+    }
+
+    /// <summary>Looks at a heading and presses Space there.</summary>
+    private static void Use(Level l, float yaw)
+    {
+        Look(l, yaw);
+        Press(KeyCode.Space);
+    }
+    #endregion
+
     #region The thief's hands
+    [Fact]
+    public void ActionTextNamesWhatTheThiefLooksAtAndHeTakesCarriesAndDrops()
+    {
+        Level l = BuildLevel(1000f, lv => {
+            Item("Vase", Tags.Item, 0f, Stealable.Identity.Vase, 200f);
+            Item("Radio", Tags.Item, 30f, Stealable.Identity.Radio, 20f);
+            Target("Crate", Tags.Moveable, 60f).AddComponent<Rigidbody>().useGravity = false;
+            Add<SafeButton>(Target("Button5", Tags.Button, 90f), "_button", SafeButton.Button.Button_5);
+            Target("FrontDoor", Tags.FrontDoor, 120f);
+            // A wall in the House layer is seen but is not interactive.
+            Box("Wall", "Untagged", HouseLayer, new Vector3(1f, 1.82f, -1f), new Vector3(0.3f, 0.3f, 0.3f));
+        });
+
+        Assert.Equal("Take 'Vase'", ActionAt(l, 0f));
+        Assert.Equal("Pick Up", ActionAt(l, 30f));
+        Assert.Equal("Pick Up", ActionAt(l, 60f));
+        Assert.Equal("Press '5'", ActionAt(l, 90f));
+        Assert.Equal("Keep Searching!", ActionAt(l, 120f));
+        Assert.Null(ActionAt(l, 135f));
+        Assert.Null(ActionAt(l, 270f));
+
+        Use(l, 0f);
+        Host.Run(1f);
+        Assert.Equal(200f, l.thief.totalStolenCost);
+        Assert.Equal(1, l.thief.checklist.itemsRemaining);
+
+        Use(l, 30f);
+        Assert.True(l.thief.isHolding);
+        Assert.Equal("Radio", l.thief.holdingObject.name);
+        Assert.Null(ActionAt(l, 30f));
+        Press(KeyCode.Space);
+        Host.Run(0.1f);
+        Assert.False(l.thief.isHolding);
+        Assert.Equal(200f, l.thief.totalStolenCost);
+
+        Use(l, 60f);
+        Assert.Equal("Crate", l.thief.holdingObject.name);
+    }
+
+    [Fact]
+    public void HintsComeAfterTheirDelayAndGoOnceUsedQShowsTheChecklistAndETogglesTheTorch()
+    {
+        Level l = BuildLevel(1000f, lv => Target("Crate", Tags.Moveable, 0f).AddComponent<Rigidbody>().useGravity = false);
+        GameObject checklist = l.thief.checklist.gameObject;
+        Look(l, 180f);
+        Host.Run(1f);
+        Assert.False(l.moveHint.enabled);
+        Host.Run(1.5f);
+        Assert.True(l.moveHint.enabled);
+        Assert.False(l.torchHint.enabled);
+
+        Press(KeyCode.W);
+        Host.Run(1f);
+        Assert.False(l.moveHint.enabled);
+        Assert.True(l.torchHint.enabled);
+        Assert.True(l.checklistHint.enabled);
+
+        Assert.False(l.thief.isTorchOn);
+        Press(KeyCode.E);
+        Assert.True(l.thief.isTorchOn);
+        Press(KeyCode.E);
+        Assert.False(l.thief.isTorchOn);
+
+        Assert.False(checklist.activeSelf);
+        Host.SetKey(KeyCode.Q, true);
+        Host.Run(1.5f);
+        Assert.True(checklist.activeSelf);
+        Assert.True(Vector3.Distance(checklist.transform.position, l.thief.attachedCamera.transform.TransformPoint(new Vector3(0f, 0f, 0.5f))) < 0.05f);
+        Host.SetKey(KeyCode.Q, false);
+        Host.Run(1.5f);
+        Assert.False(checklist.activeSelf);
+        Assert.False(l.torchHint.enabled);
+        Assert.False(l.checklistHint.enabled);
+
+        Look(l, 0f);
+        Host.Run(1f);
+        Assert.True(l.interactHint.enabled);
+        Press(KeyCode.Space);
+        Host.Run(1f);
+        Assert.False(l.interactHint.enabled);
+        Assert.Equal(1, ThiefGUI.InteractHints);
+    }
+
     [Fact]
     public void ChecklistStrikesAnItemOutOnceSoADuplicateIsNotCountedAgain()
     {
