@@ -210,6 +210,76 @@ public class AITests
         Assert.True(graph.Contains(graph.GetRandomNode()));
     }
 
+    private static float FlatDistance(Vector3 a, Vector3 b)
+    {
+        return Vector3.Distance(AIHelper.FlattenY(a), AIHelper.FlattenY(b));
+    }
+
+    [Fact]
+    public void WalkerTurnsBeforeItWalksTheGraphAndStopsAtItsDestinationThenTakesAnotherFloor()
+    {
+        AINode[] ground = null, upper = null;
+        AIGraph floor1 = null;
+        AIGraphMovement walker = null;
+        Scene(() => {
+            GameObject floor = new GameObject("Floor");
+            floor.transform.position = new Vector3(0, -0.5f, 0);
+            floor.AddComponent<BoxCollider>().size = new Vector3(40, 1, 40);
+            MakeGraph(AIPathGenerator.Algorithms.AStar, new[] { new Vector3(0, 0, 0), new Vector3(0, 0, 6), new Vector3(6, 0, 6) }, new[] { 0, 1, 1, 2 }, out ground).name = "GroundFloor";
+            floor1 = MakeGraph(AIPathGenerator.Algorithms.Dijkstra, new[] { new Vector3(6, 0, 10), new Vector3(0, 0, 10) }, new[] { 0, 1 }, out upper);
+            floor1.name = "Floor1";
+
+            GameObject go = new GameObject("Walker");
+            go.transform.position = new Vector3(0, 1, -1);
+            go.transform.rotation = Quaternion.Euler(0, -90, 0);
+            walker = go.AddComponent<AIGraphMovement>();
+            Host.SetField(walker, "_graph", ground[0].transform.parent.GetComponent<AIGraph>());
+            Host.SetField(walker, "_destination", ground[2].position);
+        });
+
+        Host.Run(0.25f);
+        Assert.True(FlatDistance(walker.transform.position, new Vector3(0, 0, -1)) < 0.05f);
+        Assert.True(walker.transform.forward.z > 0.3f);
+
+        Host.Run(10f);
+        Assert.True(FlatDistance(walker.transform.position, ground[2].position) <= walker.stoppingDistance);
+        Assert.True(walker.transform.position.z > 5f);
+        Assert.True(walker.velocity.magnitude < 0.1f);
+
+        walker.SetGraph(floor1);
+        walker.SetDestination(upper[1].position);
+        walker.Resume();
+        Host.Run(10f);
+        Assert.Same(floor1, walker.graph);
+        Assert.True(FlatDistance(walker.transform.position, upper[1].position) <= walker.stoppingDistance);
+    }
+
+    [Fact]
+    public void FlyerFollowsItsPathNodeToNode()
+    {
+        AINode[] n = null;
+        AIFlyingMovement flyer = null;
+        Scene(() => {
+            AIGraph graph = MakeGraph(AIPathGenerator.Algorithms.AStar, new[] { new Vector3(0, 5, 0), new Vector3(0, 5, 8), new Vector3(8, 5, 8), new Vector3(8, 5, 0) }, new[] { 0, 1, 1, 2, 0, 3 }, out n);
+            GameObject go = new GameObject("Flyer");
+            go.transform.position = new Vector3(0, 5, -2);
+            go.AddComponent<Rigidbody>().useGravity = false;
+            flyer = go.AddComponent<AIFlyingMovement>();
+            Host.SetField(flyer, "_graph", graph);
+            Host.SetField(flyer, "_destination", new Vector3(9, 5, 9));
+            Host.SetField(flyer, "_speed", 20f);
+            Host.SetField(flyer, "_angularSpeed", 720f);
+        });
+
+        Host.Run(1f);
+        Assert.Same(n[1], flyer.currentPathNode.Point);
+        Assert.True(flyer.transform.position.z > 1f && Mathf.Abs(flyer.transform.position.x) < 0.01f);
+
+        Host.Run(4f);
+        Assert.Same(n[2], flyer.currentPathNode.Point);
+        Assert.True(flyer.remainingDistance <= flyer.stoppingDistance);
+    }
+
     [Fact]
     public void StateSetInsideAnotherStatesUpdateEndsItFirstAndEachGuardKeepsItsData()
     {
