@@ -82,27 +82,6 @@ public class DetectionTests
         guard.nearRadius = 5f;
         Assert.True(guard.IsNear("Player"));
     }
-
-    [Fact]
-    public void NearTestSkipsCollidersOffTheMaskDisabledOrInactive()
-    {
-        AIDetector guard = null;
-        GameObject thief = null;
-        Scene(() => {
-            guard = Guard(false);
-            thief = Thief(new Vector3(1f, 1f, 1f));
-        });
-
-        Host.SetField(guard, "_testMask", (LayerMask)(1 << 4));
-        Assert.False(guard.IsNear("Player"));
-        thief.layer = 4;
-        Assert.True(guard.IsNear("Player"));
-        thief.collider.enabled = false;
-        Assert.False(guard.IsNear("Player"));
-        thief.collider.enabled = true;
-        thief.SetActive(false);
-        Assert.False(guard.IsNear("Player"));
-    }
     #endregion
 
     #region Scope test

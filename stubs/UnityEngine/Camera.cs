@@ -8,7 +8,6 @@ namespace UnityEngine
 
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
 
         /// <summary>Width over height: the screen's, until set.</summary>
         public float aspect

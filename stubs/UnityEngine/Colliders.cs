@@ -175,12 +175,9 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
-        public float slopeLimit { get; set; } = 45f;
-        public float stepOffset { get; set; } = 0.3f;
 
         /// <summary>Whether the last Move touched something below the capsule.</summary>
         public bool isGrounded { get; private set; }
-        public CollisionFlags collisionFlags { get; private set; }
         /// <summary>The speed of the last Move.</summary>
         public Vector3 velocity { get; private set; }
 
@@ -214,7 +211,6 @@ namespace UnityEngine
                 Vector3 rest = remaining - dir * travelled;
                 remaining = rest - normal * Vector3.Dot(rest, normal);
             }
-            collisionFlags = flags;
             isGrounded = (flags & CollisionFlags.Below) != 0;
             velocity = Time.deltaTime > 0f ? (t.position - start) / Time.deltaTime : Vector3.zero;
             foreach (ControllerColliderHit hit in hits) {
@@ -233,7 +229,6 @@ namespace UnityEngine
             this.point = point;
             this.normal = normal;
             moveDirection = motion.normalized;
-            moveLength = motion.magnitude;
         }
 
         public CharacterController controller { get; private set; }
@@ -241,7 +236,6 @@ namespace UnityEngine
         public Vector3 point { get; private set; }
         public Vector3 normal { get; private set; }
         public Vector3 moveDirection { get; private set; }
-        public float moveLength { get; private set; }
         public GameObject gameObject { get { return collider.gameObject; } }
         public Transform transform { get { return collider.transform; } }
         public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
@@ -267,18 +261,16 @@ namespace UnityEngine
     /// <summary>What OnCollisionEnter receives: the other collider and the contact.</summary>
     public class Collision
     {
-        internal Collision(Collider self, Collider other, Vector3 point, Vector3 normal, Rigidbody selfBody, Rigidbody otherBody)
+        internal Collision(Collider self, Collider other, Vector3 point, Vector3 normal, Rigidbody otherBody)
         {
             collider = other;
             rigidbody = otherBody;
             contacts = new[] { new ContactPoint(point, normal, self, other) };
-            relativeVelocity = (selfBody != null ? selfBody.velocity : Vector3.zero) - (otherBody != null ? otherBody.velocity : Vector3.zero);
         }
 
         public ContactPoint[] contacts { get; private set; }
         public Collider collider { get; private set; }
         public Rigidbody rigidbody { get; private set; }
-        public Vector3 relativeVelocity { get; private set; }
         public GameObject gameObject { get { return collider.gameObject; } }
         public Transform transform { get { return collider.transform; } }
     }

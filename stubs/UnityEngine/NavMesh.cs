@@ -8,7 +8,6 @@ namespace UnityEngine
         public Vector3 normal { get; set; }
         public float distance { get; set; }
         public int mask { get; set; }
-        public bool hit { get; set; }
     }
 
     public class NavMeshAgent : Behaviour

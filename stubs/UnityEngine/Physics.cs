@@ -260,8 +260,8 @@ namespace UnityEngine
                         Vector3 normal = Direction(pa, pb, sa, sb);
                         Vector3 point = pb + normal * sb.radius;
                         entered.Add(new[] {
-                            new Collision(a, b, point, normal, ra, rb),
-                            new Collision(b, a, point, -normal, rb, ra) });
+                            new Collision(a, b, point, normal, rb),
+                            new Collision(b, a, point, -normal, ra) });
                     }
                 }
             }

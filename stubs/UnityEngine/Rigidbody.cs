@@ -7,6 +7,8 @@ namespace UnityEngine
 {
     public class Rigidbody : Component
     {
+        private const float AngularDrag = 0.05f;
+
         private Vector3 _velocity;
         private Vector3 _angularVelocity;
         private Vector3 _addedVelocity;
@@ -14,8 +16,6 @@ namespace UnityEngine
         private bool _sleeping;
 
         public float mass { get; set; } = 1f;
-        public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
         public bool useGravity { get; set; } = true;
         public bool isKinematic { get; set; }
         public bool detectCollisions { get; set; } = true;
@@ -103,8 +103,6 @@ namespace UnityEngine
 
         public void WakeUp() { _sleeping = false; }
 
-        public bool IsSleeping() { return _sleeping; }
-
         #region Simulation
         internal void Step(float dt)
         {
@@ -118,8 +116,7 @@ namespace UnityEngine
             if (useGravity) {
                 _velocity += Physics.gravity * dt;
             }
-            _velocity *= Mathf.Clamp01(1f - drag * dt);
-            _angularVelocity = freezeRotation ? Vector3.zero : _angularVelocity * Mathf.Clamp01(1f - angularDrag * dt);
+            _angularVelocity = freezeRotation ? Vector3.zero : _angularVelocity * Mathf.Clamp01(1f - AngularDrag * dt);
 
             Vector3 delta = _velocity * dt;
             if (delta.sqrMagnitude > 0f && !MoveBy(delta)) {
