@@ -6,9 +6,12 @@ using Xunit;
 /// The house level's jobs (issue 7): doors and drawers, lights and the breaker box, the safe, the
 /// owner's arrival, the owner, the game's flow, the intro and the thief's hands.
 /// </summary>
-public class HouseTests
+public class HouseTests : IDisposable
 {
     public HouseTests() { Host.Reset(); }
+
+    /// <summary>No script threw while the test ran.</summary>
+    public void Dispose() { Assert.DoesNotContain(Host.Logs, line => line.StartsWith("Exception")); }
 
     /// <summary>Builds a scene as a level load does: Awake runs once the builder returns.</summary>
     private static void Scene(Action build)
@@ -290,6 +293,58 @@ public class HouseTests
     }
     #endregion
 
+    #region The owner's arrival
+    [Fact]
+    public void CountdownPlaysTheArrivalAndCreatesTheOwnerWhenItEndsAndPausingHoldsIt()
+    {
+        Level l = BuildLevel(2f, lv => Nodes(lv.ground, new Vector3(-3f, 0f, 8f), new Vector3(3f, 0f, 8f)));
+        Host.Run(1f);
+        Press(KeyCode.Escape);
+        Host.Run(3f);
+        Assert.False(l.house.isOwnerHome);
+        Press(KeyCode.Escape);
+        Host.Run(1.1f);
+        Assert.True(l.house.isOwnerHome);
+        Assert.True(l.arrivalSound.isPlaying);
+        Assert.Equal(0f, l.house.ownerArrivalCount);
+
+        Host.Run(1f);
+        Press(KeyCode.Escape);
+        Host.Run(3f);
+        Assert.False(l.arrivalSound.isPlaying);
+        Assert.Null(Owner());
+        Press(KeyCode.Escape);
+        Host.Run(0.5f);
+        Assert.True(l.arrivalSound.isPlaying);
+        Assert.False(l.house.isOwnerInside);
+        Host.Run(1f);
+        HomeOwner owner = Owner();
+        Assert.NotNull(owner);
+        Assert.True(l.house.isOwnerInside);
+        Assert.Same(l.ground, owner.graph);
+        Assert.True(Vector3.Distance(new Vector3(0f, 1.02f, 8f), owner.transform.position) < 0.5f);
+    }
+
+    [Fact]
+    public void AnEscapeCancelsTheArrival()
+    {
+        Level l = BuildLevel(0.5f, lv => {
+            Item("Vase", Tags.Item, 0f, Stealable.Identity.Vase, 200f);
+            Item("TV", Tags.Item, 90f, Stealable.Identity.TV, 300f);
+            Target("FrontDoor", Tags.FrontDoor, 270f);
+        });
+        Use(l, 0f);
+        Use(l, 90f);
+        Host.Run(0.5f);
+        Assert.True(l.spawner.isSpawning);
+        Assert.Equal("Escape!", ActionAt(l, 270f));
+        Use(l, 270f);
+        Host.Run(5f);
+        Assert.Null(Owner());
+        Assert.False(l.house.isOwnerInside);
+    }
+    #endregion
+
     #region The safe
     private class Safe
     {
@@ -443,6 +498,7 @@ public class HouseTests
         public HomeOwnerSpawner spawner;
         public AudioSource arrivalSound;
         public GameObject ownerPrefab;
+        public AIGraph ground, floor1;
         public int loads;
     }
 
@@ -534,20 +590,71 @@ public class HouseTests
             AudioSource siren = house.AddComponent<AudioSource>();
             siren.clip = Host.CreateClip("Siren", 5f);
             l.alarm = Add<SilentAlarm>(new GameObject("Alarm"), "_blinker", l.blinker, "_activatedSound", siren);
-            l.ownerPrefab = Host.CreatePrefab("Owner");
+            l.ownerPrefab = OwnerPrefab();
+            l.ground = new GameObject("GroundFloor").AddComponent<AIGraph>();
+            l.floor1 = new GameObject("Floor1").AddComponent<AIGraph>();
+            l.floor1.transform.position = new Vector3(0f, 3f, 0f);
             l.arrivalSound = new GameObject("Car").AddComponent<AudioSource>();
             l.arrivalSound.clip = Host.CreateClip("Car", 2f);
             AudioSequencer arrival = Add<AudioSequencer>(new GameObject("Arrival"), "_audioSequence",
                 new[] { new AudioSequencer.Player { audioSource = l.arrivalSound } });
-            l.spawner = Add<HomeOwnerSpawner>(new GameObject("Spawner"), "_ownerPrefab", l.ownerPrefab, "_arrivalSequence", arrival);
+            l.spawner = Add<HomeOwnerSpawner>(new GameObject("Spawner"), "_ownerPrefab", l.ownerPrefab, "_arrivalSequence", arrival,
+                "_roomGraph", l.ground);
+            l.spawner.transform.position = new Vector3(0f, 1.02f, 8f);
             l.house = Add<House>(house, "_ownerArrivalTimer", ownerArrival, "_breakerBox", l.breakerBox, "_silentAlarm", l.alarm,
-                "_ownerSpawner", l.spawner, "_playOnStart", true);
+                "_ownerSpawner", l.spawner, "_playOnStart", true, "_groundFloorGraph", l.ground, "_floor1Graph", l.floor1);
             new GameObject("Clock").AddComponent<Clock>();
             build(l);
         });
         Host.LoadScene(0);
         Host.Step();
         return l;
+    }
+
+    /// <summary>The owner as his prefab holds him: graph movement, a detector with eyes 0.8 m above
+    /// his centre, an animator, and a punch of 1 point reaching 2 m every second.</summary>
+    private static GameObject OwnerPrefab()
+    {
+        GameObject o = Host.CreatePrefab("Owner");
+        o.tag = Tags.HomeOwner;
+        o.AddComponent<CharacterController>();
+        Add<AIGraphMovement>(o, "_stoppingDistance", 0.5f, "_transitionDistance", 0.5f);
+        AIDetector detector = Add<AIDetector>(o, "_testMask", (LayerMask)(1 | (1 << HouseLayer)),
+            "_nearTest", new AIDetector.NearTest { radius = 2f },
+            "_scopeTest", new AIDetector.ScopeTest { enabled = true, eyeLevel = 0.8f, distance = 12f, forwardAngle = 120f });
+        Animator animator = Child(o, "Model").AddComponent<Animator>();
+        Host.AddAnimatorState(animator, "Interact", "IsInteracting", 1f);
+        Host.AddAnimatorState(animator, "Attack", "IsAttacking", 0.5f);
+        GameObject fist = Child(o, "Fist");
+        fist.transform.localPosition = new Vector3(0f, 0.8f, 0f);
+        PunchStrike punch = Add<PunchStrike>(fist, "_hitMethod", PunchStrike.HitMethod.All, "_distance", 2f, "_length", 1f,
+            "_layerMask", (LayerMask)1, "_damage", 1f);
+        MeleeController melee = Add<MeleeController>(o, "_strike", punch);
+        Add<HomeOwner>(o, "_detector", detector, "_attacking", new HomeOwner.Attack.Data { attackRadius = 1.5f, melee = melee });
+        return o;
+    }
+
+    /// <summary>Waypoints on a graph, each joined to the next.</summary>
+    private static void Nodes(AIGraph graph, params Vector3[] points)
+    {
+        AIGraph.Connection[] links = new AIGraph.Connection[points.Length - 1];
+        AINode last = null;
+        for (int i = 0; i < points.Length; i++) {
+            GameObject n = Child(graph.gameObject, graph.name + i);
+            n.transform.position = points[i];
+            AINode node = n.AddComponent<AIWaypoint>();
+            if (last) {
+                links[i - 1] = new AIGraph.Connection { node1 = last, node2 = node };
+            }
+            last = node;
+        }
+        Host.SetField(graph, "_connections", links);
+    }
+
+    private static HomeOwner Owner()
+    {
+        GameObject o = GameObject.FindWithTag(Tags.HomeOwner);
+        return o ? o.GetComponent<HomeOwner>() : null;
     }
 
     /// <summary>Turns the thief to a heading and lets the HUD take it in.</summary>
