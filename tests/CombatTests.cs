@@ -347,4 +347,222 @@ public class CombatTests
     }
 
     #endregion Projectiles
+
+    #region Melee
+
+    /// <summary>A target with Health a metre ahead of the attacker at the origin.</summary>
+    private static Health Target(Vector3 at)
+    {
+        return Box("Target", at, Vector3.one * 0.5f).AddComponent<Health>();
+    }
+
+    /// <summary>An inactive attacker at the origin facing +z with the strike, ready for Arm.</summary>
+    private static T Strike<T>(string layerMaskField = "_layerMask") where T : MeleeStrike
+    {
+        GameObject attacker = new GameObject("Attacker");
+        attacker.SetActive(false);
+        T strike = attacker.AddComponent<T>();
+        if (layerMaskField != null) {
+            Host.SetField(strike, layerMaskField, (LayerMask)Physics.DefaultRaycastLayers);
+        }
+        return strike;
+    }
+
+    /// <summary>MeleeController and MeleeInput on the strike's object, which is then activated.</summary>
+    private static MeleeController Arm(MeleeStrike strike)
+    {
+        GameObject attacker = strike.gameObject;
+        MeleeController melee = attacker.AddComponent<MeleeController>();
+        Host.SetField(melee, "_strike", strike);
+        Host.SetField(attacker.AddComponent<MeleeInput>(), "_meleeController", melee);
+        attacker.SetActive(true);
+        Host.Run(0.5f);
+        return melee;
+    }
+
+    /// <summary>Fire1 down for one physics step, then the strike runs.</summary>
+    private static void Attack(float seconds)
+    {
+        Host.SetKey(KeyCode.LeftControl, true);
+        Host.Step(0.02f);
+        Host.SetKey(KeyCode.LeftControl, false);
+        Host.Run(seconds);
+    }
+
+    [Fact]
+    public void PunchStrikeHitsAlongItsRayOnFire1()
+    {
+        Health health = Target(new Vector3(0, 0, 1));
+        PunchStrike punch = Strike<PunchStrike>();
+        Host.SetField(punch, "_hitMethod", PunchStrike.HitMethod.All);
+        Host.SetField(punch, "_length", 0.2f);
+        Arm(punch);
+
+        Attack(0.1f);
+        Assert.Equal(90f, Points(health));
+    }
+
+    [Fact]
+    public void SweepStrikeHitsAcrossItsArcOnce()
+    {
+        Health health = Target(new Vector3(0.6f, 0, 0.6f));
+        SweepStrike sweep = Strike<SweepStrike>();
+        Host.SetField(sweep, "_maxDistance", 2f);
+        Arm(sweep);
+
+        Attack(1f);
+        Assert.Equal(90f, Points(health));
+    }
+
+    [Fact]
+    public void RadialStrikeHitsWhatItsGrowingSphereReachesOnce()
+    {
+        Health near = Target(new Vector3(0, 0, 2));
+        Health far = Target(new Vector3(0, 0, 8));
+        RadialStrike radial = Strike<RadialStrike>();
+        Host.SetField(radial, "_maxRadius", 4f);
+        Arm(radial);
+
+        Attack(1.5f);
+        Assert.Equal(90f, Points(near));
+        Assert.Equal(100f, Points(far));
+    }
+
+    [Fact]
+    public void TunnelStrikeHitsWithinItsWidthOnlyWhenStruck()
+    {
+        Health health = Target(new Vector3(0, 0, 0.8f));
+        TunnelStrike tunnel = Strike<TunnelStrike>();
+        Host.SetField(tunnel, "_width", 1f);
+        Arm(tunnel);
+        Assert.Equal(100f, Points(health));
+
+        Attack(1.5f);
+        Assert.Equal(90f, Points(health));
+    }
+
+    [Fact]
+    public void RigidStrikeHitsWhatItsBodyRunsInto()
+    {
+        Health health = Target(new Vector3(0, 0, 1));
+        RigidStrike rigid = Strike<RigidStrike>(null);
+        rigid.gameObject.AddComponent<SphereCollider>().radius = 0.2f;
+        Rigidbody body = rigid.gameObject.AddComponent<Rigidbody>();
+        body.useGravity = false;
+        Arm(rigid);
+
+        Attack(0f);
+        body.velocity = new Vector3(0, 0, 4);
+        Host.Run(0.5f);
+        Assert.Equal(90f, Points(health));
+    }
+
+    [Fact]
+    public void ComboStrikeRunsItsStrikesInTurnAndDealsTheirDamage()
+    {
+        Health health = Target(new Vector3(0, 0, 1));
+        ComboStrike combo = Strike<ComboStrike>(null);
+        PunchStrike punch = combo.gameObject.AddComponent<PunchStrike>();
+        Host.SetField(punch, "_hitMethod", PunchStrike.HitMethod.All);
+        Host.SetField(punch, "_layerMask", (LayerMask)Physics.DefaultRaycastLayers);
+        Host.SetField(punch, "_length", 0.2f);
+        punch.damage = 7;
+        RadialStrike radial = combo.gameObject.AddComponent<RadialStrike>();
+        Host.SetField(radial, "_layerMask", (LayerMask)Physics.DefaultRaycastLayers);
+        radial.damage = 5;
+        Host.SetField(combo, "_strikes", new[] {
+            new ComboStrike.Strike { meleeStrike = punch }, new ComboStrike.Strike { meleeStrike = radial } });
+        Arm(combo);
+
+        Attack(0.5f);
+        Assert.Equal(93f, Points(health));
+        Attack(1.5f);
+        Assert.Equal(88f, Points(health));
+        Assert.Equal(1, combo.strikeIndex);
+    }
+
+    [Fact]
+    public void FollowingStrikeHitsWhatLiesBetweenBaseAndTipOnce()
+    {
+        Health health = Target(new Vector3(0, 0, 1));
+        FollowingStrike following = Strike<FollowingStrike>();
+        Transform tip = new GameObject("Tip").transform;
+        tip.position = new Vector3(0, 0, 1.5f);
+        tip.parent = following.transform;
+        Host.SetField(following, "_baseTransform", following.transform);
+        Host.SetField(following, "_tipTransform", tip);
+        Arm(following);
+
+        Attack(1.5f);
+        Assert.Equal(90f, Points(health));
+    }
+
+    [Fact]
+    public void HealthDiesOnceWhenItsPointsRunOut()
+    {
+        Health health = Target(new Vector3(0, 0, 1));
+        int damaged = 0, died = 0;
+        health.OnDamage += (h, info) => damaged++;
+        health.OnDeath += (h, info) => { died++; Assert.Equal(0f, info.pointsLeft); };
+        PunchStrike punch = Strike<PunchStrike>();
+        Host.SetField(punch, "_hitMethod", PunchStrike.HitMethod.All);
+        Host.SetField(punch, "_length", 0.2f);
+        punch.damage = 60;
+        Arm(punch);
+
+        Attack(0.5f);
+        Assert.Equal(1, damaged);
+        Assert.Equal(0, died);
+        Attack(0.5f);
+        Attack(0.5f);
+        Assert.Equal(1, damaged);
+        Assert.Equal(1, died);
+        Assert.Equal(0f, Points(health));
+    }
+
+    #endregion Melee
+
+    #region Hit volumes
+
+    private static Rigidbody Mover(Vector3 from)
+    {
+        GameObject mover = new GameObject("Mover");
+        mover.transform.position = from;
+        mover.AddComponent<SphereCollider>().radius = 0.2f;
+        Rigidbody body = mover.AddComponent<Rigidbody>();
+        body.useGravity = false;
+        body.velocity = new Vector3(0, 0, 10);
+        return body;
+    }
+
+    [Fact]
+    public void HitBoxAndHitSphereReportWhatPassesThroughThem()
+    {
+        GameObject boxObject = Box("HitBox", new Vector3(0, 0, 0), Vector3.one);
+        HitBox box = boxObject.AddComponent<HitBox>();
+        GameObject sphereObject = new GameObject("HitSphere");
+        sphereObject.transform.position = new Vector3(5, 0, 0);
+        sphereObject.AddComponent<SphereCollider>().isTrigger = true;
+        HitSphere sphere = sphereObject.AddComponent<HitSphere>();
+        string boxSeen = "", sphereSeen = "";
+        box.Entered += (b, other) => boxSeen += "enter " + other.name + ";";
+        box.Exited += (b, other) => boxSeen += "exit;";
+        sphere.Entered += (h, other) => sphereSeen += "enter " + other.name + ";";
+        sphere.Exited += (h, other) => sphereSeen += "exit;";
+        Mover(new Vector3(0, 0, -2));
+        Mover(new Vector3(5, 0, -2));
+        Host.Run(0.5f);
+        Assert.Equal("enter Mover;exit;", boxSeen);
+        Assert.Equal("enter Mover;exit;", sphereSeen);
+
+        box.enabled = false;
+        sphere.enabled = false;
+        Mover(new Vector3(0, 0, -2));
+        Mover(new Vector3(5, 0, -2));
+        Host.Run(0.5f);
+        Assert.Equal("enter Mover;exit;", boxSeen);
+        Assert.Equal("enter Mover;exit;", sphereSeen);
+    }
+
+    #endregion Hit volumes
 }
