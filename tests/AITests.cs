@@ -255,6 +255,30 @@ public class AITests
     }
 
     [Fact]
+    public void WalkerReplansWhenItsPathWasCutByItsMaxLength()
+    {
+        AINode[] n = null;
+        AIGraphMovement walker = null;
+        Vector3[] line = Enumerable.Range(0, 7).Select(i => new Vector3(0, 0, i * 3)).ToArray();
+        Scene(() => {
+            GameObject floor = new GameObject("Floor");
+            floor.transform.position = new Vector3(0, -0.5f, 0);
+            floor.AddComponent<BoxCollider>().size = new Vector3(40, 1, 60);
+            AIGraph graph = MakeGraph(AIPathGenerator.Algorithms.AStar, line, new[] { 0, 1, 1, 2, 2, 3, 3, 4, 4, 5, 5, 6 }, out n);
+            GameObject go = new GameObject("Walker");
+            go.transform.position = new Vector3(0, 1, -1);
+            walker = go.AddComponent<AIGraphMovement>();
+            Host.SetField(walker, "_graph", graph);
+            Host.SetField(walker, "_maxPathLength", 3);
+            Host.SetField(walker, "_destination", n[6].position);
+        });
+
+        Host.Run(15f);
+
+        Assert.True(FlatDistance(walker.transform.position, n[6].position) <= walker.stoppingDistance);
+    }
+
+    [Fact]
     public void FlyerFollowsItsPathNodeToNode()
     {
         AINode[] n = null;
@@ -307,6 +331,54 @@ public class AITests
     }
 
     [Fact]
+    public void HomeOwnerSearchingRestartsHisSearchTowardATorchHeSees()
+    {
+        foreach (string tag in new[] { Tags.Door, Tags.OfficeDoor, Tags.CabinetDoor, Tags.TorchLight, Tags.Moveable, Tags.Item }) {
+            Host.DefineTag(tag);
+        }
+        AINode[] n = null;
+        HomeOwner owner = null;
+        GameObject torch = null;
+        Scene(() => {
+            GameObject floor = new GameObject("Floor");
+            floor.transform.position = new Vector3(0, -0.5f, 0);
+            floor.AddComponent<BoxCollider>().size = new Vector3(40, 1, 40);
+            AIGraph graph = MakeGraph(AIPathGenerator.Algorithms.AStar, new[] { new Vector3(0, 0, 0), new Vector3(-6, 0, 0), new Vector3(6, 0, 4) }, new[] { 0, 1, 0, 2 }, out n);
+
+            GameObject go = new GameObject("Owner");
+            go.AddComponent<CharacterController>().center = new Vector3(0, 1, 0);
+            go.AddComponent<Animator>();
+            Host.SetField(go.AddComponent<AIGraphMovement>(), "_graph", graph);
+            AIDetector detector = go.AddComponent<AIDetector>();
+            Host.SetField(detector, "_testMask", (LayerMask)(1 << 8));
+            AIDetector.ScopeTest scope = (AIDetector.ScopeTest)Host.GetField(detector, "_scopeTest");
+            scope.enabled = true;
+            scope.eyeLevel = 1.6f;
+            scope.distance = 8f;
+            owner = go.AddComponent<HomeOwner>();
+            Host.SetField(owner, "_detector", detector);
+
+            torch = new GameObject("Torch");
+            torch.SetActive(false);
+            torch.tag = Tags.TorchLight;
+            torch.layer = 8;
+            torch.transform.position = new Vector3(3, 1.6f, 5);
+            torch.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
+            torch.AddComponent<Torch>();
+        });
+
+        Host.Step();
+        Assert.IsType<HomeOwner.Search>(owner.CurrentState);
+
+        torch.SetActive(true);
+        Host.Run(0.5f);
+
+        Assert.IsType<HomeOwner.Search>(owner.CurrentState);
+        Assert.Equal(n[2].position, owner.movement.destination);
+        Assert.DoesNotContain(Host.Logs, l => l.Contains("Exception"));
+    }
+
+    [Fact]
     public void SpawnerFillsItsSlotsInSequenceAndRefillsAReleasedOne()
     {
         AISpawner spawner = null;
@@ -344,6 +416,32 @@ public class AITests
 
         UnityEngine.Object.Destroy(live[1].transform.root.gameObject);
         Host.Run(1.5f);
+        Assert.Single(Live());
+    }
+
+    [Fact]
+    public void SpawnerWaitsWhileSomethingOnItsMaskBlocksIt()
+    {
+        GameObject blocker = null;
+        Scene(() => {
+            GameObject guard = Host.CreatePrefab("Guard");
+            guard.AddComponent<AIController>();
+            GameObject go = new GameObject("Spawner");
+            go.transform.position = new Vector3(0, 0, 5);
+            AISpawner spawner = go.AddComponent<AISpawner>();
+            Host.SetField(spawner, "_enemyTypes", new[] { guard });
+            Host.SetField(spawner, "_blockedMask", (LayerMask)(1 << 8));
+            blocker = new GameObject("Crate");
+            blocker.layer = 8;
+            blocker.transform.position = new Vector3(0, 0, 5.2f);
+            blocker.AddComponent<BoxCollider>();
+        });
+
+        Host.Run(2f);
+        Assert.Empty(Live());
+
+        blocker.layer = 0;
+        Host.Run(0.1f);
         Assert.Single(Live());
     }
 
