@@ -162,4 +162,117 @@ public class MotorTests
         Assert.InRange(Vector3.Distance(t.position, last), 0.85f, 1f);
         Assert.Equal(0f, walker.normalizedSpeed, 2);
     }
+
+    private static T Add<T>(GameObject go, params object[] fields) where T : Component
+    {
+        T c = go.AddComponent<T>();
+        for (int i = 0; i < fields.Length; i += 2) {
+            Host.SetField(c, (string)fields[i], fields[i + 1]);
+        }
+        return c;
+    }
+
+    /// <summary>The thief standing at the origin facing +Z with his HUD, and the House with its
+    /// owner spawner, loaded as a level; a wall stands 3 m to his right.</summary>
+    private static House MakeThiefLevel(out ThiefController thief, out Animator animator)
+    {
+        Host.DefineTag(Tags.HomeOwner);
+        ThiefGUI.WillShowHints = false;
+        ThiefController t = null;
+        Animator a = null;
+        House house = null;
+        Host.RegisterScene(0, () => {
+            Box(new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 40f));
+            Box(new Vector3(3.5f, 1f, 0f), new Vector3(1f, 2f, 40f));
+            GameObject gui = new GameObject("HUD");
+            gui.SetActive(false);
+            ThiefGUI hud = gui.AddComponent<ThiefGUI>();
+            foreach (string text in new[] { "_actionText", "_pausedText", "_failedText", "_failedMessage", "_retryText",
+                "_checklistHint", "_torchHint", "_interactHint", "_moveHint", "_runHint" }) {
+                Host.SetField(hud, text, new GameObject(text).AddComponent<GUIText>());
+            }
+            gui.SetActive(true);
+
+            GameObject go = new GameObject("Thief");
+            go.tag = Tags.Player;
+            go.transform.position = new Vector3(0f, 1.02f, 0f);
+            go.AddComponent<CharacterController>();
+            Camera camera = new GameObject("Camera").AddComponent<Camera>();
+            camera.transform.parent = go.transform;
+            camera.transform.localPosition = new Vector3(0f, 0.8f, 0f);
+            GameObject model = new GameObject("Model");
+            model.transform.parent = go.transform;
+            a = model.AddComponent<Animator>();
+            Add<Health>(go, "_points", 3f);
+            t = Add<ThiefController>(go, "_checklist", new ThiefController.Checklist {
+                checklistPrefab = Host.CreatePrefab("Checklist"), lookAtPoint = camera.transform, pocketPoint = go.transform },
+                "_death", new ThiefController.Death { modelRenderer = model.AddComponent<Renderer>() });
+            t.movement.movement.maxForwardSpeed = t.walkSpeed;
+            t.turner.turnSpeed = 720f;
+            go.AddComponent<ThiefInput>();
+
+            HomeOwnerSpawner spawner = Add<HomeOwnerSpawner>(new GameObject("Spawner"),
+                "_arrivalSequence", new GameObject("Arrival").AddComponent<AudioSequencer>());
+            house = Add<House>(new GameObject("House"), "_ownerSpawner", spawner);
+        });
+        Host.LoadScene(0);
+        Host.Step();
+        thief = t;
+        animator = a;
+        return house;
+    }
+
+    [Fact]
+    public void ThiefWalksRunsAndTurnsWithKeysAndMouseAndPauseHoldsHim()
+    {
+        House house = MakeThiefLevel(out ThiefController thief, out Animator animator);
+        Transform t = thief.transform;
+
+        Host.SetKey(KeyCode.W, true);
+        Host.Run(0.5f);
+        Assert.InRange(thief.movement.velocity.z, 2.45f, 2.55f);
+        Assert.InRange(animator.GetFloat(ThiefController.SpeedID), 0.98f, 1.02f);
+        Host.SetKey(KeyCode.LeftShift, true);
+        Host.Run(0.5f);
+        Assert.InRange(thief.movement.velocity.z, 3.45f, 3.55f);
+        Host.SetKey(KeyCode.LeftShift, false);
+        Host.Run(0.5f);
+        Assert.InRange(thief.movement.velocity.z, 2.45f, 2.55f);
+        Host.SetKey(KeyCode.W, false);
+
+        for (int i = 0; i < 12; i++) {
+            Host.MoveMouse(0.5f, 0f);
+            Host.Step();
+        }
+        Host.Step();
+        Assert.InRange(t.eulerAngles.y, 89.9f, 90.1f);
+
+        Vector3 start = t.position;
+        Host.SetKey(KeyCode.A, true);
+        Host.Run(0.5f);
+        Assert.InRange(t.position.z - start.z, 1f, 1.3f);
+        Assert.InRange(t.position.x - start.x, -0.01f, 0.01f);
+        Host.SetKey(KeyCode.A, false);
+        Host.SetKey(KeyCode.W, true);
+        Host.Run(2f);
+        Assert.InRange(t.position.x, 2.45f, 2.5f);
+
+        Host.SetKey(KeyCode.W, false);
+        Host.SetKey(KeyCode.S, true);
+        for (int i = 0; i < 30; i++) {
+            Host.MoveMouse(0.1f, 0f);
+            Host.Step();
+        }
+        house.DoPause();
+        start = t.position;
+        float yaw = t.eulerAngles.y;
+        Host.MoveMouse(0.5f, 0f);
+        Host.Run(0.5f);
+        Assert.Equal(start, t.position);
+        Assert.Equal(yaw, t.eulerAngles.y);
+
+        house.DoUnpause();
+        Host.Run(0.5f);
+        Assert.True(t.position.x < start.x - 0.5f);
+    }
 }
