@@ -25,17 +25,19 @@ public static class HouseScene
     /// <summary>Seconds before the owner comes home (a scene sets it; the game's default is 180).</summary>
     public const float ArrivalTimer = 90f;
 
-    public static void Register()
+    /// <summary>
+    /// The project's layers and tags, as the project settings give them.
+    /// </summary>
+    public static void DefineLayersAndTags()
     {
         Host.DefineLayer(Interactive, "Interactive");
         Host.DefineLayer(HouseLayer, "House");
         foreach (System.Reflection.FieldInfo tag in typeof(Tags).GetFields()) {
             Host.DefineTag((string)tag.GetValue(null));
         }
-        Host.RegisterScene(1, Build);
     }
 
-    private static void Build()
+    public static void Build()
     {
         GameObject house = Scene.Make("House", Vector3.zero);
         Transform h = house.transform;

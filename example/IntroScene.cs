@@ -7,12 +7,7 @@ using UnityEngine;
 /// </summary>
 public static class IntroScene
 {
-    public static void Register()
-    {
-        Host.RegisterScene(0, Build);
-    }
-
-    private static void Build()
+    public static void Build()
     {
         GameObject intro = new GameObject("Intro");
         GUITextSequencer start = Sequence("StartSequence", intro.transform,

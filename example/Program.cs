@@ -15,7 +15,10 @@ public static class Program
 
     private static TextWriter _out;
     private static int _logsShown;
-    private static int _level = -1;
+    private static string _lastLog;
+    private static int _repeats;
+    private static float _repeatedUntil;
+    private static bool _loaded;
     private static readonly Dictionary<Component, string> _shown = new Dictionary<Component, string>();
     private static readonly Dictionary<Component, string> _names = new Dictionary<Component, string>();
     private static readonly List<Component> _seen = new List<Component>();
@@ -40,13 +43,16 @@ public static class Program
     {
         _out = output;
         Host.Reset();
-        IntroScene.Register();
-        HouseScene.Register();
+        HouseScene.DefineLayersAndTags();
+        Host.RegisterScene(0, () => { _loaded = true; IntroScene.Build(); });
+        Host.RegisterScene(1, () => { _loaded = true; HouseScene.Build(); });
         _shown.Clear();
         _names.Clear();
         _seen.Clear();
         _logsShown = 0;
-        _level = -1;
+        _lastLog = null;
+        _repeats = 0;
+        _loaded = false;
 
         Host.LoadScene(0);
         Show();
@@ -68,6 +74,7 @@ public static class Program
                 return false;
             }
         }
+        Print(null, null);
         return true;
     }
 
@@ -169,10 +176,10 @@ public static class Program
         }
         // A scene loaded at the end of this frame is first drawn after its Start, next frame:
         // only the old scene's texts go now.
-        bool loaded = Application.loadedLevel != _level;
+        bool loaded = _loaded;
         if (loaded) {
-            _level = Application.loadedLevel;
-            Print("scene", _level.ToString(CultureInfo.InvariantCulture));
+            _loaded = false;
+            Print("scene", Application.loadedLevel.ToString(CultureInfo.InvariantCulture));
         } else {
             foreach (System.Type type in new[] { typeof(GUIText), typeof(TextMesh) }) {
                 foreach (Component c in UnityEngine.Object.FindObjectsOfType(type)) {
@@ -215,8 +222,27 @@ public static class Program
         return "\"" + ((TextMesh)c).text + "\"";
     }
 
+    /// <summary>
+    /// A log line said again at once, as a state's update may say every frame, is counted and
+    /// told once, before the next line (or at the end when kind is null).
+    /// </summary>
     private static void Print(string kind, string what)
     {
+        if (kind == "log" && what == _lastLog && Time.time - _repeatedUntil < 0.1f) {
+            _repeats++;
+            _repeatedUntil = Time.time;
+            return;
+        }
+        if (_repeats > 0) {
+            _out.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0,8:F2}  {1,-8} (the line above {2} more times, until {3:F2})",
+                _repeatedUntil, "log", _repeats, _repeatedUntil));
+            _repeats = 0;
+        }
+        _lastLog = kind == "log" ? what : null;
+        _repeatedUntil = Time.time;
+        if (kind == null) {
+            return;
+        }
         _out.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0,8:F2}  {1,-8} {2}", Time.time, kind, what));
     }
 }

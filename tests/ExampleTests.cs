@@ -26,6 +26,22 @@ public class ExampleTests
         Assert.Contains("GUIText  LootResultText: \"with $6750 of loot\"", screen);
     }
 
+    /// <summary>
+    /// The owner comes home early after the red wire is cut, catches the thief and the fail screen
+    /// shows; Space loads the level again.
+    /// </summary>
+    [Fact]
+    public void CaughtScriptEndsOnTheFailScreenAndSpacePlaysAgain()
+    {
+        string screen = Play("caught.txt");
+
+        Assert.Contains("log      Chasing Target!", screen);
+        Assert.Contains("log      Hit: Thief", screen);
+        int failed = screen.IndexOf("GUIText  FailedText: \"You were caught!\"");
+        Assert.True(failed > 0);
+        Assert.True(screen.IndexOf("scene    1", failed) > failed);
+    }
+
     [Fact]
     public void ScriptLineThatCannotBeReadStopsThePlay()
     {
