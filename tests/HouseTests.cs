@@ -345,6 +345,140 @@ public class HouseTests : IDisposable
     }
     #endregion
 
+    #region The owner
+    /// <summary>Spawns the owner at once at the spawner, facing along the heading.</summary>
+    private static HomeOwner Spawn(Level l, Vector3 at, float yaw)
+    {
+        l.spawner.transform.position = at;
+        l.spawner.transform.rotation = Quaternion.Euler(0f, yaw, 0f);
+        l.house.DoInstantSpawn();
+        return Owner();
+    }
+
+    /// <summary>A wall between the thief at the origin and the owner's side of the house.</summary>
+    private static void Wall()
+    {
+        Box("Wall", "Untagged", HouseLayer, new Vector3(0f, 1f, 4f), new Vector3(30f, 3f, 0.3f));
+    }
+
+    /// <summary>A door whose panel stands 0.8 m from its hinge, across the owner's path when shut.</summary>
+    private static Door PathDoor(string tag, Vector3 hinge, float closedYaw)
+    {
+        Door door = new GameObject(tag).AddComponent<Door>();
+        door.transform.position = hinge;
+        door.transform.rotation = Quaternion.Euler(0f, closedYaw, 0f);
+        GameObject panel = Box(tag + "Panel", tag, Interactive, hinge, new Vector3(0.3f, 0.3f, 0.3f));
+        panel.transform.parent = door.transform;
+        panel.transform.localPosition = new Vector3(0f, 0f, -0.8f);
+        return door;
+    }
+
+    [Fact]
+    public void OwnerChasesTheThiefHeSeesAndHisHitsFlashTheBloodUntilTheThiefIsSubdued()
+    {
+        Level l = BuildLevel(1000f, lv => Nodes(lv.ground, new Vector3(-3f, 1.02f, 8f), new Vector3(3f, 1.02f, 8f)));
+        HomeOwner owner = Spawn(l, new Vector3(0f, 1.02f, 8f), 180f);
+        bool chased = false, flashed = false;
+        for (int i = 0; i < 900 && !l.thief.isSubdued; i++) {
+            Host.Step();
+            chased |= owner.CurrentState is HomeOwner.Chase;
+            flashed |= l.blood.isFadedOut && !l.thief.isSubdued;
+        }
+
+        Assert.True(chased);
+        Assert.True(flashed);
+        Assert.True(l.thief.isSubdued);
+        Assert.True(owner.CurrentState is HomeOwner.Attack);
+        Assert.True(Vector3.Distance(owner.position, l.thief.transform.position) < 2.5f);
+        Assert.True(l.failed.enabled);
+        Assert.False(owner.enabled);
+        Host.Run(3f);
+        Assert.True(l.blood.isFadedOut);
+    }
+
+    [Fact]
+    public void OwnerSearchesIntoADarkRoomAndSwitchesOnItsLight()
+    {
+        Light light = null;
+        LightSwitch lswitch = null;
+        Level l = BuildLevel(1000f, lv => {
+            Wall();
+            Nodes(lv.ground, new Vector3(0f, 1.02f, 8f), new Vector3(6f, 1.02f, 8f), new Vector3(6f, 1.02f, 9.5f));
+            lswitch = Add<LightSwitch>(new GameObject("Switch"), "_lights", new[] { light = new GameObject("RoomLight").AddComponent<Light>() });
+            lswitch.transform.position = new Vector3(6f, 1.5f, 9.8f);
+            GameObject room = Box("Room", "Untagged", 0, new Vector3(6f, 1f, 9f), new Vector3(4f, 3f, 4f));
+            room.GetComponent<BoxCollider>().isTrigger = true;
+            Add<HouseRoom>(room, "_lightSwitch", lswitch);
+        });
+        HomeOwner owner = Spawn(l, new Vector3(0f, 1.02f, 8f), 90f);
+        bool searched = false;
+        for (int i = 0; i < 1200 && !lswitch.isTurnedOn; i++) {
+            Host.Step();
+            searched |= owner.CurrentState is HomeOwner.Search && owner.position.x > 1f;
+        }
+
+        Assert.True(searched);
+        Assert.True(lswitch.isTurnedOn);
+        Assert.True(light.enabled);
+        Assert.True(owner.CurrentState is HomeOwner.ToggleLight);
+        Assert.Equal("Room", owner.room.name);
+        Host.Run(0.5f);
+        Assert.True(owner.CurrentState is HomeOwner.Search);
+    }
+
+    [Fact]
+    public void OwnerOpensClosedDoorsInHisWayAndShutsOpenCabinetDoors()
+    {
+        Door door = null, cabinet = null;
+        Level l = BuildLevel(1000f, lv => {
+            Wall();
+            Nodes(lv.ground, new Vector3(0f, 1.02f, 8f), new Vector3(8f, 1.02f, 8f));
+            door = PathDoor(Tags.Door, new Vector3(2f, 1.82f, 8.8f), 0f);
+            Host.SetField(door, "_isLocked", true);
+            cabinet = PathDoor(Tags.CabinetDoor, new Vector3(5f, 1.82f, 8.8f), -90f);
+        });
+        cabinet.DoOpen();
+        HomeOwner owner = Spawn(l, new Vector3(0f, 1.02f, 8f), 90f);
+        for (int i = 0; i < 900 && owner.position.x < 7f; i++) {
+            Host.Step();
+        }
+
+        Assert.True(owner.position.x >= 7f);
+        Assert.False(door.isLocked);
+        Assert.True(door.isOpen);
+        Assert.False(cabinet.isOpen);
+    }
+
+    [Fact]
+    public void OwnerTakesTheStairsTransitionOntoTheOtherFloor()
+    {
+        AIGraphTransition stairs = null;
+        Level l = BuildLevel(1000f, lv => {
+            Wall();
+            Nodes(lv.ground, new Vector3(0f, 1.02f, 8f), new Vector3(4f, 1.02f, 8f));
+            // The top of the stairs, level with the owner here: the test house has no flight to climb.
+            Nodes(lv.floor1, new Vector3(8f, 1.02f, 8f), new Vector3(8f, 1.02f, 12f));
+            GameObject go = Child(lv.ground.gameObject, "Stairs");
+            go.transform.position = new Vector3(6f, 1.02f, 8f);
+            stairs = Add<AIGraphTransition>(go, "_label", "Stairs", "_targetGraph", lv.floor1,
+                "_entryPoint", lv.floor1.GetComponentInChildren<AINode>());
+            AIGraph.Connection[] links = (AIGraph.Connection[])Host.GetField(lv.ground, "_connections");
+            Host.SetField(lv.ground, "_connections", new[] { links[0], new AIGraph.Connection { node1 = links[0].node2, node2 = stairs } });
+        });
+        HomeOwner owner = Spawn(l, new Vector3(0f, 1.02f, 8f), 90f);
+        Host.Run(0.5f);
+        owner.DoChangeFloor();
+        Assert.True(owner.CurrentState is HomeOwner.FloorChange);
+        for (int i = 0; i < 900 && owner.graph == l.ground; i++) {
+            Host.Step();
+        }
+
+        Assert.Same(l.floor1, owner.graph);
+        Assert.True(owner.CurrentState is HomeOwner.LookAround);
+        Assert.True(Vector3.Distance(AIHelper.FlattenY(owner.position), new Vector3(8f, 0f, 8f)) <= 0.6f);
+    }
+    #endregion
+
     #region The safe
     private class Safe
     {
