@@ -275,4 +275,35 @@ public class MotorTests
         Host.Run(0.5f);
         Assert.True(t.position.x < start.x - 0.5f);
     }
+
+    [Fact]
+    public void WalkerJumpsAboutJumpHeightAndLandsOnce()
+    {
+        Box(new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 40f));
+        GameObject go = new GameObject("Walker");
+        go.transform.position = new Vector3(0f, 0.02f, 0f);
+        go.AddComponent<CharacterController>().center = new Vector3(0f, 1f, 0f);
+        AIGraphMovement walker = go.AddComponent<AIGraphMovement>();
+        int jumping = 0, landed = 0, ledges = 0;
+        walker.OnJumping += m => jumping++;
+        walker.OnLanded += m => landed++;
+        walker.OnDetectJump += m => ledges++;
+        Host.Run(0.5f);
+        Assert.Equal(0, landed);
+
+        walker.Jump();
+        float top = 0f;
+        for (int i = 0; i < 120; i++) {
+            Host.Step();
+            top = Mathf.Max(top, go.transform.position.y);
+        }
+        Assert.InRange(top, 0.9f, 1.02f);
+        Assert.Equal(1, landed);
+        Assert.Equal(0, ledges);
+        Assert.InRange(go.transform.position.y, 0f, 0.02f);
+        int jumpSteps = jumping;
+        Host.Run(0.5f);
+        Assert.Equal(jumpSteps, jumping);
+        Assert.InRange(go.transform.position.y, 0f, 0.02f);
+    }
 }
