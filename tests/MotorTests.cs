@@ -306,4 +306,36 @@ public class MotorTests
         Assert.Equal(jumpSteps, jumping);
         Assert.InRange(go.transform.position.y, 0f, 0.02f);
     }
+
+    [Fact]
+    public void OwnersAnimatorSpeedFollowsHisNormalizedSpeedAtOnePerSecond()
+    {
+        Box(new Vector3(0f, -0.5f, 0f), new Vector3(40f, 1f, 40f));
+        GameObject graphObject = new GameObject("OwnerGraph");
+        graphObject.SetActive(false);
+        GameObject node = new GameObject("Far");
+        node.transform.parent = graphObject.transform;
+        node.transform.position = new Vector3(0f, 1f, 8f);
+        node.AddComponent<AIWaypoint>();
+        AIGraph graph = graphObject.AddComponent<AIGraph>();
+        graphObject.SetActive(true);
+
+        GameObject go = new GameObject("Owner");
+        go.SetActive(false);
+        go.transform.position = new Vector3(0f, 1.02f, 0f);
+        go.AddComponent<CharacterController>();
+        Animator animator = go.AddComponent<Animator>();
+        Host.SetField(go.AddComponent<AIGraphMovement>(), "_graph", graph);
+        Host.SetField(go.AddComponent<HomeOwner>(), "_detector", go.AddComponent<AIDetector>());
+        go.SetActive(true);
+
+        Host.Run(0.5f);
+        Assert.InRange(go.GetComponent<AIGraphMovement>().normalizedSpeed, 0.99f, 1.01f);
+        Assert.InRange(animator.GetFloat(ThiefController.SpeedID), 0.45f, 0.52f);
+        Host.Run(1f);
+        Assert.InRange(animator.GetFloat(ThiefController.SpeedID), 0.99f, 1.01f);
+        Host.Run(2.5f);
+        Assert.Equal(0f, go.GetComponent<AIGraphMovement>().normalizedSpeed, 2);
+        Assert.InRange(animator.GetFloat(ThiefController.SpeedID), 0f, 0.9f);
+    }
 }
