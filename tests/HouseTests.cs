@@ -477,6 +477,67 @@ public class HouseTests : IDisposable
         Assert.True(owner.CurrentState is HomeOwner.LookAround);
         Assert.True(Vector3.Distance(AIHelper.FlattenY(owner.position), new Vector3(8f, 0f, 8f)) <= 0.6f);
     }
+
+    [Fact]
+    public void OwnerLooksAroundAtANodeOnceHisLookTimerHasRunAndThenSearchesOn()
+    {
+        Level l = BuildLevel(1000f, lv => {
+            Wall();
+            Nodes(lv.ground, new Vector3(0f, 1.02f, 8f), new Vector3(3f, 1.02f, 8f));
+        });
+        HomeOwner owner = Spawn(l, new Vector3(0f, 1.02f, 8f), 90f);
+        for (int i = 0; i < 900 && !(owner.CurrentState is HomeOwner.LookAround); i++) {
+            Host.Step();
+        }
+        Assert.True(owner.CurrentState is HomeOwner.LookAround);
+        Assert.InRange(Time.time, 10f, 12f);
+
+        Vector3 facing = owner.transform.forward;
+        Host.Run(3.5f);
+        Assert.True(owner.CurrentState is HomeOwner.LookAround);
+        Assert.True(Vector3.Angle(facing, owner.transform.forward) > 30f);
+        Host.Run(1f);
+        Assert.True(owner.CurrentState is HomeOwner.Search);
+    }
+
+    [Fact]
+    public void OwnerSeesAThiefInHisDarkRoomOnlyByTorchLightOrCloseByAndOutsideItAlways()
+    {
+        LightSwitch lswitch = null;
+        Level l = BuildLevel(1000f, lv => {
+            Nodes(lv.ground, new Vector3(0f, 1.02f, 8f), new Vector3(3f, 1.02f, 8f));
+            lswitch = Add<LightSwitch>(new GameObject("Switch"), "_lights", new[] { new GameObject("RoomLight").AddComponent<Light>() });
+            GameObject room = Box("Room", "Untagged", 0, new Vector3(0f, 1f, 4f), new Vector3(6f, 3f, 12f));
+            room.GetComponent<BoxCollider>().isTrigger = true;
+            Add<HouseRoom>(room, "_lightSwitch", lswitch);
+        });
+        HomeOwner owner = Spawn(l, new Vector3(0f, 1.02f, 4f), 180f);
+        owner.enabled = false;
+        Host.Run(0.1f);
+        AIDetectInfo detect;
+        Assert.Same(owner.room, l.thief.room);
+
+        // 4 m away in plain view, in the dark.
+        Assert.False(HomeOwner.Search.ShouldChase(owner, Tags.Player, 2f, out detect));
+        l.thief.DoToggleTorch();
+        Assert.True(HomeOwner.Search.ShouldChase(owner, Tags.Player, 2f, out detect));
+        l.thief.DoToggleTorch();
+        lswitch.DoTurnOn();
+        Assert.True(HomeOwner.Search.ShouldChase(owner, Tags.Player, 2f, out detect));
+        lswitch.DoTurnOff();
+
+        // Right behind him in the dark room.
+        l.thief.transform.position = new Vector3(0f, 1.02f, 5.5f);
+        Host.Run(0.1f);
+        Assert.True(HomeOwner.Search.ShouldChase(owner, Tags.Player, 2f, out detect));
+        Assert.False(HomeOwner.Search.ShouldChase(owner, Tags.Player, 0.5f, out detect));
+
+        // Out of the room, in view.
+        l.thief.transform.position = new Vector3(0f, 1.02f, -4f);
+        Host.Run(0.1f);
+        Assert.Null(l.thief.room);
+        Assert.True(HomeOwner.Search.ShouldChase(owner, Tags.Player, 2f, out detect));
+    }
     #endregion
 
     #region The safe
