@@ -46,50 +46,16 @@ public class HouseTests : IDisposable
 
     #region Doors and drawers
     [Fact]
-    public void DoorSwingsOpenAndShutAndDrawerSlidesOutAndBack()
+    public void ACloseMidSwingTakesOverAndTheDoorEndsShut()
     {
         Door door = null;
-        SlideDrawer drawer = null;
-        Scene(() => {
-            door = Add<Door>(new GameObject("Door"), "_openAngle", 90f);
-            drawer = Add<SlideDrawer>(new GameObject("Drawer"), "_slideDistance", 0.5f);
-        });
+        Scene(() => door = Add<Door>(new GameObject("Door"), "_speed", 90f));
 
-        door.DoToggle();
-        drawer.DoToggle();
-        Host.Run(2f);
-        Assert.True(door.isOpen);
-        Assert.Equal(90f, door.transform.localEulerAngles.y, 1);
-        Assert.True(drawer.isOpen);
-        Assert.Equal(0.5f, drawer.transform.localPosition.z, 1);
-
-        door.DoToggle();
-        drawer.DoToggle();
-        Host.Run(2f);
-        Assert.False(door.isOpen);
-        Assert.Equal(0f, door.transform.localEulerAngles.y, 1);
-        Assert.False(drawer.isOpen);
-        Assert.Equal(0f, drawer.transform.localPosition.z, 1);
-    }
-
-    [Fact]
-    public void LockedDoorStaysShutUntilUnlockedAndACloseMidSwingTakesOver()
-    {
-        Door door = null;
-        Scene(() => door = Add<Door>(new GameObject("Door"), "_isLocked", true, "_speed", 90f));
-
-        door.DoOpen();
-        door.DoToggle();
-        Host.Run(1f);
-        Assert.False(door.isOpen);
-        Assert.Equal(0f, door.transform.localEulerAngles.y, 1);
-
-        door.DoUnlock();
         door.DoOpen();
         Host.Run(0.5f);
+        Assert.InRange(door.transform.localEulerAngles.y, 40f, 50f);
         door.DoClose();
         Host.Run(1f);
-        Assert.False(door.isLocked);
         Assert.False(door.isOpen);
         Assert.Equal(0f, door.transform.localEulerAngles.y, 1);
     }
@@ -113,10 +79,12 @@ public class HouseTests : IDisposable
         Use(l, 0f);
         Host.Run(1f);
         Assert.True(door.isOpen);
+        Assert.Equal(90f, door.transform.localEulerAngles.y, 1);
         Assert.Equal("Close", ActionAt(l, 0f));
         Use(l, 0f);
         Host.Run(1f);
         Assert.False(door.isOpen);
+        Assert.Equal(0f, door.transform.localEulerAngles.y, 1);
 
         Assert.Equal("Locked", ActionAt(l, 90f));
         Use(l, 90f);
@@ -137,7 +105,12 @@ public class HouseTests : IDisposable
         Use(l, 180f);
         Host.Run(2f);
         Assert.True(drawer.isOpen);
+        Assert.Equal(-0.7f, drawer.transform.position.z, 1);
         Assert.Equal("Close", ActionAt(l, 180f));
+        Use(l, 180f);
+        Host.Run(2f);
+        Assert.False(drawer.isOpen);
+        Assert.Equal(-1f, drawer.transform.position.z, 1);
     }
 
     #endregion
