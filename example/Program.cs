@@ -17,7 +17,7 @@ public static class Program
     private static int _logsShown;
     private static string _lastLog;
     private static int _repeats;
-    private static float _repeatedUntil;
+    private static float _lastLogTime;
     private static bool _loaded;
     private static readonly Dictionary<Component, string> _shown = new Dictionary<Component, string>();
     private static readonly Dictionary<Component, string> _names = new Dictionary<Component, string>();
@@ -190,7 +190,7 @@ public static class Program
             }
         }
         foreach (Component c in _seen) {
-            string now = loaded && c ? null : Seen(c);
+            string now = loaded ? null : Seen(c);
             string before;
             _shown.TryGetValue(c, out before);
             if (now == before) {
@@ -228,18 +228,19 @@ public static class Program
     /// </summary>
     private static void Print(string kind, string what)
     {
-        if (kind == "log" && what == _lastLog && Time.time - _repeatedUntil < 0.1f) {
+        if (kind == "log" && what == _lastLog && Time.time - _lastLogTime < 0.1f) {
+            // Said again within a few frames: counted, not printed.
             _repeats++;
-            _repeatedUntil = Time.time;
+            _lastLogTime = Time.time;
             return;
         }
         if (_repeats > 0) {
             _out.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0,8:F2}  {1,-8} (the line above {2} more times, until {3:F2})",
-                _repeatedUntil, "log", _repeats, _repeatedUntil));
+                _lastLogTime, "log", _repeats, _lastLogTime));
             _repeats = 0;
         }
         _lastLog = kind == "log" ? what : null;
-        _repeatedUntil = Time.time;
+        _lastLogTime = Time.time;
         if (kind == null) {
             return;
         }
