@@ -10,8 +10,6 @@ public class BreakerWire : MonoBehaviour
     private BreakerBox _breakerBox = null;
     [SerializeField]
     private BreakerBox.Wire _wire = BreakerBox.Wire.Red;
-    [SerializeField]
-    private AudioSource _disconnectSound = null;
 
     private bool _isDisconnected = false;
 
@@ -19,10 +17,6 @@ public class BreakerWire : MonoBehaviour
     {
         if (_isDisconnected) { return; }
         _isDisconnected = true;
-
-        if (_disconnectSound) {
-            _disconnectSound.Play();
-        }
         _breakerBox.DoDisconnect(_wire);
     }
 }

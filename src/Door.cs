@@ -13,12 +13,6 @@ public class Door : DoorHandler
     private float _openAngle = 90f;
     [SerializeField]
     private float _speed = 180f;
-    [SerializeField]
-    private AudioSource _openSound = null;
-    [SerializeField]
-    private AudioSource _closeSound = null;
-    [SerializeField]
-    private AudioSource _unlockSound = null;
 
     private Transform _transform = null;
     private Quaternion _closedRotation = Quaternion.identity;
@@ -54,17 +48,11 @@ public class Door : DoorHandler
     #region DoorHandler
     public override void OnOpen()
     {
-        if (_openSound) {
-            _openSound.Play();
-        }
         StartCoroutine(HandleSwing(_openAngle, true));
     }
 
     public override void OnClose()
     {
-        if (_closeSound) {
-            _closeSound.Play();
-        }
         StartCoroutine(HandleSwing(0f, false));
     }
     #endregion
@@ -92,12 +80,7 @@ public class Door : DoorHandler
 
     public void DoUnlock()
     {
-        if (!_isLocked) { return; }
         _isLocked = false;
-
-        if (_unlockSound) {
-            _unlockSound.Play();
-        }
     }
     #endregion
 }

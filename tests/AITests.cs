@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 /// <summary>A controller with two data states, as HomeOwner registers and stores its own.</summary>
 public class TestGuard : AIController
@@ -63,12 +64,6 @@ public class TestGuard : AIController
 public class AITests
 {
     public AITests() { Host.Reset(); }
-
-    private static void Scene(Action build)
-    {
-        Host.RegisterScene(0, build);
-        Host.LoadScene(0);
-    }
 
     /// <summary>Waypoints under a graph, joined by the scene's connections (pairs of node indices).</summary>
     private static AIGraph MakeGraph(AIPathGenerator.Algorithms algorithm, Vector3[] points, int[] links, out AINode[] nodes)

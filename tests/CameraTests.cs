@@ -1,15 +1,11 @@
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 /// <summary>Cameras and looking: free flight, mouse and key look, cursor lock, shake, turntable, cull distances, constraints.</summary>
 public class CameraTests
 {
     public CameraTests() { Host.Reset(); }
-
-    private static void Near(Vector3 expected, Vector3 actual, float tolerance = 1e-3f)
-    {
-        Assert.True((expected - actual).magnitude <= tolerance, "expected " + expected + " but was " + actual.x + ", " + actual.y + ", " + actual.z);
-    }
 
     private static void Hold(KeyCode key, int frames)
     {
@@ -254,11 +250,6 @@ public class CameraTests
 public class CameraFollowTests
 {
     public CameraFollowTests() { Host.Reset(); }
-
-    private static void Near(Vector3 expected, Vector3 actual, float tolerance)
-    {
-        Assert.True((expected - actual).magnitude <= tolerance, "expected " + expected + " but was " + actual.x + ", " + actual.y + ", " + actual.z);
-    }
 
     private static CameraController MakeRig(out Transform target, out Transform eye)
     {

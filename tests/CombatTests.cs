@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 public class CombatTests
 {
@@ -49,14 +50,6 @@ public class CombatTests
         owner.AddComponent<WeaponInput>()._weapon = gun;
         owner.SetActive(true);
         return gun;
-    }
-
-    private static void Press(KeyCode key)
-    {
-        Host.SetKey(key, true);
-        Host.Step();
-        Host.SetKey(key, false);
-        Host.Step();
     }
 
     private static GameObject Box(string name, Vector3 at, Vector3 size)

@@ -1,6 +1,6 @@
-using System;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 /// <summary>
 /// Detection (issue 3, job 5): AIDetector's near and scope tests over the scene's colliders, its
@@ -9,21 +9,6 @@ using Xunit;
 public class DetectionTests
 {
     public DetectionTests() { Host.Reset(); }
-
-    private static void Scene(Action build)
-    {
-        Host.RegisterScene(0, build);
-        Host.LoadScene(0);
-    }
-
-    private static T Add<T>(GameObject go, params object[] fields) where T : Component
-    {
-        T c = go.AddComponent<T>();
-        for (int i = 0; i < fields.Length; i += 2) {
-            Host.SetField(c, (string)fields[i], fields[i + 1]);
-        }
-        return c;
-    }
 
     private static GameObject Box(string name, Vector3 position, Vector3 size, string tag = "Untagged")
     {

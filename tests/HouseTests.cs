@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 /// <summary>
 /// The house level's jobs (issue 7): doors and drawers, lights and the breaker box, the safe, the
@@ -12,37 +13,6 @@ public class HouseTests : IDisposable
 
     /// <summary>No script threw while the test ran.</summary>
     public void Dispose() { Assert.DoesNotContain(Host.Logs, line => line.StartsWith("Exception")); }
-
-    /// <summary>Builds a scene as a level load does: Awake runs once the builder returns.</summary>
-    private static void Scene(Action build)
-    {
-        Host.RegisterScene(0, build);
-        Host.LoadScene(0);
-    }
-
-    private static T Add<T>(GameObject go, params object[] fields) where T : Component
-    {
-        T c = go.AddComponent<T>();
-        for (int i = 0; i < fields.Length; i += 2) {
-            Host.SetField(c, (string)fields[i], fields[i + 1]);
-        }
-        return c;
-    }
-
-    private static GameObject Child(GameObject parent, string name)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        return go;
-    }
-
-    private static void Press(KeyCode key)
-    {
-        Host.SetKey(key, true);
-        Host.Step();
-        Host.SetKey(key, false);
-        Host.Step();
-    }
 
     #region Doors and drawers
     [Fact]

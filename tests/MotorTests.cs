@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 public class MotorTests
 {
@@ -161,15 +162,6 @@ public class MotorTests
         Assert.True(walker.IsFacing(last));
         Assert.InRange(Vector3.Distance(t.position, last), 0.85f, 1f);
         Assert.Equal(0f, walker.normalizedSpeed, 2);
-    }
-
-    private static T Add<T>(GameObject go, params object[] fields) where T : Component
-    {
-        T c = go.AddComponent<T>();
-        for (int i = 0; i < fields.Length; i += 2) {
-            Host.SetField(c, (string)fields[i], fields[i + 1]);
-        }
-        return c;
     }
 
     /// <summary>The thief standing at the origin facing +Z with his HUD, and the House with its

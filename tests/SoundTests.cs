@@ -1,7 +1,7 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 /// <summary>
 /// Sound (issue 3, job 3): the audio table and its players, variations, the repeater, the trigger
@@ -10,29 +10,6 @@ using Xunit;
 public class SoundTests
 {
     public SoundTests() { Host.Reset(); }
-
-    /// <summary>Builds a scene as a level load does: Awake runs once the builder returns.</summary>
-    private static void Scene(Action build)
-    {
-        Host.RegisterScene(0, build);
-        Host.LoadScene(0);
-    }
-
-    private static T Add<T>(GameObject go, params object[] fields) where T : Component
-    {
-        T c = go.AddComponent<T>();
-        for (int i = 0; i < fields.Length; i += 2) {
-            Host.SetField(c, (string)fields[i], fields[i + 1]);
-        }
-        return c;
-    }
-
-    private static GameObject Child(GameObject parent, string name)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        return go;
-    }
 
     private static GameObject Box(string name, Vector3 position, Vector3 size, bool trigger)
     {
