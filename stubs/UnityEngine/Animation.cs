@@ -46,15 +46,12 @@ namespace UnityEngine
         }
 
         public void SetFloat(int id, float value) { _floats[id] = value; }
-        public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
 
         public float GetFloat(int id)
         {
             float value;
             return _floats.TryGetValue(id, out value) ? value : 0f;
         }
-
-        public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
 
         public void SetBool(int id, bool value)
         {
@@ -64,15 +61,11 @@ namespace UnityEngine
             _bools[id] = value;
         }
 
-        public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
-
         public bool GetBool(int id)
         {
             bool value;
             return _bools.TryGetValue(id, out value) && value;
         }
-
-        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
 
         /// <summary>The first declared state whose bool holds, timed from when the bool was set; else a state with no tag at time 0.</summary>
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)

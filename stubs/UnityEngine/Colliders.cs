@@ -176,11 +176,6 @@ namespace UnityEngine
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
 
-        /// <summary>Whether the last Move touched something below the capsule.</summary>
-        public bool isGrounded { get; private set; }
-        /// <summary>The speed of the last Move.</summary>
-        public Vector3 velocity { get; private set; }
-
         internal override Shape GetShape() { return Capsule(transform, center, radius, height); }
 
         /// <summary>
@@ -190,7 +185,6 @@ namespace UnityEngine
         public CollisionFlags Move(Vector3 motion)
         {
             Transform t = transform;
-            Vector3 start = t.position;
             CollisionFlags flags = CollisionFlags.None;
             List<ControllerColliderHit> hits = new List<ControllerColliderHit>();
             List<Collider> solids = Physics.Solids(Physics.LiveColliders(), c => c == this);
@@ -206,13 +200,11 @@ namespace UnityEngine
                 if (other == null) {
                     break;
                 }
-                hits.Add(new ControllerColliderHit(this, other, point, normal, motion));
+                hits.Add(new ControllerColliderHit(other, point, normal, motion));
                 flags |= normal.y > 0.01f ? CollisionFlags.Below : normal.y < -0.01f ? CollisionFlags.Above : CollisionFlags.Sides;
                 Vector3 rest = remaining - dir * travelled;
                 remaining = rest - normal * Vector3.Dot(rest, normal);
             }
-            isGrounded = (flags & CollisionFlags.Below) != 0;
-            velocity = Time.deltaTime > 0f ? (t.position - start) / Time.deltaTime : Vector3.zero;
             foreach (ControllerColliderHit hit in hits) {
                 gameObject.SendEngineMessage("OnControllerColliderHit", hit);
             }
@@ -222,23 +214,18 @@ namespace UnityEngine
 
     public class ControllerColliderHit
     {
-        internal ControllerColliderHit(CharacterController controller, Collider collider, Vector3 point, Vector3 normal, Vector3 motion)
+        internal ControllerColliderHit(Collider collider, Vector3 point, Vector3 normal, Vector3 motion)
         {
-            this.controller = controller;
             this.collider = collider;
             this.point = point;
             this.normal = normal;
             moveDirection = motion.normalized;
         }
 
-        public CharacterController controller { get; private set; }
         public Collider collider { get; private set; }
         public Vector3 point { get; private set; }
         public Vector3 normal { get; private set; }
         public Vector3 moveDirection { get; private set; }
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
     }
 
     public struct ContactPoint
@@ -261,17 +248,13 @@ namespace UnityEngine
     /// <summary>What OnCollisionEnter receives: the other collider and the contact.</summary>
     public class Collision
     {
-        internal Collision(Collider self, Collider other, Vector3 point, Vector3 normal, Rigidbody otherBody)
+        internal Collision(Collider self, Collider other, Vector3 point, Vector3 normal)
         {
             collider = other;
-            rigidbody = otherBody;
             contacts = new[] { new ContactPoint(point, normal, self, other) };
         }
 
         public ContactPoint[] contacts { get; private set; }
         public Collider collider { get; private set; }
-        public Rigidbody rigidbody { get; private set; }
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
     }
 }

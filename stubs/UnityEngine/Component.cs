@@ -1,5 +1,4 @@
 // Stands in for the Unity engine: Component, Behaviour and MonoBehaviour.
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -14,7 +13,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return _gameObject; } }
         public Transform transform { get { return _gameObject.transform; } }
         public override string name { get { return _gameObject.name; } set { _gameObject.name = value; } }
-        public string tag { get { return _gameObject.tag; } set { _gameObject.tag = value; } }
 
         /// <summary>In the scene, on an active object and (for a Behaviour) enabled.</summary>
         internal bool isLive
@@ -23,20 +21,16 @@ namespace UnityEngine
         }
 
         public bool CompareTag(string tag) { return _gameObject.CompareTag(tag); }
-        public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
         public T GetComponent<T>() where T : Component { return _gameObject.GetComponent<T>(); }
-        public T[] GetComponents<T>() where T : Component { return _gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() where T : Component { return _gameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() where T : Component { return _gameObject.GetComponentsInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
 
-        public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-        public Collider collider { get { return GetComponent<Collider>(); } }
-        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-        public Light light { get { return GetComponent<Light>(); } }
-        public Renderer renderer { get { return GetComponent<Renderer>(); } }
-        public Camera camera { get { return GetComponent<Camera>(); } }
-        public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
+        public Rigidbody rigidbody { get { return _gameObject.rigidbody; } }
+        public Collider collider { get { return _gameObject.collider; } }
+        public AudioSource audio { get { return _gameObject.audio; } }
+        public Light light { get { return _gameObject.light; } }
+        public Renderer renderer { get { return _gameObject.renderer; } }
+        public Camera camera { get { return _gameObject.camera; } }
     }
 
     public class Behaviour : Component
@@ -56,8 +50,6 @@ namespace UnityEngine
                 Host.RefreshComponent(this);
             }
         }
-
-        public bool isActiveAndEnabled { get { return isLive; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -69,8 +61,6 @@ namespace UnityEngine
             Host.StartCoroutine(co);
             return co;
         }
-
-        public void StopAllCoroutines() { Host.StopCoroutines(this); }
 
         public static void print(object message) { Debug.Log(message); }
     }

@@ -12,8 +12,6 @@ namespace UnityEngine
         private string _tag = "Untagged";
         private int _layer;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -22,7 +20,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return (Transform)_components[0]; } }
-        public GameObject gameObject { get { return this; } }
 
         public string tag
         {

@@ -20,9 +20,6 @@ namespace UnityEngine
         public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f); } }
         public static Color cyan { get { return new Color(0f, 1f, 1f); } }
 
-        public static bool operator ==(Color a, Color b) { return a.r == b.r && a.g == b.g && a.b == b.b && a.a == b.a; }
-        public static bool operator !=(Color a, Color b) { return !(a == b); }
-
         public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
     }
 
@@ -41,11 +38,6 @@ namespace UnityEngine
             this.height = height;
         }
 
-        public bool Contains(Vector2 point)
-        {
-            return point.x >= x && point.x < x + width && point.y >= y && point.y < y + height;
-        }
-
         public override string ToString() { return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
     }
 
@@ -62,7 +54,6 @@ namespace UnityEngine
 
         public Vector3 origin { get { return _origin; } set { _origin = value; } }
         public Vector3 direction { get { return _direction; } set { _direction = value.normalized; } }
-        public Vector3 GetPoint(float distance) { return _origin + _direction * distance; }
     }
 
     public struct Bounds
@@ -78,15 +69,8 @@ namespace UnityEngine
 
         public Vector3 center { get { return _center; } set { _center = value; } }
         public Vector3 extents { get { return _extents; } set { _extents = value; } }
-        public Vector3 size { get { return _extents * 2f; } set { _extents = value * 0.5f; } }
         public Vector3 min { get { return _center - _extents; } }
         public Vector3 max { get { return _center + _extents; } }
-
-        public bool Contains(Vector3 point)
-        {
-            Vector3 lo = min, hi = max;
-            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-        }
 
         public Vector3 ClosestPoint(Vector3 point)
         {

@@ -7,7 +7,6 @@ namespace UnityEngine
 
         public int value { get { return _mask; } set { _mask = value; } }
 
-        public static implicit operator int(LayerMask mask) { return mask._mask; }
         public static implicit operator LayerMask(int intVal) { return new LayerMask { _mask = intVal }; }
 
         /// <summary>The index of the named layer, or -1.</summary>
@@ -20,7 +19,5 @@ namespace UnityEngine
             }
             return -1;
         }
-
-        public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? Host.s_layers[layer] ?? "" : ""; }
     }
 }

@@ -4,7 +4,6 @@
 // and no address outside this machine is ever used. The copies of the game running on this machine (see
 // Host.RunAnotherInstance) each have their own connection; the one the host drives answers Network's calls.
 using System.Collections.Generic;
-using System.Net;
 
 namespace UnityEngine
 {
@@ -31,10 +30,6 @@ namespace UnityEngine
 
         internal NetworkPlayer(int index) { _index = index; }
 
-        public static bool operator ==(NetworkPlayer a, NetworkPlayer b) { return a._index == b._index; }
-        public static bool operator !=(NetworkPlayer a, NetworkPlayer b) { return a._index != b._index; }
-        public override bool Equals(object other) { return other is NetworkPlayer p && p._index == _index; }
-        public override int GetHashCode() { return _index; }
         public override string ToString() { return _index.ToString(); }
     }
 
@@ -43,8 +38,6 @@ namespace UnityEngine
     {
         public string gameType { get; set; }
         public string gameName { get; set; }
-        public string comment { get; set; }
-        public string[] ip { get; set; }
         public int port { get; set; }
     }
 
@@ -178,8 +171,6 @@ namespace UnityEngine
             peer.registration = new HostData {
                 gameType = gameTypeName,
                 gameName = gameName,
-                comment = comment,
-                ip = new[] { IPAddress.Loopback.ToString() },
                 port = peer.port
             };
             s_hosts.Add(peer.registration);

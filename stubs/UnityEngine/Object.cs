@@ -56,8 +56,6 @@ namespace UnityEngine
             }
         }
 
-        public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null, null); }
-
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             return Cloner.Instantiate(original, position, rotation);

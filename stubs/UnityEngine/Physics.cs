@@ -28,8 +28,6 @@ namespace UnityEngine
         public Collider collider { get { return _collider; } }
         /// <summary>The triangle of a MeshCollider that was hit, else -1.</summary>
         public int triangleIndex { get { return _triangleIndex; } }
-        public Rigidbody rigidbody { get { return _collider != null ? _collider.attachedRigidbody : null; } }
-        public Transform transform { get { return _collider != null ? _collider.transform : null; } }
     }
 
     public static class Physics
@@ -55,16 +53,6 @@ namespace UnityEngine
         }
 
         #region Raycasts
-        public static bool Raycast(Vector3 origin, Vector3 direction)
-        {
-            return Raycast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float distance)
-        {
-            return Raycast(origin, direction, distance, DefaultRaycastLayers);
-        }
-
         public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask)
         {
             RaycastHit hit;
@@ -92,11 +80,6 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, float distance)
         {
             return Raycast(ray.origin, ray.direction, distance, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
-        {
-            return Raycast(ray.origin, ray.direction, out hitInfo, distance, DefaultRaycastLayers);
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
@@ -148,11 +131,6 @@ namespace UnityEngine
         #endregion
 
         #region Overlaps
-        public static Collider[] OverlapSphere(Vector3 position, float radius)
-        {
-            return OverlapSphere(position, radius, AllLayers);
-        }
-
         /// <summary>The colliders on the mask that the sphere touches or contains.</summary>
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
         {
@@ -260,8 +238,8 @@ namespace UnityEngine
                         Vector3 normal = Direction(pa, pb, sa, sb);
                         Vector3 point = pb + normal * sb.radius;
                         entered.Add(new[] {
-                            new Collision(a, b, point, normal, rb),
-                            new Collision(b, a, point, -normal, ra) });
+                            new Collision(a, b, point, normal),
+                            new Collision(b, a, point, -normal) });
                     }
                 }
             }

@@ -11,13 +11,6 @@ namespace UnityEngine
     {
         public Material(string contents) { }
 
-        public Material(Material source)
-        {
-            name = source.name;
-            color = source.color;
-            mainTextureOffset = source.mainTextureOffset;
-        }
-
         public Color color { get; set; } = Color.white;
         public Vector2 mainTextureOffset { get; set; }
     }

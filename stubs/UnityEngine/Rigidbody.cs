@@ -25,7 +25,6 @@ namespace UnityEngine
         public Vector3 worldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
 
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
         public Vector3 velocity
         {
@@ -33,17 +32,6 @@ namespace UnityEngine
             set
             {
                 _velocity = value;
-                _sleeping = false;
-            }
-        }
-
-        /// <summary>In radians per second.</summary>
-        public Vector3 angularVelocity
-        {
-            get { return _angularVelocity; }
-            set
-            {
-                _angularVelocity = value;
                 _sleeping = false;
             }
         }
@@ -70,8 +58,6 @@ namespace UnityEngine
         }
 
         public void AddTorque(float x, float y, float z) { AddTorque(new Vector3(x, y, z), ForceMode.Force); }
-
-        public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
 
         public void AddTorque(Vector3 torque, ForceMode mode)
         {
