@@ -15,9 +15,13 @@ public static class Program
 
     private static TextWriter _out;
     private static int _logsShown;
-    private static int _level = -1;
+    private static string _lastLog;
+    private static int _repeats;
+    private static float _lastLogTime;
+    private static bool _loaded;
     private static readonly Dictionary<Component, string> _shown = new Dictionary<Component, string>();
     private static readonly Dictionary<Component, string> _names = new Dictionary<Component, string>();
+    private static readonly List<Component> _seen = new List<Component>();
 
     public static int Main(string[] args)
     {
@@ -39,12 +43,16 @@ public static class Program
     {
         _out = output;
         Host.Reset();
-        IntroScene.Register();
-        HouseScene.Register();
+        HouseScene.DefineLayersAndTags();
+        Host.RegisterScene(0, () => { _loaded = true; IntroScene.Build(); });
+        Host.RegisterScene(1, () => { _loaded = true; HouseScene.Build(); });
         _shown.Clear();
         _names.Clear();
+        _seen.Clear();
         _logsShown = 0;
-        _level = -1;
+        _lastLog = null;
+        _repeats = 0;
+        _loaded = false;
 
         Host.LoadScene(0);
         Show();
@@ -66,6 +74,7 @@ public static class Program
                 return false;
             }
         }
+        Print(null, null);
         return true;
     }
 
@@ -157,28 +166,31 @@ public static class Program
     }
 
     /// <summary>
-    /// Prints the new log lines, a scene change, and each text that appeared, changed or went away.
-    /// Texts on inactive objects are found again once they become active.
+    /// Prints the new log lines, a scene change, and each text that appeared, changed or went away,
+    /// in the order they were first seen. Texts on inactive objects are found once they are active.
     /// </summary>
     private static void Show()
     {
         for (; _logsShown < Host.Logs.Count; _logsShown++) {
             Print("log", Host.Logs[_logsShown]);
         }
-        if (Application.loadedLevel != _level) {
-            _level = Application.loadedLevel;
-            Print("scene", _level.ToString(CultureInfo.InvariantCulture));
+        // A scene loaded at the end of this frame is first drawn after its Start, next frame:
+        // only the old scene's texts go now.
+        bool loaded = _loaded;
+        if (loaded) {
+            _loaded = false;
+            Print("scene", Application.loadedLevel.ToString(CultureInfo.InvariantCulture));
+        } else {
+            foreach (System.Type type in new[] { typeof(GUIText), typeof(TextMesh) }) {
+                foreach (Component c in UnityEngine.Object.FindObjectsOfType(type)) {
+                    if (!_seen.Contains(c)) {
+                        _seen.Add(c);
+                    }
+                }
+            }
         }
-
-        List<Component> texts = new List<Component>(_shown.Keys);
-        foreach (Component c in UnityEngine.Object.FindObjectsOfType(typeof(GUIText))) {
-            if (!_shown.ContainsKey(c)) { texts.Add(c); }
-        }
-        foreach (Component c in UnityEngine.Object.FindObjectsOfType(typeof(TextMesh))) {
-            if (!_shown.ContainsKey(c)) { texts.Add(c); }
-        }
-        foreach (Component c in texts) {
-            string now = Seen(c);
+        foreach (Component c in _seen) {
+            string now = loaded ? null : Seen(c);
             string before;
             _shown.TryGetValue(c, out before);
             if (now == before) {
@@ -192,6 +204,7 @@ public static class Program
             }
             Print(c is GUIText ? "GUIText" : "TextMesh", _names[c] + ": " + (now ?? "(hidden)"));
         }
+        _seen.RemoveAll(c => !c);
     }
 
     /// <summary>
@@ -209,8 +222,28 @@ public static class Program
         return "\"" + ((TextMesh)c).text + "\"";
     }
 
+    /// <summary>
+    /// A log line said again at once, as a state's update may say every frame, is counted and
+    /// told once, before the next line (or at the end when kind is null).
+    /// </summary>
     private static void Print(string kind, string what)
     {
+        if (kind == "log" && what == _lastLog && Time.time - _lastLogTime < 0.1f) {
+            // Said again within a few frames: counted, not printed.
+            _repeats++;
+            _lastLogTime = Time.time;
+            return;
+        }
+        if (_repeats > 0) {
+            _out.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0,8:F2}  {1,-8} (the line above {2} more times, until {3:F2})",
+                _lastLogTime, "log", _repeats, _lastLogTime));
+            _repeats = 0;
+        }
+        _lastLog = kind == "log" ? what : null;
+        _lastLogTime = Time.time;
+        if (kind == null) {
+            return;
+        }
         _out.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0,8:F2}  {1,-8} {2}", Time.time, kind, what));
     }
 }
