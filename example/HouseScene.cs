@@ -74,7 +74,6 @@ public static class HouseScene
         Item(h, "Painting", new Vector3(4.5f, Eye, 11.8f), Stealable.Identity.Painting, 1200f, Tags.Item);
         Item(h, "Goldbar", new Vector3(7.95f, Eye, 9f), Stealable.Identity.Goldbar, 5000f, Tags.Item);
         Item(h, "MoneyStack", new Vector3(-5.6f, Eye, -3.8f), Stealable.Identity.MoneyStack, 300f, Tags.Item);
-        Item(h, "Radio", new Vector3(-7.7f, Eye, 2.5f), Stealable.Identity.Radio, 40f, Tags.Item);
         Item(h, "OfficeKey", new Vector3(-5.6f, Eye, 11.8f), Stealable.Identity.OfficeKey, 0f, Tags.OfficeKey);
         GameObject chair = Scene.Solid("Chair", new Vector3(-4f, 0.45f, -2.5f), new Vector3(0.5f, 0.9f, 0.5f), h, Interactive, Tags.Moveable);
         chair.AddComponent<Rigidbody>();
