@@ -15,7 +15,7 @@ using UnityEngine;
 /// </code>
 /// The thief starts in the hall at (0, 0, -2) facing north; the owner comes in at the front door.
 /// </summary>
-public static class HouseScene
+internal static class HouseScene
 {
     public const int Interactive = 8;
     public const int HouseLayer = 9;

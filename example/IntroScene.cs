@@ -5,7 +5,7 @@ using UnityEngine;
 /// turn, and its exit sequencer, which shows a text and plays a sound. Space, once the start
 /// sequence has played, plays the exit and loads level 1.
 /// </summary>
-public static class IntroScene
+internal static class IntroScene
 {
     public static void Build()
     {

@@ -4,7 +4,7 @@ using UnityEngine;
 /// What a scene file holds, written in code: objects with a name, place, tag and layer, their
 /// components, and the serialized values of those components (set by name with Host.SetField).
 /// </summary>
-public static class Scene
+internal static class Scene
 {
     public static GameObject Make(string name, Vector3 position, Transform parent = null, string tag = null, int layer = 0)
     {
