@@ -150,8 +150,8 @@ public class GunController : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// With both firearms assigned, neither fires unless dual fire is allowed; a lone firearm
-	/// always fires when requested.
+	/// Each requested firearm fires, except that when both modes are requested at once with both
+	/// firearms assigned, neither fires unless dual fire is allowed.
 	/// </summary>
 	public bool DoFire(FireModes internalWeapon)
 	{
@@ -159,7 +159,7 @@ public class GunController : MonoBehaviour {
 		
 		if (_primary && (internalWeapon & FireModes.Primary) != 0)
         {
-			if (!_secondary || (_secondary && _allowDualFire))
+			if (!_secondary || (internalWeapon & FireModes.Secondary) == 0 || _allowDualFire)
 			{
 				// fired reports that a shot was attempted, not that it succeeded, so OnFired is
 				// raised even when DoFire returns false.
@@ -175,7 +175,7 @@ public class GunController : MonoBehaviour {
 		
 		if (_secondary && (internalWeapon & FireModes.Secondary) != 0)
         {
-			if (!_primary || (_primary && _allowDualFire))
+			if (!_primary || (internalWeapon & FireModes.Primary) == 0 || _allowDualFire)
 			{
 				if (_secondary.DoFire())
                 {

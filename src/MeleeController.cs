@@ -130,8 +130,8 @@ public class MeleeController : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// canAttack respects the cooldown, but DoAttack does not check it and never updates
-	/// _lastAttackTime.
+	/// canAttack respects the cooldown since the last strike started; DoAttack itself does not
+	/// check it.
 	/// </summary>
 	public bool canAttack {
 		get {
@@ -149,6 +149,7 @@ public class MeleeController : MonoBehaviour {
 	{
 		if (_strike && _strike.canStrike)
         {
+			_lastAttackTime = Time.time;
 			_strike.DoStrike();
 		}
 

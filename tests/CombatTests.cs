@@ -188,22 +188,24 @@ public class CombatTests
         AutomaticFirearm rifle = MakeFirearm<AutomaticFirearm>(owner, BulletPrefab(10f), 5, 0);
         ScatterFirearm shotgun = MakeFirearm<ScatterFirearm>(owner, BulletPrefab(10f), 5, 0);
         Host.SetField(rifle, "_rateOfFire", 2f);
-        Host.SetField(shotgun, "_rateOfFire", 2f);
+        Host.SetField(shotgun, "_rateOfFire", 1f);
         GunController gun = MakeGun(owner, rifle, shotgun, false);
 
         Host.SetMouseButton(0, true);
         Host.SetMouseButton(1, true);
-        Host.Run(0.3f);
+        Host.Run(0.6f);
+        Assert.Equal(4, rifle.clip.ammo);
         Assert.Equal(5, shotgun.clip.ammo);
 
         gun.allowDualFire = true;
-        Host.Run(0.3f);
-        Assert.Equal(4, rifle.clip.ammo);
+        Host.Run(0.6f);
+        Assert.Equal(3, rifle.clip.ammo);
         Assert.Equal(4, shotgun.clip.ammo);
 
         Host.SetMouseButton(0, false);
-        Host.Run(0.5f);
-        Assert.Equal(4, rifle.clip.ammo);
+        gun.allowDualFire = false;
+        Host.Run(1f);
+        Assert.Equal(3, rifle.clip.ammo);
         Assert.Equal(3, shotgun.clip.ammo);
     }
 
@@ -389,10 +391,14 @@ public class CombatTests
         PunchStrike punch = Strike<PunchStrike>();
         Host.SetField(punch, "_hitMethod", PunchStrike.HitMethod.All);
         Host.SetField(punch, "_length", 0.2f);
-        Arm(punch);
+        MeleeController melee = Arm(punch);
 
         Attack(0.1f);
         Assert.Equal(90f, Points(health));
+        Host.Run(0.3f);
+        Assert.False(melee.canAttack);
+        Host.Run(0.7f);
+        Assert.True(melee.canAttack);
     }
 
     [Fact]
