@@ -108,6 +108,11 @@ public class FPSNetworkManager : MonoBehaviour {
 		}
 	}
 
+	private void OnConnectedToServer()
+	{
+		GetComponent<FPSServerManager>().Spawn(Network.player);
+	}
+
 	private void OnMasterServerEvent(MasterServerEvent mse)
 	{
 		if (mse == MasterServerEvent.RegistrationSucceeded)

@@ -48,6 +48,10 @@ public class NetworkTests
         Assert.True(Network.isClient);
         Assert.False(Network.isServer);
         Assert.Equal("1", Network.player.ToString());
+        Assert.Contains("Adding Client Input", Host.Logs);
+        FPSClientInput clientPlayer = Object.FindObjectOfType<FPSClientInput>();
+        Assert.Null(clientPlayer.GetComponent<FPSServerInput>());
+        Assert.Equal(new Vector3(1f, 0f, 2f), clientPlayer.transform.position);
     }
 
     [Fact]

@@ -95,7 +95,7 @@ namespace UnityEngine
             return NetworkConnectionError.NoError;
         }
 
-        /// <summary>Connects to the server listening on the host's port of this machine.</summary>
+        /// <summary>Connects to the server listening on the host's port of this machine; OnConnectedToServer is sent to the scene's scripts.</summary>
         public static NetworkConnectionError Connect(HostData hostData)
         {
             if (isServer || isClient) {
@@ -111,6 +111,7 @@ namespace UnityEngine
             server.clients.Add(s_peer);
             s_peer.server = server;
             s_peer.player = server.nextPlayer++;
+            SendToScene("OnConnectedToServer", null);
             return NetworkConnectionError.NoError;
         }
 
