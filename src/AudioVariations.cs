@@ -97,8 +97,7 @@ public class AudioVariations : AudioPlayer
 			volume = Random.Range(_minVolume, _maxVolume);
 		}
 
-		// The position argument is not used; the sound plays at the audio source's position.
-		PlayAtPoint(_audio, clip, volume);
+		PlayAtPoint(clip, position, volume);
 	}
 
 	/// <summary>

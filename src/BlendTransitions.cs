@@ -44,7 +44,7 @@ public class BlendTransitions : MonoBehaviour {
 			//=====================================================================
 			// Update Transition
 			//=====================================================================
-			if (_CurrentDirection == TransitionDirection.Out && _CurrentAlpha != _OutTarget) {
+			if (_CurrentDirection == TransitionDirection.Out) {
 				// Within 0.01 of the target, alpha snaps to the target and the direction flips, so
 				// the fade ping-pongs forever.
 				if (_CurrentAlpha <= _OutTarget + 0.01f) {
@@ -52,7 +52,7 @@ public class BlendTransitions : MonoBehaviour {
 					_CurrentDirection = TransitionDirection.In;
 				} else 
 					_CurrentAlpha = Mathf.MoveTowards(_CurrentAlpha, _OutTarget, Time.deltaTime / _TransitionLength);
-			} else if (_CurrentDirection == TransitionDirection.In && _CurrentAlpha != _InTarget) {
+			} else if (_CurrentDirection == TransitionDirection.In) {
 				if (_CurrentAlpha >= _InTarget - 0.01f) {
 					_CurrentAlpha = _InTarget;
 					_CurrentDirection = TransitionDirection.Out;

@@ -124,7 +124,7 @@ public class Collectable : Item {
 							
 				Despawn();
 				
-			} else {
+			} else if(_fadeOut){
 			
 				// Reading materials gives each pickup its own material copies, so fading one does
 				// not fade others.

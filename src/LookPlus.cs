@@ -74,7 +74,7 @@ public class LookPlus : MonoBehaviour {
 
 		angles.x = angle;
 		// Keeps the stored pitch in step so the next update does not jump back to the old angle.
-		rotationY = angle;
+		rotationY = -angle;
 
 		_transform.localRotation = Quaternion.Euler(angles);
 

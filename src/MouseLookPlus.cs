@@ -57,7 +57,7 @@ public class MouseLookPlus : MonoBehaviour {
 		
 		angles.x = angle;
 		// Keeps the tracked pitch matching the new angle so the next Update does not snap back.
-		rotationY = angle;
+		rotationY = -angle;
 		
 		_transform.localRotation = Quaternion.Euler(angles);
 		

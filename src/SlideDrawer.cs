@@ -41,7 +41,7 @@ public class SlideDrawer : MonoBehaviour
         
         // The state check ends this slide when a newer open or close takes over, so two slides
         // never fight.
-        while(Vector3.Distance(localPosition, _transform.localPosition) > 0.01f || state != _state) {
+        while(Vector3.Distance(localPosition, _transform.localPosition) > 0.01f && state == _state) {
             // SmoothDamp with smooth time 1 and maximum speed _speed. The time step is scaled by
             // _speed, so a higher speed also moves faster.
             _transform.localPosition = Vector3.SmoothDamp(_transform.localPosition, localPosition, ref velocity, 1f, _speed, Time.deltaTime * _speed);

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Every method body is empty, so this component keeps weighted targets but never moves anything.
+/// Keeps the object at the weighted mean of its targets' positions, each plus its offset.
 /// </summary>
 public class TransformConstraint : MonoBehaviour {
 	//===================================================================
@@ -12,6 +12,7 @@ public class TransformConstraint : MonoBehaviour {
 	public class TargetTransform {
 		public Transform transform;
 		public float weight;
+		public Vector3 offset;
 	}
 	
 	//===================================================================
@@ -22,11 +23,21 @@ public class TransformConstraint : MonoBehaviour {
 	//===================================================================
 	//	Support Methods 
 	//===================================================================
-	public void AddTarget(Transform transform, Vector3 offset) {}
+	public void AddTarget(Transform transform, Vector3 offset) {
+		_targets.Add(new TargetTransform { transform = transform, weight = 1f, offset = offset });
+	}
 	
 	//===================================================================
 	//	Cycle Methods 
 	//===================================================================
 	void Start () {}
-	void Update () {}
+	void Update () {
+		Vector3 sum = Vector3.zero;
+		float weights = 0f;
+		foreach (TargetTransform target in _targets) {
+			sum += (target.transform.position + target.offset) * target.weight;
+			weights += target.weight;
+		}
+		if (weights > 0f) transform.position = sum / weights;
+	}
 }

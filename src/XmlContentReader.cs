@@ -152,11 +152,8 @@ public class XmlContentReader : ContentReader {
             }
             return XmlHelper.AttributeToRect(_node.Attributes[name], defaultValue);
         }
-        /// <summary>
-        /// This always returns an empty string, whatever the file holds under that name.
-        /// </summary>
         public override string ReadFilepath(string name) {
-            return string.Empty;
+            return ReadString(name, string.Empty);
         }
     }
 

@@ -55,6 +55,11 @@ public class CameraTests
         Host.MoveMouse(1f, 0f);
         Host.Step();
         Near(new Vector3(300f, 15f, 0f), look.transform.localEulerAngles);
+
+        // A set pitch holds through the next frame.
+        look.SetPitch(10f);
+        Host.Step();
+        Near(new Vector3(10f, 15f, 0f), look.transform.localEulerAngles);
     }
 
     [Fact]
@@ -81,6 +86,9 @@ public class CameraTests
         Near(new Vector3(0f, 30f, 0f), look.transform.localEulerAngles);
         Hold(KeyCode.UpArrow, 2);
         Near(new Vector3(345f, 30f, 0f), look.transform.localEulerAngles);
+        look.SetPitch(10f);
+        Host.Step();
+        Near(new Vector3(10f, 30f, 0f), look.transform.localEulerAngles);
     }
 
     [Fact]
@@ -227,6 +235,22 @@ public class CameraTests
         Host.Step();
         Near(new Vector3(1f, 3f, 3f), constraint.transform.position);
         Near(Vector3.back, constraint.transform.forward);
+    }
+
+    [Fact]
+    public void TransformConstraintSitsAtTheMeanOfItsTargetsWithTheirOffsets()
+    {
+        TransformConstraint constraint = new GameObject("Held").AddComponent<TransformConstraint>();
+        Transform a = new GameObject("A").transform, b = new GameObject("B").transform;
+        a.position = new Vector3(2f, 0f, 0f);
+        b.position = new Vector3(0f, 4f, 0f);
+        constraint.AddTarget(a, Vector3.zero);
+        Host.Step();
+        Near(a.position, constraint.transform.position);
+
+        constraint.AddTarget(b, new Vector3(0f, 0f, 2f));
+        Host.Step();
+        Near(new Vector3(1f, 2f, 1f), constraint.transform.position);
     }
 
     [Fact]

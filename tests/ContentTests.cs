@@ -27,6 +27,8 @@ public class ContentTests
         writer.WriteVec3("position", new Vector3(1f, 2f, -3.5f));
         writer.WriteQuaternion("Rotation", new Quaternion(0f, 0.6f, 0f, 0.8f));
         writer.WriteRect("view", new Rect(0.25f, 0f, 0.5f, 1f));
+        writer.WriteFilepath("Map", "levels/house.xml");
+        writer.WriteFilepath("icon", "icons/thief.png");
         writer.EndGroup("Player");
         writer.BeginSet("Items");
         foreach (string id in new[] { "Vase", "Radio" }) {
@@ -66,6 +68,8 @@ public class ContentTests
         Quaternion rotation = player.ReadQuaternion("Rotation", Quaternion.identity);
         Assert.Equal(new[] { 0f, 0.6f, 0f, 0.8f }, new[] { rotation.x, rotation.y, rotation.z, rotation.w });
         Assert.Equal(new Rect(0.25f, 0f, 0.5f, 1f), player.ReadRect("view", new Rect()));
+        Assert.Equal("levels/house.xml", player.ReadFilepath("Map"));
+        Assert.Equal("icons/thief.png", player.ReadFilepath("icon"));
 
         ContentReader.Set items = reader.ReadSet("Items", "Item");
         List<string> ids = new List<string>();
@@ -206,9 +210,12 @@ public class ContentTests
     {
         Material material = new Material("");
         Collectable coin = MakeCollectable(material, 2f, true);
-        Collectable kept = MakeCollectable(new Material(""), 2f, false);
+        Material still = new Material("");
+        Collectable kept = MakeCollectable(still, 2f, false);
+        kept.fadeOut = false;
         Host.Run(1.5f);
         Assert.InRange(material.color.a, 0.4f, 0.6f);
+        Assert.Equal(1f, still.color.a);
         Assert.False(coin == null);
 
         Host.Run(0.6f);

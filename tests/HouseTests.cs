@@ -81,6 +81,12 @@ public class HouseTests : IDisposable
         Host.Run(2f);
         Assert.False(drawer.isOpen);
         Assert.Equal(-1f, drawer.transform.position.z, 1);
+
+        // Shut at once: the close takes over and the drawer ends shut.
+        Use(l, 180f);
+        Use(l, 180f);
+        Host.Run(2f);
+        Assert.Equal(-1f, drawer.transform.position.z, 1);
     }
 
     #endregion

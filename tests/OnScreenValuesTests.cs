@@ -133,7 +133,9 @@ public class OnScreenValuesTests
         BlendTransitions blends = new GameObject("Blends").AddComponent<BlendTransitions>();
         BlendTransitions.Blending first = Blend(0f, TransitionDirection.Out, 1f);
         BlendTransitions.Blending second = Blend(1f, TransitionDirection.In, 0f);
-        blends._Blends = new[] { first, second };
+        BlendTransitions.Blending quick = Blend(0f, TransitionDirection.Out, 1f);
+        quick._TransitionLength = 0.5f;
+        blends._Blends = new[] { first, second, quick };
         Color unset = second._Material.color;
 
         Host.Run(0.5f);
@@ -146,6 +148,8 @@ public class OnScreenValuesTests
         Assert.Equal(TransitionDirection.In, first._CurrentDirection);
         Assert.InRange(first._Material.color.a, 0.35f, 0.55f);
         Assert.InRange(second._Material.color.a, 0.4f, 0.55f);
+        // A fade that lands on its target exactly turns back too.
+        Assert.InRange(quick._Material.color.a, 0.01f, 0.99f);
 
         // Scrolling restarts from zero after one texture width.
         Host.Run(0.6f);

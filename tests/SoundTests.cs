@@ -45,6 +45,9 @@ public class SoundTests
         Assert.True(table.audio.isPlaying);
         Host.Run(0.6f);
         Assert.False(table.audio.isPlaying);
+
+        table.PlayAtPoint("Shot", new Vector3(50f, 0f, 0f));
+        Assert.Equal(new Vector3(50f, 0f, 0f), Assert.Single(Playing()).transform.position);
     }
 
     [Fact]
