@@ -147,6 +147,19 @@ public class Bullet : Projectile
                 otherBody.AddForceAtPosition(-normal * _speed, point, ForceMode.Force);
             }
         }
+
+        // Damage
+        Health health = other.GetComponent<Health>();
+        if (health && health.recieveProjectileDamage)
+        {
+            health.DealDamage(dealDamage);
+        }
+
+        WeakPoint weakPoint = other.GetComponent<WeakPoint>();
+        if (weakPoint)
+        {
+            weakPoint.Hit(dealDamage);
+        }
         
         if (sound && _audio)
         {

@@ -56,7 +56,7 @@ public abstract class FireArm : GunComponent {
                 if (clips == maxClips) {
                     this.ammo = size;
                 } else {
-                    this.ammo = Mathf.Min(size, ammo + extra);
+                    this.ammo = extra;
                 }
             }
         }

@@ -122,7 +122,7 @@ public class Flame : Projectile
         float lengthOfTravel = rayDir.sqrMagnitude;
 
         // Cast
-        if (lengthOfTravel > _sqrMinumumExtent)
+        if (lengthOfTravel > 0f)
         {
             float len = Mathf.Sqrt(lengthOfTravel);
             // SphereCastAll reports every collider along the segment. SphereCast reports only the

@@ -23,7 +23,7 @@ public class Health : MonoBehaviour
     #region Public Properties
 
     /// <summary>
-    /// Whether projectiles (Flame) may damage this health; melee damage is always dealt.
+    /// Whether projectiles (Bullet, Flame) may damage this health; melee damage is always dealt.
     /// </summary>
     public bool recieveProjectileDamage
     {

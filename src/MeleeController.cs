@@ -90,7 +90,7 @@ public class MeleeController : MonoBehaviour {
 		
 		if (Time.time - _internalStartTime >= _delayLength)
         {
-		    DoAttack();
+		    Strike();
 
             if (_internalState == InternalState.Hide)
             {
@@ -143,9 +143,28 @@ public class MeleeController : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// OnAttack runs even when there is no strike or it cannot strike.
+	/// A delayed attack starts the delay, and FixedUpdate strikes once it is over; a request while
+	/// one is pending is dropped.
 	/// </summary>
 	public void DoAttack()
+	{
+		if (_isDelayed)
+		{
+			if (_internalState == InternalState.None)
+			{
+				_internalState = InternalState.Delay;
+				_internalStartTime = Time.time;
+			}
+			return;
+		}
+
+		Strike();
+	}
+
+	/// <summary>
+	/// OnAttack runs even when there is no strike or it cannot strike.
+	/// </summary>
+	private void Strike()
 	{
 		if (_strike && _strike.canStrike)
         {

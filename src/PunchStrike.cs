@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Casts rays forward from the transform after an optional delay, either as one RaycastAll line or
-/// as several random rays through a cone.
+/// Casts rays forward from the transform after an optional delay, either as one line (its closest
+/// hit or all of them) or as several random rays through a cone.
 /// </summary>
 [AddComponentMenu("Combat Kit/Melee Strikes/Punch")]
 public class PunchStrike : MeleeStrike {
@@ -145,7 +145,12 @@ public class PunchStrike : MeleeStrike {
             switch (_hitMethod)
             {
                 case HitMethod.Closest:
-                    throw new System.NotImplementedException("Closest hit not implemented");
+                    RaycastHit closest;
+                    if (Physics.Raycast(_transform.position, _transform.forward, out closest, _distance, _layerMask.value))
+                    {
+                        DoHit(closest);
+                    }
+                    break;
                 default:
                     // RaycastAll returns hits in no guaranteed order, so OnStrike is not raised
                     // nearest-first.

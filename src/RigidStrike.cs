@@ -87,6 +87,12 @@ public class RigidStrike : MeleeStrike
 
     private void OnCollisionEnter(Collision collision)
     {
+        // Collision messages reach a disabled behaviour too; only a running strike reports hits.
+        if (!this.enabled)
+        {
+            return;
+        }
+
         foreach (var contact in collision.contacts)
         {
             // One report per collider per strike, even when a collision carries several contacts.

@@ -36,7 +36,6 @@ public class ScatterFirearm : FireArm
     [SerializeField]
     private float _rateOfFire = 4;
 
-    private bool _isFiring;
     private float _lastFireTime;
     private float _fireInterval;
 
@@ -90,7 +89,7 @@ public class ScatterFirearm : FireArm
 
     public override bool isFiring
     {
-        get { return _isFiring; }
+        get { return Time.time < _lastFireTime + _fireInterval; }
     }
 
     void Awake()

@@ -142,6 +142,7 @@ public class CombatTests
         Host.Run(0.3f);
 
         Assert.Equal(3, shotgun.clip.ammo);
+        Assert.True(shotgun.isFiring);
         Assert.Equal(6, Count<Bullet>());
         foreach (Bullet pellet in Object.FindObjectsOfType(typeof(Bullet))) {
             Assert.True(Vector3.Dot(pellet.transform.forward, Vector3.forward) > 0.9f);
@@ -231,6 +232,10 @@ public class CombatTests
         Press(KeyCode.R);
         Assert.Equal(3, rifle.clip.ammo);
         Assert.Equal(1, rifle.clip.clips);
+
+        rifle.SetAmmo(7);
+        Assert.Equal(1, rifle.clip.ammo);
+        Assert.Equal(7, rifle.clip.totalAmmo);
     }
 
     #endregion Firearms
@@ -248,6 +253,10 @@ public class CombatTests
         prefab.GetComponent<Bullet>().maxDistance = 8f;
         Rigidbody wall = Box("Wall", new Vector3(0, 0, 5), new Vector3(2, 2, 0.02f)).AddComponent<Rigidbody>();
         wall.useGravity = false;
+        Health health = wall.gameObject.AddComponent<Health>();
+        int reported = 0;
+        wall.gameObject.AddComponent<WeakPoint>().OnHit += (point, damage) => reported += damage;
+        prefab.GetComponent<Bullet>().dealDamage = 4;
         Object shot = Object.Instantiate(prefab, Vector3.zero, Quaternion.identity);
         Object miss = Object.Instantiate(prefab, new Vector3(0, 5, 0), Quaternion.identity);
 
@@ -256,6 +265,8 @@ public class CombatTests
         Assert.False(shot);
         Assert.False(miss);
         Assert.True(wall.velocity.z > 0f);
+        Assert.Equal(96f, Points(health));
+        Assert.Equal(4, reported);
         ParticleSystem impact = Object.FindObjectOfType<ParticleSystem>();
         Assert.True(impact.enableEmission);
         Assert.Equal(5f, impact.transform.position.z, 1);
@@ -290,7 +301,6 @@ public class CombatTests
         Health armour = Box("Armour", new Vector3(0, 0, 4), Vector3.one).AddComponent<Health>();
         Host.SetField(armour, "_recieveProjectileDamage", false);
         GameObject prefab = FlamePrefab();
-        prefab.GetComponent<SphereCollider>().radius = 0.1f;
         Flame flame = prefab.GetComponent<Flame>();
         Host.SetField(flame, "_castMethod", Flame.CastMethod.SphereCastAll);
         flame.speed = 10f;
@@ -389,7 +399,6 @@ public class CombatTests
     {
         Health health = Target(new Vector3(0, 0, 1));
         PunchStrike punch = Strike<PunchStrike>();
-        Host.SetField(punch, "_hitMethod", PunchStrike.HitMethod.All);
         Host.SetField(punch, "_length", 0.2f);
         MeleeController melee = Arm(punch);
 
@@ -399,6 +408,12 @@ public class CombatTests
         Assert.False(melee.canAttack);
         Host.Run(0.7f);
         Assert.True(melee.canAttack);
+
+        Host.SetField(melee, "_isDelayed", true);
+        Attack(0.5f);
+        Assert.Equal(90f, Points(health));
+        Host.Run(0.6f);
+        Assert.Equal(80f, Points(health));
     }
 
     [Fact]
@@ -449,6 +464,10 @@ public class CombatTests
         Rigidbody body = rigid.gameObject.AddComponent<Rigidbody>();
         body.useGravity = false;
         Arm(rigid);
+        Health behind = Target(new Vector3(0, 0, -1));
+        body.velocity = new Vector3(0, 0, -4);
+        Host.Run(0.5f);
+        Assert.Equal(100f, Points(behind));
 
         Attack(0f);
         body.velocity = new Vector3(0, 0, 4);
