@@ -14,7 +14,7 @@ public class AIBehaviourTree : MonoBehaviour {
 
   public AIResult Run(AIAgent agent, out AIBehaviourNode resultNode) {
 
-    resultNode = null;
-    return AIResult.Failed;
+    resultNode = _root;
+    return _root ? _root.Run(agent) : AIResult.Failed;
   }
 }

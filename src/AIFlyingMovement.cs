@@ -295,16 +295,15 @@ public class AIFlyingMovement : MonoBehaviour {
 		Debug.DrawRay(_rigidbody.position, direction, Color.red);
 
 		direction.Normalize();
-		// The fixed step is applied twice, once here and once when adding to velocity. Example:
-		// speed 1 with 0.02 s adds 0.0004 a step.
+		// The fixed step is applied once, here. Example: speed 1 with 0.02 s adds 0.02 a step.
 		_acceleration = direction * _speed * Time.fixedDeltaTime;
 		_acceleration += _extraMovement * Time.fixedDeltaTime;
 
-		velocity += _acceleration * Time.fixedDeltaTime;
+		velocity += _acceleration;
 
-		// Velocity is a per-step displacement and its length is capped by _maxAcceleration.
-		if (velocity.magnitude > _maxAcceleration) {
-			velocity = velocity.normalized * _maxAcceleration;
+		// Velocity is a per-step displacement and its length is capped at _speed units a second.
+		if (velocity.magnitude > _speed * Time.fixedDeltaTime) {
+			velocity = velocity.normalized * _speed * Time.fixedDeltaTime;
 		}
 
 		Debug.DrawRay(_transform.position, velocity.normalized * 5f);

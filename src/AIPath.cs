@@ -172,8 +172,8 @@ public class AIPath : IEnumerable
             throw new ArgumentNullException("Cannot allocate path with null pool");
         }
 
-        // Disposing this path disposes its PoolList, and the PoolList also disposes the pool
-        // passed in here.
+        // Disposing this path disposes its PoolList, which gives its nodes back to the pool; the
+        // pool stays alive for the other paths that share it.
         _pathList = new PoolList(pathPool);
     }
 
@@ -733,8 +733,6 @@ public class AIPath : IEnumerable
             if (disposing)
             {
                 Clear();
-                // Disposing this list also disposes the pool it borrowed from.
-                _Pool.Dispose();
             }
 
             _Pool = null;

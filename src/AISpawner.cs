@@ -83,8 +83,8 @@ public class AISpawner : MonoBehaviour {
 
   void Start() {
     // Backdates the last spawn time. With frequency 3.0, startDelay 1.5 and Time.time 0, it starts
-    // at -4.5, so the FixedUpdate check (-4.5 + 3 - 1.5 = -3) passes on the first step.
-    _lastSpawnTime = Time.time - _frequency - _startDelay;
+    // at -1.5, so the FixedUpdate check (-1.5 + 3 = 1.5) first passes after the start delay.
+    _lastSpawnTime = Time.time - _frequency + _startDelay;
   }
 
   //===========================================================================
@@ -266,7 +266,7 @@ public class AISpawner : MonoBehaviour {
   //===========================================================================
 
   void FixedUpdate () {
-    if (Time.time < _lastSpawnTime + _frequency - _startDelay) {
+    if (Time.time < _lastSpawnTime + _frequency) {
       return;
     }
 

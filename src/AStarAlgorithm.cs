@@ -108,9 +108,8 @@ public class AStarAlgorithm : IAIAlgorithm
                 AINode to = edge.NextFrom(next);
                 int nextIndex = _NodeIndices[to];
 
-                // The heuristic is the squared straight-line distance, so a node 3 units from the
-                // target adds 9.
-                float hCost = (to.position - targetNode.position).sqrMagnitude;
+                // The heuristic is the straight-line distance, which never exceeds the real cost.
+                float hCost = (to.position - targetNode.position).magnitude;
                 float newGCost = _gCost[currIndex] + edge.Cost;
 
                 // This is the first time the node has been reached, so it is queued with its costs

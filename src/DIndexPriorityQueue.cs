@@ -44,8 +44,8 @@ public class DIndexPriorityQueue : IIndexPriorityQueue {
 	}
 	
 	/// <summary>
-	/// One pass of adjacent swaps keeps the list sorted ascending by key, because only the new tail
-	/// can be out of order.
+	/// A full pass of adjacent swaps from the back keeps the list sorted ascending by key, moving a
+	/// new tail or a lowered entry up to its place.
 	/// </summary>
 	public void ReorderUp() {
 		for (int i = _data.Count - 1; i > 0; i--) {
@@ -54,9 +54,6 @@ public class DIndexPriorityQueue : IIndexPriorityQueue {
 				int temp = _data[i];
 				_data[i] = _data[i - 1];
 				_data[i - 1] = temp;
-			}
-			else {
-				return;
 			}
 		}
 	}

@@ -65,8 +65,8 @@ public class PIndexPriorityQueue : IIndexPriorityQueue {
 	}
 	
 	/// <summary>
-	/// A single pass of adjacent swaps keeps the array sorted ascending by key, because only the
-	/// newly appended last element can be out of place.
+	/// A full pass of adjacent swaps from the back keeps the array sorted ascending by key, moving
+	/// a newly appended or a lowered element up to its place.
 	/// </summary>
 	public void ReorderUp() {
 		for (int i = _Count - 1; i > 0; i--) {
@@ -75,9 +75,6 @@ public class PIndexPriorityQueue : IIndexPriorityQueue {
 				int temp = _indices[i];
 				_indices[i] = _indices[i - 1];
 				_indices[i - 1] = temp;
-			}
-			else {
-				return;
 			}
 		}
 	}

@@ -61,6 +61,14 @@ public class TestGuard : AIController
     }
 }
 
+/// <summary>A behaviour tree root that records the agent it runs for.</summary>
+public class TestRoot : AISelector
+{
+    public AIAgent agent;
+    public override bool isLeaf { get { return false; } }
+    public override AIResult Run(AIAgent agent) { this.agent = agent; return AIResult.Running; }
+}
+
 public class AITests
 {
     public AITests() { Host.Reset(); }
@@ -105,15 +113,24 @@ public class AITests
     private static readonly Vector3[] Diamond = { new Vector3(0, 0, 0), new Vector3(2, 0, 3), new Vector3(4, 0, 0), new Vector3(2, 0, -10) };
     private static readonly int[] DiamondLinks = { 0, 1, 1, 2, 0, 3, 3, 2 };
 
+    // A, S, L, T: A,S,T (12.81) is cheaper than A,L,T (14.82), though L is far nearer T than S is.
+    private static readonly Vector3[] Kite = { new Vector3(0, 0, 0), new Vector3(5, 0, 4), new Vector3(8, 0, -5), new Vector3(10, 0, 0) };
+    // A, P, Q, X, T, W: A,Q,X,T (8.33) is cheaper than A,P,T (9.52); X, queued from P behind T, is lowered
+    // from Q while W (far off) is queued last.
+    private static readonly Vector3[] Detour = { new Vector3(0, 0, 0), new Vector3(-1, 0, 2), new Vector3(2.5f, 0, -1), new Vector3(6, 0, -2), new Vector3(6, 0, 0), new Vector3(-11, 0, 0) };
+
     [Theory]
     [InlineData(AIPathGenerator.Algorithms.AStar)]
     [InlineData(AIPathGenerator.Algorithms.Dijkstra)]
     public void PathGeneratorFindsTheCheapestRouteFromOffGraphStartToOffGraphTarget(AIPathGenerator.Algorithms algorithm)
     {
-        AINode[] n = null;
+        AINode[] n = null, k = null, d = null;
+        AIGraph kite = null, detour = null;
         AIPathGenerator generator = null;
         Scene(() => {
             AIGraph graph = MakeGraph(algorithm, Diamond, DiamondLinks, out n);
+            (kite = MakeGraph(algorithm, Kite, new[] { 0, 1, 1, 3, 0, 2, 2, 3 }, out k)).name = "Kite";
+            (detour = MakeGraph(algorithm, Detour, new[] { 0, 1, 1, 4, 0, 2, 2, 3, 3, 4, 1, 3, 0, 5 }, out d)).name = "Detour";
             GameObject target = new GameObject("Target");
             target.transform.position = new Vector3(5, 0, 0.5f);
             GameObject go = new GameObject("Generator");
@@ -129,8 +146,23 @@ public class AITests
 
         AIPath pooled = new AIPath(generator.PathPool);
         generator.GetPath(new Vector3(-1, 0, 0), ref pooled);
+        AIPath other = new AIPath(generator.PathPool);
+        generator.GetPath(new Vector3(-1, 0, 0), ref other);
+        other.Dispose();
         generator.GetPath(new Vector3(-1, 0, 0), ref pooled);
         Assert.Equal(new[] { n[0], n[1], n[2] }, Points(pooled));
+
+        kite.GetPath(ref dynamic, k[0].position, k[3].position);
+        Assert.Equal(new[] { k[0], k[1], k[3] }, Points(dynamic));
+        detour.GetPath(ref dynamic, d[0].position, d[4].position);
+        Assert.Equal(new[] { d[0], d[2], d[3], d[4] }, Points(dynamic));
+
+        float[] keys = { 1, 2, 3 };
+        DIndexPriorityQueue queue = new DIndexPriorityQueue(keys);
+        queue.Insert(0); queue.Insert(1); queue.Insert(2);
+        keys[1] = 0;
+        queue.ReorderUp();
+        Assert.Equal(1, queue.Pop());
     }
 
     [Fact]
@@ -286,13 +318,13 @@ public class AITests
             flyer = go.AddComponent<AIFlyingMovement>();
             Host.SetField(flyer, "_graph", graph);
             Host.SetField(flyer, "_destination", new Vector3(9, 5, 9));
-            Host.SetField(flyer, "_speed", 20f);
+            Host.SetField(flyer, "_speed", 4f);
             Host.SetField(flyer, "_angularSpeed", 720f);
         });
 
         Host.Run(1f);
         Assert.Same(n[1], flyer.currentPathNode.Point);
-        Assert.True(flyer.transform.position.z > 1f && Mathf.Abs(flyer.transform.position.x) < 0.01f);
+        Near(new Vector3(0, 5, 2), flyer.transform.position, 0.1f);
 
         Host.Run(4f);
         Assert.Same(n[2], flyer.currentPathNode.Point);
@@ -393,12 +425,16 @@ public class AITests
             Host.SetField(spawner, "_maxReleased", 2);
             Host.SetField(spawner, "_maxSpawnable", 3);
             Host.SetField(spawner, "_frequency", 1f);
-            Host.SetField(spawner, "_startDelay", 0f);
+            Host.SetField(spawner, "_startDelay", 0.5f);
             Host.SetField(spawner, "_spawnOffset", new Vector3(0, 1, 0));
         });
         spawner.Depleted += s => depleted++;
 
-        Host.Run(3f);
+        Host.Run(0.4f);
+        Assert.Empty(Live());
+        Host.Run(1f);
+        Assert.Single(Live());
+        Host.Run(1.6f);
         AIController[] live = Live();
         Assert.Equal(new[] { "Guard(Clone)", "Thug(Clone)" }, live.Select(c => c.transform.root.name).ToArray());
         Assert.Equal(new Vector3(3, 1, 0), live[0].position);
@@ -474,5 +510,47 @@ public class AITests
         Assert.All(live, c => Assert.Contains(c.position, points));
         Assert.Equal(2, live.Select(c => c.position).Distinct().Count());
         Assert.Equal(2, live.Select(c => c.name).Distinct().Count());
+    }
+
+    [Fact]
+    public void BehaviourTreeRunsItsRootForTheAgent()
+    {
+        AIBehaviourTree tree = null;
+        TestRoot root = null;
+        Scene(() => {
+            root = new GameObject("Tree").AddComponent<TestRoot>();
+            tree = Add<AIBehaviourTree>(root.gameObject, "_root", root);
+        });
+        AIAgent agent = new AIAgent();
+        AIBehaviourNode node;
+
+        Assert.Equal(AIResult.Running, tree.Run(agent, out node));
+        Assert.Same(root, node);
+        Assert.Same(agent, root.agent);
+    }
+
+    [Fact]
+    public void BasicMovementTurnsThenMovesToItsDestinationAndStops()
+    {
+        BasicMovement mover = null;
+        Scene(() => mover = Add<BasicMovement>(new GameObject("Mover"), "_speed", 2f, "_turnSpeed", 90f));
+        Action<float> run = seconds => { for (int i = 0; i < seconds * 60; i++) { Host.Step(); mover.DoUpdate(); } };
+
+        mover.MoveTowards(new Vector3(3, 0, 0));
+        run(0.5f);
+        Near(Vector3.zero, mover.transform.position);
+        Near(new Vector3(0.7071f, 0, 0.7071f), mover.transform.forward);
+        run(1f);
+        Near(new Vector3(1.03f, 0, 0), mover.transform.position, 0.05f);
+        run(1f);
+        Assert.True(Vector3.Distance(mover.transform.position, new Vector3(3, 0, 0)) <= mover.stoppingDistance);
+
+        mover.MoveTowards(new Vector3(3, 0, -5));
+        run(0.5f);
+        mover.Stop();
+        Vector3 at = mover.transform.position;
+        run(1f);
+        Near(at, mover.transform.position);
+        Near(new Vector3(0.7071f, 0, -0.7071f), mover.transform.forward);
     }
 }
