@@ -342,8 +342,8 @@ public class HomeOwner : AIController
     /// <summary>
     /// Four cases, checked in order: while on the stairs the owner jumps straight to the target's
     /// graph and resets the floor cooldown; if owner and target share a floor that is not the
-    /// active graph, that graph is taken up; if the target is on another floor, a full floor change
-    /// is made (and the rest is skipped); otherwise the nearest node on the current graph is used.
+    /// active graph, that graph is taken up; if the target is on another floor, a floor change toward
+    /// it is made (and the rest is skipped); otherwise the nearest node on the current graph is used.
     /// </summary>
     public void DoSearch(Vector3 target)
     {
@@ -369,7 +369,7 @@ public class HomeOwner : AIController
         else if (targetFloor != movement.graph)
         {
             Debug.Log("Search different floor!");
-            DoChangeFloor();
+            DoChangeFloor(target);
             return;
         }
         else
@@ -714,7 +714,7 @@ public class HomeOwner : AIController
             // in the same frame.
             if (controller.detector.InScope("TorchLight", out detect))
             {
-                Torch torch = detect.collider.GetComponent<Torch>();
+                Torch torch = detect.collider.transform.parent.GetComponent<Torch>();
                 if (torch)
                 {
                     Debug.Log("Searching for torch light!");

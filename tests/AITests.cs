@@ -355,11 +355,14 @@ public class AITests
 
             torch = new GameObject("Torch");
             torch.SetActive(false);
-            torch.tag = Tags.TorchLight;
-            torch.layer = 8;
             torch.transform.position = new Vector3(3, 1.6f, 5);
-            torch.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
             torch.AddComponent<Torch>();
+            // The tagged light is the torch's beam, a child of it.
+            GameObject beam = Child(torch, "Beam");
+            beam.tag = Tags.TorchLight;
+            beam.layer = 8;
+            beam.transform.position = torch.transform.position;
+            beam.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
         });
 
         Host.Step();

@@ -392,8 +392,10 @@ public class HouseTests : IDisposable
         Assert.False(cabinet.isOpen);
     }
 
-    [Fact]
-    public void OwnerTakesTheStairsTransitionOntoTheOtherFloor()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void OwnerTakesTheStairsTransitionOntoTheOtherFloor(bool towardTarget)
     {
         AIGraphTransition stairs = null;
         Level l = BuildLevel(1000f, lv => {
@@ -410,15 +412,25 @@ public class HouseTests : IDisposable
         });
         HomeOwner owner = Spawn(l, new Vector3(0f, 1.02f, 8f), 90f);
         Host.Run(0.5f);
-        owner.DoChangeFloor();
+        if (towardTarget) {
+            // A search for a target upstairs takes the stairs and searches on toward it there.
+            owner.DoSearch(new Vector3(8f, 4f, 12f));
+        } else {
+            owner.DoChangeFloor();
+        }
         Assert.True(owner.CurrentState is HomeOwner.FloorChange);
         for (int i = 0; i < 900 && owner.graph == l.ground; i++) {
             Host.Step();
         }
 
         Assert.Same(l.floor1, owner.graph);
-        Assert.True(owner.CurrentState is HomeOwner.LookAround);
         Assert.True(Vector3.Distance(AIHelper.FlattenY(owner.position), new Vector3(8f, 0f, 8f)) <= 0.6f);
+        if (towardTarget) {
+            Assert.True(owner.CurrentState is HomeOwner.Search);
+            Near(new Vector3(8f, 1.02f, 12f), owner.movement.destination);
+        } else {
+            Assert.True(owner.CurrentState is HomeOwner.LookAround);
+        }
     }
 
     [Fact]
@@ -480,6 +492,32 @@ public class HouseTests : IDisposable
         Host.Run(0.1f);
         Assert.Null(l.thief.room);
         Assert.True(HomeOwner.Search.ShouldChase(owner, Tags.Player, 2f, out detect));
+    }
+
+    [Fact]
+    public void OwnerSearchesTowardTheTorchWhoseBeamHeSeesAndFindsTheThief()
+    {
+        Level l = BuildLevel(1000f, lv => {
+            Nodes(lv.ground, new Vector3(3f, 1.02f, 15f), new Vector3(0f, 1.02f, 3f));
+            // The beam, a child of the torch, shines 10 m north; the thief is out of the owner's sight range.
+            GameObject beam = Child(lv.torch.gameObject, "Beam");
+            beam.tag = Tags.TorchLight;
+            beam.transform.localPosition = new Vector3(0f, 0f, 5f);
+            beam.transform.localRotation = Quaternion.AngleAxis(90f, Vector3.right);
+            CapsuleCollider c = beam.AddComponent<CapsuleCollider>();
+            c.isTrigger = true;
+            c.radius = 0.15f;
+            c.height = 10f;
+            Host.SetField(lv.torch, "_beamCollider", c);
+        });
+        l.thief.DoToggleTorch();
+        HomeOwner owner = Spawn(l, new Vector3(3f, 1.02f, 15f), 200f);
+        for (int i = 0; i < 600 && !(owner.CurrentState is HomeOwner.Chase); i++) {
+            Host.Step();
+        }
+
+        Assert.Contains("Searching for torch light!", Host.Logs);
+        Assert.True(owner.CurrentState is HomeOwner.Chase);
     }
     #endregion
 
