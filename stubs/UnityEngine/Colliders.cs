@@ -171,6 +171,8 @@ namespace UnityEngine
     public class CharacterController : Collider
     {
         private const float Skin = 0.01f;
+        /// <summary>The cosine of the slope limit (45 degrees): ground at most this steep is walkable.</summary>
+        private const float WalkableNormalY = 0.7071f;
 
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
@@ -180,7 +182,7 @@ namespace UnityEngine
 
         /// <summary>
         /// Moves by motion until it meets a solid collider, then slides along it with what is left
-        /// (a few times over); sends OnControllerColliderHit for each contact.
+        /// (a few times over), but not down walkable ground; sends OnControllerColliderHit for each contact.
         /// </summary>
         public CollisionFlags Move(Vector3 motion)
         {
@@ -203,6 +205,9 @@ namespace UnityEngine
                 hits.Add(new ControllerColliderHit(other, point, normal, motion));
                 flags |= normal.y > 0.01f ? CollisionFlags.Below : normal.y < -0.01f ? CollisionFlags.Above : CollisionFlags.Sides;
                 Vector3 rest = remaining - dir * travelled;
+                if (normal.y >= WalkableNormalY && rest.y < 0f) {
+                    rest.y = 0f;
+                }
                 remaining = rest - normal * Vector3.Dot(rest, normal);
             }
             foreach (ControllerColliderHit hit in hits) {
