@@ -19,6 +19,8 @@ internal static class HouseScene
 {
     public const int Interactive = 8;
     public const int HouseLayer = 9;
+    /// <summary>The torch's beam: the owner's eyes find it, his punch and the thief's hands do not.</summary>
+    public const int BeamLayer = 10;
     private const int IgnoreRaycast = 2;
     private const float Eye = 1.6f;
 
@@ -32,6 +34,7 @@ internal static class HouseScene
     {
         Host.DefineLayer(Interactive, "Interactive");
         Host.DefineLayer(HouseLayer, "House");
+        Host.DefineLayer(BeamLayer, "Beam");
         foreach (System.Reflection.FieldInfo tag in typeof(Tags).GetFields()) {
             Host.DefineTag((string)tag.GetValue(null));
         }
@@ -107,6 +110,9 @@ internal static class HouseScene
         Scene.Solid("Floor1Slab", new Vector3(0f, 2.9f, 22f), new Vector3(16f, 0.2f, 8f), h, HouseLayer);
         GameObject ramp = Scene.Solid("Stairs", new Vector3(0f, 1.4f, 15f), new Vector3(2f, 0.2f, 6.75f), h, HouseLayer);
         ramp.transform.rotation = Quaternion.AngleAxis(-26.57f, Vector3.right);
+        // The stairwell's walls, both sides of the ramp up to floor 1's ceiling.
+        Scene.Solid("StairsWest", new Vector3(-1.1f, 3f, 15f), new Vector3(0.2f, 6f, 6f), h, HouseLayer);
+        Scene.Solid("StairsEast", new Vector3(1.1f, 3f, 15f), new Vector3(0.2f, 6f, 6f), h, HouseLayer);
 
         Wall(h, "SouthWest", -8f, -0.6f, -4f, -4f);
         Wall(h, "SouthEast", 0.6f, 8f, -4f, -4f);
@@ -179,6 +185,15 @@ internal static class HouseScene
         AINode kitchen = Node(g, "Kitchen", new Vector3(-5.6f, 0f, 8f));
         AINode utility = Node(g, "Utility", new Vector3(5f, 0f, 0f));
         AINode office = Node(g, "Office", new Vector3(5f, 0f, 8f));
+        AINode hall4 = Node(g, "HallCentre", new Vector3(0f, 0f, 4f));
+        // The kitchen, utility and office doorways, each with a node beside the room's light
+        // switch, within the owner's reach of it.
+        AINode kitchenDoor = Node(g, "KitchenDoor", new Vector3(-2f, 0f, 8f));
+        AINode kitchenSwitch = Node(g, "KitchenSwitch", new Vector3(-2.55f, 0f, 9.05f));
+        AINode utilityDoor = Node(g, "UtilityDoor", new Vector3(2f, 0f, 0f));
+        AINode utilitySwitch = Node(g, "UtilitySwitch", new Vector3(2.55f, 0f, 1.05f));
+        AINode officeDoor = Node(g, "OfficeDoor", new Vector3(2f, 0f, 8f));
+        AINode officeSwitch = Node(g, "OfficeSwitch", new Vector3(2.55f, 0f, 8.9f));
 
         AINode landing = Node(f, "Landing", new Vector3(0f, 3f, 19f));
         AINode bed = Node(f, "Bed", new Vector3(-4f, 3f, 22f));
@@ -189,8 +204,9 @@ internal static class HouseScene
         AINode up = Transition(g, "StairsUp", new Vector3(0f, 0f, 11.5f), floor1, landing);
         AINode down = Transition(f, "StairsDown", new Vector3(0f, 3f, 18.5f), ground, foot);
 
-        Scene.Set(ground, "_connections", Connections(front, mid, mid, hall8, hall8, foot, foot, up,
-            mid, livingIn, livingIn, living, living, kitchen, hall8, kitchen, mid, utility, hall8, office));
+        Scene.Set(ground, "_connections", Connections(front, mid, mid, hall4, hall4, hall8, hall8, foot, foot, up,
+            mid, livingIn, livingIn, living, living, kitchen, hall8, kitchenDoor, kitchenDoor, kitchen, kitchenDoor, kitchenSwitch,
+            mid, utilityDoor, utilityDoor, utility, utilityDoor, utilitySwitch, hall8, officeDoor, officeDoor, office, officeDoor, officeSwitch));
         Scene.Set(floor1, "_connections", Connections(down, landing, landing, bed, landing, study, bed, study));
     }
 
@@ -316,7 +332,7 @@ internal static class HouseScene
         Host.AddAnimatorState(animator, "Attack", "IsAttacking", 0.8f);
 
         Scene.Add<AIGraphMovement>(owner, "_stoppingDistance", 0.5f, "_transitionDistance", 0.6f);
-        AIDetector detector = Scene.Add<AIDetector>(owner, "_testMask", (LayerMask)((1 << 0) | (1 << Interactive) | (1 << HouseLayer)));
+        AIDetector detector = Scene.Add<AIDetector>(owner, "_testMask", (LayerMask)((1 << 0) | (1 << Interactive) | (1 << HouseLayer) | (1 << BeamLayer)));
         AIDetector.ScopeTest scope = (AIDetector.ScopeTest)Host.GetField(detector, "_scopeTest");
         scope.enabled = true;
         scope.eyeLevel = Eye;
@@ -360,16 +376,17 @@ internal static class HouseScene
         Transform headJoint = Scene.Make("HeadJoint", new Vector3(0f, 0.3f, -2f), thief.transform).transform;
         Renderer model = Scene.Make("Body", new Vector3(0f, 0.9f, -2f), thief.transform).AddComponent<Renderer>();
 
-        // The torch starts off; its beam is what the owner can see.
+        // The torch starts off; its beam is what the owner can see. The beam is a thin core of the
+        // light, so it does not stand between the owner's eyes and the thief holding it.
         GameObject torchObject = Scene.Make("Torch", new Vector3(0.2f, Eye - 0.2f, -2f), head.transform);
         Light light = torchObject.AddComponent<Light>();
         light.enabled = false;
-        GameObject beam = Scene.Make("Beam", new Vector3(0.2f, Eye - 0.2f, 1f), torchObject.transform, Tags.TorchLight);
+        GameObject beam = Scene.Make("Beam", new Vector3(0.2f, Eye - 0.2f, 1f), torchObject.transform, Tags.TorchLight, BeamLayer);
         beam.transform.rotation = Quaternion.AngleAxis(90f, Vector3.right);
         CapsuleCollider beamCollider = beam.AddComponent<CapsuleCollider>();
         beamCollider.isTrigger = true;
         beamCollider.height = 6f;
-        beamCollider.radius = 0.5f;
+        beamCollider.radius = 0.15f;
         beamCollider.enabled = false;
         Torch torch = Scene.Add<Torch>(torchObject,
             "_beamCollider", beamCollider,
