@@ -26,7 +26,6 @@ public class Flame : Projectile
     [SerializeField]
     private float _maxDistance = 200f;
 
-    private float _sqrMinumumExtent;
     private float _minimumExtent;
     private float _partialExtent;
     private float _radius;
@@ -63,8 +62,6 @@ public class Flame : Projectile
         _minimumExtent = (Mathf.Min(Mathf.Min(collider.bounds.extents.x, GetComponent<Collider>().bounds.extents.y), GetComponent<Collider>().bounds.extents.z));
         // Calculate effective extent
         _partialExtent = _minimumExtent * (1.0f - _impactSkinWidth);
-        // Calculate square of minimum extent
-        _sqrMinumumExtent = _minimumExtent * _minimumExtent;
         // Seperate radius valye
         _radius = (collider as SphereCollider).radius;
     }
