@@ -106,8 +106,11 @@ public class SafePuzzle : MonoBehaviour
         }
         else {
             _door.isLocked = false;
+            _unlocked = true;
             _combinationDisplay.text = "OPEN";
-            _successSound.Play();
+            if (_successSound) {
+                _successSound.Play();
+            }
         }
     }
 

@@ -64,7 +64,7 @@ public class SlideDrawer : MonoBehaviour
 
         // Opening from a drawer that is only partly closed adds the distance to where it is now,
         // so the drawer can end up past its normal open position.
-        StartCoroutine(HandleSlide(_transform.localPosition + (_transform.forward * _slideDistance), _state));
+        StartCoroutine(HandleSlide(_transform.localPosition + (_transform.localRotation * Vector3.forward * _slideDistance), _state));
     }
 
     public void DoClose()

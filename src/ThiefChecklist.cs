@@ -117,6 +117,10 @@ public class ThiefChecklist : MonoBehaviour
         }
 
         targetItem.strikedOut = true;
+        // A row without a text mesh has no label to strike.
+        if (!targetItem.textMesh) {
+            return;
+        }
 
         GameObject textMeshObject = targetItem.textMesh.gameObject;
         Transform textTransform = textMeshObject.transform;

@@ -233,6 +233,8 @@ public class ThiefInput : FPSInput {
                 }
             }
 
+            // Nothing targeted, or an object held: the crosshair goes back to its normal size.
+            _isHighlighting = false;
             ThiefGUI.Instance.ClearActionText();
         }
         

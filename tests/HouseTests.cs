@@ -39,7 +39,10 @@ public class HouseTests : IDisposable
             door = DoorAt("Door", Tags.Door, 0f, false);
             office = DoorAt("Office", Tags.OfficeDoor, 90f, true);
             GameObject front = Target("DrawerFront", Tags.Drawer, 180f);
-            drawer = Add<SlideDrawer>(new GameObject("Drawer"), "_slideDistance", 0.3f);
+            // Under a turned cabinet: the drawer still slides along its own forward axis.
+            GameObject cabinet = new GameObject("Cabinet");
+            cabinet.transform.rotation = Quaternion.AngleAxis(90f, Vector3.up);
+            drawer = Add<SlideDrawer>(Child(cabinet, "Drawer"), "_slideDistance", 0.3f);
             drawer.transform.position = front.transform.position;
             front.transform.parent = drawer.transform;
             Item("Key", Tags.OfficeKey, 270f, Stealable.Identity.OfficeKey, 0f);
@@ -581,6 +584,7 @@ public class HouseTests : IDisposable
         Enter(s, SafeButton.Button.Button_9, SafeButton.Button.OK);
 
         Assert.Equal("OPEN", s.display.text);
+        Assert.True(s.puzzle.isUnlocked);
         Assert.False(s.door.isLocked);
         s.door.DoToggle();
         Assert.True(s.door.isOpen);
