@@ -53,18 +53,18 @@ public class XmlContentWriter : ContentWriter {
     public override void Close()
     {
         // Close saves to the path given at construction and may be called more than once; each
-        // call rewrites the same file. The writer is not closed if WriteTo throws.
-        XmlWriter writer = XmlWriter.Create(Filepath, _settings);
-        _document.WriteTo(writer);
-        writer.Close();
+        // call rewrites the same file. The writer is closed even if WriteTo throws.
+        using (XmlWriter writer = XmlWriter.Create(Filepath, _settings)) {
+            _document.WriteTo(writer);
+        }
     }
 
 
     public void WriteTo(string filename)
     {
-        XmlWriter writer = XmlWriter.Create(filename, _settings);
-        _document.WriteTo(writer);
-        writer.Close();
+        using (XmlWriter writer = XmlWriter.Create(filename, _settings)) {
+            _document.WriteTo(writer);
+        }
     }
 
     public override void BeginSet(string name)

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 using System.Text;
 using System.Xml;
 
@@ -125,7 +126,7 @@ public static class XmlHelper {
 
 		// The format keeps at least one decimal and up to nine more, so 2 is written as "2.0" and
 		// 0.1234567891 is kept in full.
-		e.InnerText = value.ToString("0.0########");
+		e.InnerText = value.ToString("0.0########", CultureInfo.InvariantCulture);
 
 		return e;
 
@@ -137,7 +138,7 @@ public static class XmlHelper {
 
 		// The attribute form allows one fractional digit fewer than the element form, so the two
 		// can round the same value differently.
-		e.Value = value.ToString("0.0#######");
+		e.Value = value.ToString("0.0#######", CultureInfo.InvariantCulture);
 
 		return e;
 
@@ -229,7 +230,7 @@ public static class XmlHelper {
 		XmlAttribute node = doc.CreateAttribute(name);
 
 		// Up to twelve decimals are written for doubles, against nine for the float overloads.
-		node.Value = string.Format("{0:0.0###########}", value);
+		node.Value = string.Format(CultureInfo.InvariantCulture, "{0:0.0###########}", value);
 
 		return node;
 
@@ -295,7 +296,7 @@ public static class XmlHelper {
 
 		// No space after the comma here, while the x, y overload below writes ", "; both split on
 		// the comma alone.
-		node.InnerText = string.Format("{0:0.0########},{1:0.0########}", point.x, point.y);
+		node.InnerText = string.Format(CultureInfo.InvariantCulture, "{0:0.0########},{1:0.0########}", point.x, point.y);
 
 		return (node);
 
@@ -305,7 +306,7 @@ public static class XmlHelper {
 
 		XmlElement node = doc.CreateElement(name);
 
-		node.InnerText = string.Format("{0:0.0########}, {1:0.0########}", x, y);
+		node.InnerText = string.Format(CultureInfo.InvariantCulture, "{0:0.0########}, {1:0.0########}", x, y);
 
 		return (node);
 
@@ -315,7 +316,7 @@ public static class XmlHelper {
 
 		XmlAttribute node = doc.CreateAttribute(name);
 
-		node.Value = string.Format("{0:0.0########},{1:0.0########}", point.x, point.y);
+		node.Value = string.Format(CultureInfo.InvariantCulture, "{0:0.0########},{1:0.0########}", point.x, point.y);
 
 		return node;
 
@@ -357,11 +358,9 @@ public static class XmlHelper {
 
 		}
 
-		// Convert.ToSingle follows the current culture, unlike the XmlConvert calls elsewhere, so
-		// a comma-decimal locale can read these values differently.
 		string[] co = element.InnerText.Split(',');
 
-		return new Vector2(Convert.ToSingle(co[0]), Convert.ToSingle(co[1]));
+		return new Vector2(XmlConvert.ToSingle(co[0]), XmlConvert.ToSingle(co[1]));
 
 	}
 
@@ -369,7 +368,7 @@ public static class XmlHelper {
 
 		XmlAttribute node = doc.CreateAttribute(name);
 
-		node.Value = string.Format("{0:0.0########},{1:0.0########},{2:0.0########}", point.x, point.y, point.z);
+		node.Value = string.Format(CultureInfo.InvariantCulture, "{0:0.0########},{1:0.0########},{2:0.0########}", point.x, point.y, point.z);
 
 		return node;
 
@@ -379,7 +378,7 @@ public static class XmlHelper {
 
 		XmlElement node = doc.CreateElement(name);
 
-		node.InnerText = string.Format("{0:0.0########},{1:0.0########},{2:0.0########}", point.x, point.y, point.z);
+		node.InnerText = string.Format(CultureInfo.InvariantCulture, "{0:0.0########},{1:0.0########},{2:0.0########}", point.x, point.y, point.z);
 		
 		return (node);
 
@@ -438,7 +437,7 @@ public static class XmlHelper {
 
 		XmlAttribute node = doc.CreateAttribute(name);
 
-		node.Value = string.Format("{0:0.0########},{1:0.0########},{2:0.0########},{3:0.0########}", quaternion.x, quaternion.y, quaternion.z, quaternion.w);
+		node.Value = string.Format(CultureInfo.InvariantCulture, "{0:0.0########},{1:0.0########},{2:0.0########},{3:0.0########}", quaternion.x, quaternion.y, quaternion.z, quaternion.w);
 
 		return node;
 
@@ -448,7 +447,7 @@ public static class XmlHelper {
 
 		XmlElement node = doc.CreateElement(name);
 
-		node.InnerText = string.Format("{0:0.0########},{1:0.0########},{2:0.0########},{3:0.0########}", quaternion.x, quaternion.y, quaternion.z, quaternion.w);
+		node.InnerText = string.Format(CultureInfo.InvariantCulture, "{0:0.0########},{1:0.0########},{2:0.0########},{3:0.0########}", quaternion.x, quaternion.y, quaternion.z, quaternion.w);
 		
 		return (node);
 
@@ -510,7 +509,7 @@ public static class XmlHelper {
 
 		XmlAttribute node = doc.CreateAttribute(name);
 
-		node.Value = string.Format("{0:0.0########},{1:0.0########},{2:0.0########},{3:0.0########}", rectangle.x, rectangle.y, rectangle.width, rectangle.height);
+		node.Value = string.Format(CultureInfo.InvariantCulture, "{0:0.0########},{1:0.0########},{2:0.0########},{3:0.0########}", rectangle.x, rectangle.y, rectangle.width, rectangle.height);
 
 		return node;
 
@@ -520,7 +519,7 @@ public static class XmlHelper {
 
 		XmlElement node = document.CreateElement(name);
 
-		node.InnerText = string.Format("{0:0.0########},{1:0.0########},{2:0.0########},{3:0.0########}", rectangle.x, rectangle.y, rectangle.width, rectangle.height);
+		node.InnerText = string.Format(CultureInfo.InvariantCulture, "{0:0.0########},{1:0.0########},{2:0.0########},{3:0.0########}", rectangle.x, rectangle.y, rectangle.width, rectangle.height);
 
 		return node;
 
@@ -593,7 +592,7 @@ public static class XmlHelper {
 		// Colours as attributes use a single "r,g,b,a" string with at most six decimals, while the
 		// element form stores each channel as its own attribute; the two readers are not
 		// interchangeable.
-		node.Value = string.Format("{0:0.0#####},{1:0.0#####},{2:0.0#####},{3:0.0#####}", color.r, color.g, color.b, color.a);
+		node.Value = string.Format(CultureInfo.InvariantCulture, "{0:0.0#####},{1:0.0#####},{2:0.0#####},{3:0.0#####}", color.r, color.g, color.b, color.a);
 
 		return node;
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -43,9 +44,12 @@ public class ContentTests
         return path;
     }
 
-    [Fact]
-    public void WrittenContentReadsBackEveryValueKindFromItsGroupsAndSets()
+    [Theory]
+    [InlineData("en-US")]
+    [InlineData("de-DE")]   // decimal comma, point as group separator: the file keeps its points
+    public void WrittenContentReadsBackEveryValueKindFromItsGroupsAndSets(string culture)
     {
+        CultureInfo.CurrentCulture = new CultureInfo(culture);
         string path = WriteLevel();
         string text = File.ReadAllText(path);
         XmlContentReader reader = new XmlContentReader(path, "Level");
@@ -87,6 +91,7 @@ public class ContentTests
         reader.PopGroup("Level");
         reader.Close();
         File.Delete(path);
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
     }
 
     [Fact]
