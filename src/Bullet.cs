@@ -133,8 +133,8 @@ public class Bullet : Projectile
             if (system)
             {
                 system.enableEmission = true;
+                Destroy(obj, system.duration);
             }
-            Destroy(obj, system.duration);
         }
 
         if (_impartForce && other && other.rigidbody)

@@ -14,10 +14,10 @@ public class MeleeInput : MonoBehaviour {
 		}
 	}
 	
-	private void FixedUpdate()
+	private void Update()
 	{
-	    // With endless fire on, an attack is requested every physics step; button presses may be
-	    // missed if no physics step runs that frame.
+	    // With endless fire on, an attack is requested every frame; a press is read in the frame
+	    // it happens, whether or not a physics step runs in it.
 	    if (Input.GetButtonDown("Fire1") || _endlessFire)
         {
 	        _meleeController.DoAttack();

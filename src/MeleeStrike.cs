@@ -50,7 +50,7 @@ public abstract class MeleeStrike : MonoBehaviour
 
     protected void DoHit(RaycastHit hitInfo, float damageMultiplier)
     {
-        StrikeInfo info = new StrikeInfo(hitInfo.point, hitInfo.normal, damage, this, hitInfo.collider);
+        StrikeInfo info = new StrikeInfo(hitInfo.point, hitInfo.normal, damage * damageMultiplier, this, hitInfo.collider);
         DealStrike(info);
     }
 

@@ -278,6 +278,7 @@ public class CombatTests
         Host.DefineLayer(8, "Glass");
         GameObject prefab = BulletPrefab(100f, true);
         Host.SetField(prefab.GetComponent<Bullet>(), "_impartForce", true);
+        Host.SetField(prefab.GetComponent<Bullet>(), "_genericParticles", Host.CreatePrefab("Hole"));
         Box("Door", new Vector3(0, 0, 5), new Vector3(2, 2, 0.02f)).AddComponent<Rigidbody>().isKinematic = true;
         Box("Glass", new Vector3(4, 0, 5), new Vector3(2, 2, 0.02f)).layer = 8;
         Object atDoor = Object.Instantiate(prefab, Vector3.zero, Quaternion.identity);
@@ -413,6 +414,39 @@ public class CombatTests
         Attack(0.5f);
         Assert.Equal(90f, Points(health));
         Host.Run(0.6f);
+        Assert.Equal(80f, Points(health));
+
+        // A press in a frame that runs no physics step attacks too.
+        Host.SetField(melee, "_isDelayed", false);
+        Host.Run(1f);
+        Host.SetKey(KeyCode.LeftControl, true);
+        Host.Step(0.001f);
+        Host.SetKey(KeyCode.LeftControl, false);
+        Host.Run(0.5f);
+        Assert.Equal(70f, Points(health));
+    }
+
+    /// <summary>A strike that hits along its forward ray with twice its damage.</summary>
+    private class DoubleStrike : MeleeStrike
+    {
+        public override bool canStrike { get { return true; } }
+
+        public override void DoStrike()
+        {
+            RaycastHit hit;
+            if (Physics.Raycast(transform.position, transform.forward, out hit, 2f)) {
+                DoHit(hit, 2f);
+            }
+        }
+    }
+
+    [Fact]
+    public void StrikeDamageTakesTheHitsMultiplier()
+    {
+        Health health = Target(new Vector3(0, 0, 1));
+        Arm(Strike<DoubleStrike>(null));
+
+        Attack(0.1f);
         Assert.Equal(80f, Points(health));
     }
 
