@@ -129,7 +129,7 @@ public class FlamethrowerFirearm : FireArm
 
             if (_particlesToConstraint)
             {
-                Destroy(_constraint);
+                Destroy(_constraint.gameObject);
             }
         }
 

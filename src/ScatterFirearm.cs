@@ -83,7 +83,8 @@ public class ScatterFirearm : FireArm
         }
         set
         {
-            _rateOfFire = value;
+            _rateOfFire = Mathf.Max(1f, value);
+            _fireInterval = 1.0f / _rateOfFire;
         }
     }
 
@@ -102,8 +103,7 @@ public class ScatterFirearm : FireArm
 
     protected override void Start()
     {
-        // Inspector rates below 1 are raised to 1, but the property setter has no clamp and does
-        // not refresh the interval.
+        // Rates below 1 are raised to 1, here and in the property setter.
         _rateOfFire = Mathf.Max(1f, _rateOfFire);
         _fireInterval = 1.0f / _rateOfFire;
         base.Start();

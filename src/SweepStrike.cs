@@ -94,7 +94,7 @@ public class SweepStrike : MeleeStrike
     {
         _strikeTable.Clear();
         _strikeTime = Time.time;
-        _lastStepIndex = 0;
+        _lastStepIndex = -1;
     }
 
     private void FixedUpdate()
@@ -122,9 +122,8 @@ public class SweepStrike : MeleeStrike
 
             Quaternion rotation = Quaternion.LookRotation(_transform.forward, _transform.up);
 
-            // Both ends are inclusive, so the boundary step is cast again on the next advance. The
-            // hit-once table keeps it from being reported twice.
-            for (int i = _lastStepIndex; i <= stepIndex; ++i)
+            // Each advance casts the steps after the last one cast, up to this one.
+            for (int i = _lastStepIndex + 1; i <= stepIndex; ++i)
             {
                 float t = AnimUtil.RangeConvert(0, _speed, 0, 1, delta * i);
                 float angle = AnimUtil.Blend(_blendMethod, _startAngle, _endAngle, t) * Mathf.Deg2Rad;
