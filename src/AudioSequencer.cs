@@ -20,6 +20,7 @@ public class AudioSequencer : Sequencer
 	
 	private Player _currentPlayer;
 	private int _currentIndex;
+	private int _run; // counts started sequences, so an older one still waiting knows to end
 	
 	[Serializable]
 	public class Player
@@ -64,13 +65,14 @@ public class AudioSequencer : Sequencer
 		// Kept in a field so a resumed sequence can find where it stopped.
 		_currentIndex = index; // store index so we can query if using paused
 		
-		// Snapshot of the mode; a Pause or Stop changes _playback and ends this loop at its next
-		// check.
+		// Snapshot of the mode and run; a Pause or Stop changes _playback, and a newer sequence
+		// (Play after Pause) changes _run, which ends this loop at its next check.
 		PlaybackMode playback = _playback;
+		int run = ++_run;
 		
 		// continue loop while index is within bounds of the array
 		// and while the playback status hasn't change (ie. paused or stopped)
-		while (_currentIndex < _audioSequence.Length && playback == _playback)
+		while (_currentIndex < _audioSequence.Length && playback == _playback && run == _run)
 		{
 			// get the next player sequence and increment index
 			_currentPlayer = _audioSequence[_currentIndex++];
@@ -106,8 +108,8 @@ public class AudioSequencer : Sequencer
 			}
 		}
 		
-		// finished, unless paused
-		if (_playback != PlaybackMode.Pause)
+		// finished, unless paused or a newer sequence runs on
+		if (_playback != PlaybackMode.Pause && run == _run)
 		{
 			_playback = PlaybackMode.Stopped;
 			// Cleared only when stopping, so Pause keeps it for Play to resume from.
@@ -131,8 +133,7 @@ public class AudioSequencer : Sequencer
 		{
 			_playback = PlaybackMode.Play;
 			
-			// Resumes at the paused entry, which is played again from its start; if the entry is
-			// not found, IndexOf gives -1 and the index read throws.
+			// Resumes at the paused entry, which is played again from its start.
 			int index = Array.IndexOf(_audioSequence, _currentPlayer);
 			StartCoroutine(HandleSequence(index));
 		}
@@ -145,8 +146,8 @@ public class AudioSequencer : Sequencer
 	
 	public void Pause()
 	{
-		// already paused
-		if (isPaused)
+		// already paused, or stopped with nothing to resume
+		if (!isPlaying)
 		{
 			return;
 		}

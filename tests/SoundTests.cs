@@ -117,6 +117,39 @@ public class SoundTests
     }
     #endregion
 
+    #region Sequencer
+    [Fact]
+    public void SequencerPausedInADelayResumesOnce()
+    {
+        AudioSource car = null, keys = null;
+        AudioSequencer sequencer = null;
+        Scene(() => {
+            car = new GameObject("Car").AddComponent<AudioSource>();
+            keys = new GameObject("Keys").AddComponent<AudioSource>();
+            car.clip = Host.CreateClip("car", 0.5f);
+            keys.clip = Host.CreateClip("keys", 0.5f);
+            car.playOnAwake = keys.playOnAwake = false;
+            sequencer = Add<AudioSequencer>(new GameObject("Arrival"), "_audioSequence", new[] {
+                new AudioSequencer.Player { audioSource = car, delay = 1f }, new AudioSequencer.Player { audioSource = keys } });
+        });
+
+        // A pause while stopped holds nothing: Play starts at the first entry.
+        sequencer.Pause();
+        sequencer.Play();
+        Assert.True(car.isPlaying);
+
+        // Paused and played again in the car's delay, the keys come once, a second after the resume.
+        Host.Run(0.8f);
+        sequencer.Pause();
+        sequencer.Play();
+        Host.Run(0.9f);
+        Assert.False(keys.isPlaying);
+        Host.Run(0.2f);
+        Assert.True(keys.isPlaying);
+        Assert.True(sequencer.isPlaying);
+    }
+    #endregion
+
     #region Repeater
     [Fact]
     public void RepeaterPlaysEveryTimingSecondsAfterStart()
