@@ -143,7 +143,7 @@ public class LookPlus : MonoBehaviour {
 
 			// The yaw-only mode rotates about the object's own up axis, so it is never clamped by
 			// minimumX or maximumX.
-			Quaternion xQuaternion = Quaternion.AngleAxis(yRot * SensitivityX, _transform.up);
+			Quaternion xQuaternion = Quaternion.AngleAxis(yRot * SensitivityX, Vector3.up);
 
 			_transform.localRotation *= xQuaternion;
 
@@ -171,7 +171,7 @@ public class LookPlus : MonoBehaviour {
 
 		} else if (axes == RotationAxes.AxisX) {
 
-			Quaternion xQuaternion = Quaternion.AngleAxis(Input.GetAxis("Mouse X") * SensitivityX, _transform.up);
+			Quaternion xQuaternion = Quaternion.AngleAxis(Input.GetAxis("Mouse X") * SensitivityX, Vector3.up);
 
 			_transform.localRotation *= xQuaternion;
 
@@ -204,13 +204,14 @@ public class LookPlus : MonoBehaviour {
 		// and the division below undefined.
 		float bandWidth = _CenterMouse._OuterInputRadius - _CenterMouse._InnerInputRadius;
 
-		if (axes == RotationAxes.AxisX) {
+		// Both axes turn in AxisXAndY: the yaw first, then the pitch.
+		if (axes != RotationAxes.AxisY) {
 
 			float halfScreen = Screen.width * 0.5f;
 
 			float xValue = mPosition.x < halfScreen ? -1.0f : ( mPosition.x > halfScreen  ? 1.0f : 0.0f );
 
-			if ( xValue == 0.0f ) {
+			if ( xValue == 0.0f && axes == RotationAxes.AxisX ) {
 
 				return;
 
@@ -218,9 +219,13 @@ public class LookPlus : MonoBehaviour {
 
 			float xDelta = Mathf.Abs( mPosition.x - halfScreen );
 
+			// Yaw-only turns about the object's own up; with both axes, about its parent's up, so
+			// the turn adds no roll to the pitch below.
+			Vector3 upAxis = axes == RotationAxes.AxisX ? Vector3.up : Quaternion.Inverse(_transform.localRotation) * Vector3.up;
+
 			if ( xDelta > _CenterMouse._OuterInputRadius ) {
 
-				Quaternion xQuaternion = Quaternion.AngleAxis( SensitivityX * xValue, _transform.up);
+				Quaternion xQuaternion = Quaternion.AngleAxis( SensitivityX * xValue, upAxis);
 
 				_transform.localRotation *= xQuaternion;
 
@@ -230,13 +235,15 @@ public class LookPlus : MonoBehaviour {
 				// = 0.5 of the full turn.
 				float newXValue = Mathf.Clamp( ( xDelta - _CenterMouse._InnerInputRadius ) / bandWidth, 0.0f, 1.0f ) * xValue;
 
-				Quaternion xQuaternion = Quaternion.AngleAxis( SensitivityX * newXValue, _transform.up);
+				Quaternion xQuaternion = Quaternion.AngleAxis( SensitivityX * newXValue, upAxis);
 				
 				_transform.localRotation *= xQuaternion;
 
 			}
 			
-		} else if (axes == RotationAxes.AxisY) {
+		}
+
+		if (axes != RotationAxes.AxisX) {
 			
 			float halfScreen = Screen.height * 0.5f;
 

@@ -105,7 +105,7 @@ public class MouseLookPlus : MonoBehaviour {
 		} else if (axes == RotationAxes.MouseX) {
 
 			// Yaw-only turns about the local up axis and ignores minimumX and maximumX.
-			Quaternion xQuaternion = Quaternion.AngleAxis (Input.GetAxis("Mouse X") * SensitivityX, _transform.up);
+			Quaternion xQuaternion = Quaternion.AngleAxis (Input.GetAxis("Mouse X") * SensitivityX, Vector3.up);
 
 			_transform.localRotation *= xQuaternion;
 

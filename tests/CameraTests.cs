@@ -114,6 +114,15 @@ public class CameraTests
         Host.mousePosition = new Vector3(-20f, 100f, 0f);
         Host.Step();
         Near(new Vector3(0f, 352.5f, 0f), look.transform.localEulerAngles);
+
+        // Both axes: up and right turns both; then right alone yaws without rolling the pitch.
+        look.axes = LookPlus.RotationAxes.AxisXAndY;
+        Host.mousePosition = new Vector3(centre + 300f, Screen.height * 0.5f + 300f, 0f);
+        Host.Step();
+        Near(new Vector3(345f, 7.5f, 0f), look.transform.localEulerAngles);
+        Host.mousePosition = new Vector3(centre + 300f, Screen.height * 0.5f, 0f);
+        Host.Step();
+        Near(new Vector3(345f, 22.5f, 0f), look.transform.localEulerAngles);
     }
 
     private static void Click(int button)
