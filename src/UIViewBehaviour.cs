@@ -52,8 +52,8 @@ public class UIViewBehaviour : MonoBehaviour
 
 	public void MoveTo( Vector2 position, float lengthInSeconds )
 	{
-		// Angle 0 selects the move-only path in UpdateTransition.
-		_AnimateQueue.Enqueue(new UIAnimate(position, 0, Mathf.Max(0.001f, lengthInSeconds) ));
+		// An angle of NaN selects the move-only path in UpdateTransition.
+		_AnimateQueue.Enqueue(new UIAnimate(position, float.NaN, Mathf.Max(0.001f, lengthInSeconds) ));
 	}
 
 	public void TransformTo( Vector2 position, float angle, float lengthInSeconds )
@@ -83,8 +83,8 @@ public class UIViewBehaviour : MonoBehaviour
 		// dt is the fraction of the move made this frame, so the whole move takes Length seconds.
 		float dt = Time.deltaTime / animate.Length;
 		Vector2 step = (animate.TargetPosition - animate.StartPosition) * dt;
-		// A target angle of exactly 0 never rotates, even when queued through TransformTo.
-		if ( animate.TargetAngle != 0 )
+		// Only a move queued through MoveTo (angle NaN) leaves the angle as it is.
+		if ( !float.IsNaN(animate.TargetAngle) )
 		{
 			Vector3 temppos = _transform.position;
 			Vector3 tempeuler = _transform.eulerAngles;

@@ -127,5 +127,13 @@ public class UIViewTests
         Host.Run(0.3f);
         Assert.True(Vector3.Distance(new Vector3(4f, 0f, 0f), view.transform.position) < 1e-3f);
         Assert.Equal(90f, view.transform.eulerAngles.z, 3);
+
+        // A move keeps the angle; a transform to angle 0 turns back.
+        view.MoveTo(new Vector2(4f, 2f), 0.2f);
+        Host.Run(0.3f);
+        Assert.Equal(90f, view.transform.eulerAngles.z, 3);
+        view.TransformTo(new Vector2(4f, 0f), 0f, 0.5f);
+        Host.Run(0.6f);
+        Assert.Equal(0f, Mathf.DeltaAngle(0f, view.transform.eulerAngles.z), 3);
     }
 }
