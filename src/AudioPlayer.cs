@@ -86,9 +86,9 @@ public abstract class AudioPlayer : MonoBehaviour
 
 		audio.Play();
 
-		// The extra half second keeps the object alive past the clip end, since the copied pitch
-		// may stretch playback a little.
-		Destroy(go, clip.length + 0.5f); // plays clip then destroys game object
+		// Playback takes the clip length over the copied pitch; the extra half second keeps the
+		// object alive past the clip end.
+		Destroy(go, clip.length / Mathf.Abs(audio.pitch) + 0.5f); // plays clip then destroys game object
 	}
 
 	/// <summary>
