@@ -123,13 +123,14 @@ public class AIGraphMovement : AIMovement {
 
 
     /// <summary>
-    /// Creates the path lazily so it works before Awake has run.
+    /// Creates the path and caches the transform lazily so it works before Awake has run.
     /// </summary>
     public override bool SetDestination(Vector3 destination) {
         _destination = destination;
 
 		if (_path == null) {
 			_path = new AIPath(_maxPathLength);
+			_transform = transform;
 		}
 
         _currentPathNode = null;
@@ -320,7 +321,7 @@ public class AIGraphMovement : AIMovement {
 					// Reaching the last node while still farther than the stopping distance from
 					// the destination re-plans from the current node, as with a path cut short by
 					// its length limit.
-					if (Vector3.Distance(currentPosition, _destination) >= _stoppingDistance) {
+					if (Vector3.Distance(currentPosition, AIHelper.FlattenY(_destination)) >= _stoppingDistance) {
 						UpdatePath(true);
 					}
 

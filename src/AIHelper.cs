@@ -168,6 +168,7 @@ public static class AIHelper
         Vector3 center, Vector3 forward, float angle, float distance
         )
     {
+        forward.Normalize();
         Quaternion rot = Quaternion.LookRotation(forward);
         float halfAngle = (angle * 0.5f) * Mathf.Deg2Rad;
         Vector3 edgeR = forward * distance;
@@ -216,9 +217,9 @@ public static class AIHelper
 
                 Gizmos.DrawLine((rot * prevL) + center, (rot * temp) + center);
             }
-            Gizmos.DrawLine((rot * prevR) + center, right);
-            prevR.x = -prevR.x;
             Gizmos.DrawLine((rot * prevR) + center, left);
+            prevR.x = -prevR.x;
+            Gizmos.DrawLine((rot * prevR) + center, right);
         }
         else
         {
@@ -311,7 +312,7 @@ public static class AIHelper
     public static void DrawGizmoCapsule(Vector3 center, float height, float radius, int direction)
     {
         // Too short to have a straight section, so a sphere is drawn instead.
-        if (height < radius)
+        if (height < radius * 2.0f)
         {
             Gizmos.DrawWireSphere(center, radius);
             return;
@@ -326,7 +327,6 @@ public static class AIHelper
         GL.PushMatrix();
         Matrix4x4 m = Matrix4x4.TRS(center, Quaternion.identity, Vector3.one);
         GL.MultMatrix(m);
-        GL.Color(Gizmos.color);
 
         switch (direction)
         {
@@ -334,6 +334,7 @@ public static class AIHelper
             case 0:
                 // GL.LINES takes vertices in pairs, so every line pushes both of its ends.
                 GL.Begin(GL.LINES);
+                GL.Color(Gizmos.color);
 
                 Vector3 prev = new Vector3(-(dist), (Mathf.Sin(segment) * radius), (Mathf.Cos(segment) * radius));
                 Vector3 first = prev;
@@ -409,6 +410,7 @@ public static class AIHelper
             // Y-Axis
             case 1:
                 GL.Begin(GL.LINES);
+                GL.Color(Gizmos.color);
                 // Rings at y = +dist and -dist in the XZ plane mark where the caps meet the
                 // straight section.
                 prev = new Vector3(Mathf.Sin(0) * radius, dist, Mathf.Cos(0) * radius);

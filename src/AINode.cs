@@ -163,7 +163,7 @@ public abstract class AINode : MonoBehaviour, IAITransform
 	public void Disconnect(AINode node)
 	{
 		// Each pass removes one matching edge and then rescans, because Remove shifts the list.
-		// Only this node's list is changed.
+		// The edge is taken off the other node's list as well.
 		while(IsConnected(node)){
 			for (int i = 0; i < _edges.Count; i++)
 			{
@@ -177,6 +177,7 @@ public abstract class AINode : MonoBehaviour, IAITransform
 
                 // remove the edge
   			    _edges.Remove(edge);
+  			    node._edges.Remove(edge);
    			    break;
 			}
 		}
@@ -193,7 +194,7 @@ public abstract class AINode : MonoBehaviour, IAITransform
     /// </summary>
     public Vector3 position
     {
-        set { _transform.position = value; }
+        set { transform.position = value; }
         get
         {
             // Before Awake (for example in the editor) _transform is unset. Unity's bool check is
@@ -238,8 +239,8 @@ public abstract class AINode : MonoBehaviour, IAITransform
                 continue;
             }
 
-            // edges with both nodes assigned are skipped
-            if(edge.Node1 && edge.Node2) 
+            // edges missing a node are skipped
+            if(!edge.Node1 || !edge.Node2) 
             {
                 continue;
             }

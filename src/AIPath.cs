@@ -541,15 +541,15 @@ public class AIPath : IEnumerable
 
         public AIPath.Node this[int index]
         {
-            get { return _nodes[index]; }
+            get { return index < 0 || index >= _count ? null : _nodes[index]; }
         }
 
         /// <summary>
-        /// Slot 0 is returned even when Count is 0, so callers should check Count first.
+        /// Like Last, null when the list is empty.
         /// </summary>
         public AIPath.Node First
         {
-            get { return _nodes[0]; }
+            get { return _count == 0 ? null : _nodes[0]; }
         }
 
         public AIPath.Node Last
@@ -599,9 +599,15 @@ public class AIPath : IEnumerable
         public void Insert(int index, IAITransform node)
         {
             //	check for any out of range issues
-            if (index < 0 || index >= _fixedLength)
+            if (index < 0 || index >= _fixedLength || index > _count)
             {
                 throw new ArgumentException("Cannot insert path node out of range!");
+            }
+
+            // Inserting at Count appends, linking the new point after the current last node.
+            if (index == _count)
+            {
+                Add(node); return;
             }
 
             // The new point takes the index slot and each displaced point moves down one slot.
@@ -791,8 +797,15 @@ public class AIPath : IEnumerable
                 Node tempNode = _First;
                 _First = n;
                 _First.Next = tempNode;
-                // The index 0 branch assumes the list already has a head.
-                tempNode.Prev = _First;
+                // On an empty list the new node is also the last.
+                if (tempNode == null)
+                {
+                    _Last = _First;
+                }
+                else
+                {
+                    tempNode.Prev = _First;
+                }
                 _Count++;
             }
             else
@@ -808,6 +821,8 @@ public class AIPath : IEnumerable
 
                 if (n2 == null)
                 {
+                    // The node taken above goes back to the pool.
+                    _Pool.Recycle(n);
                     throw new ArgumentException("Cannot insert Path Node into list!");
                 }
 

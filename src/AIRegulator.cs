@@ -270,7 +270,7 @@ public abstract class AIRegulator : MonoBehaviour
         // We'll use a simple selection sort for sorting the list by all
         // ai's that are currently allocated.
         ControllerInfo[] infos = new ControllerInfo[_currentAICount];
-        // j counts filled slots; destroyed actives are skipped, leaving null entries past j.
+        // j counts filled slots; destroyed controllers are skipped, leaving null entries past j.
         int j = 0;
 
         Vector3 pos = _transform.position;
@@ -278,6 +278,11 @@ public abstract class AIRegulator : MonoBehaviour
         float dist;
         for (int i = 0; i < _queue.Count; ++i)
         {
+            if (!_queue[i])
+            {
+                continue;
+            }
+
             posAI = _queue[i].transform.position;
             dist = Vector3.Distance(pos, posAI);
             infos[j++] = new ControllerInfo(_queue[i], dist);
@@ -324,7 +329,7 @@ public abstract class AIRegulator : MonoBehaviour
         {
             u = infos[i];
 
-            // Slots past j stay null when actives were skipped above.
+            // Slots past j stay null when controllers were skipped above.
             if (u == null)
             {
                 continue;

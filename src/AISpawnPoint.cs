@@ -15,13 +15,13 @@ public class AISpawnPoint : MonoBehaviour
     [SerializeField]
     private LayerMask _targetMask;
 
-    // Is a target within out spawn range?
-    private bool _detected = false;
+    // How many targets are within our spawn range?
+    private int _detected = 0;
 
     /// <summary>
     /// Do we contain any detectable targets
     /// </summary>
-    public bool hasDetectedTargets { get{ return _detected; } }
+    public bool hasDetectedTargets { get{ return _detected > 0; } }
 
     public event AISpawnPointHandler OnDetect;
 
@@ -29,6 +29,11 @@ public class AISpawnPoint : MonoBehaviour
 
     void Awake()
     {
+        if (!_detectTargets)
+        {
+            return;
+        }
+
         // The trigger is added at runtime with the radius from _detectRadius; edits to the radius
         // after Awake do not resize it.
         _collider = gameObject.AddComponent<SphereCollider>();
@@ -61,7 +66,7 @@ public class AISpawnPoint : MonoBehaviour
         // Layer mask test: an object on layer 8 checks bit 1 << 8 = 256.
         if (((1 << other.gameObject.layer) & _targetMask.value) != 0)
         {
-            _detected = true;
+            _detected++;
 
             // The event is null when nothing has subscribed.
             if (OnDetect != null)
@@ -75,7 +80,7 @@ public class AISpawnPoint : MonoBehaviour
     {
         if (((1 << other.gameObject.layer) & _targetMask.value) != 0)
         {
-            _detected = false;
+            _detected--;
         }
     }
 }

@@ -178,7 +178,7 @@ public class AISpawner : MonoBehaviour {
   //===========================================================================
  
   public bool Spawn() {
-    if (!CanSpawn && enabled) {
+    if (!enabled || !CanSpawn) {
       return false;
     }
 

@@ -159,9 +159,8 @@ public class AISystem {
   public IAIData GetData(Type state, IAIObject obj) {
     Type key = obj.GetType();
 
-    // When the agent's type has a table, the agent must have stored data itself, or the indexer
-    // below throws.
-    if (!_dataTable.ContainsKey(key)) {
+    // An agent whose type has no table, or that never stored data itself, has no data.
+    if (!_dataTable.ContainsKey(key) || !_dataTable[key].Contains(obj)) {
       return null;
     }
 

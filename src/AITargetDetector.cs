@@ -114,9 +114,8 @@ public class AITargetDetector : MonoBehaviour {
 					v1.z = Mathf.Cos(halfAngle - angleStepRad) * _distance;
 					v1.x = Mathf.Sin(halfAngle - angleStepRad) * _distance;
 
-					// Arc points are not passed through TransformDirection, so the arc ignores the
-					// object's rotation while the edge rays follow it.
-					Gizmos.DrawLine(transform.position + vPrev, transform.position + v1);
+					// Arc points are passed through TransformDirection, as the edge rays are.
+					Gizmos.DrawLine(transform.position + transform.TransformDirection(vPrev), transform.position + transform.TransformDirection(v1));
 
 					vPrev = v1;
 				}

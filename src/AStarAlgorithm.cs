@@ -181,7 +181,7 @@ public class AStarAlgorithm : IAIAlgorithm
         while (index != startIndex)
         {
             // If the target was never reached it has no settled edge, so the path ends up holding
-            // only the target.
+            // only the target and the method returns false.
             if (_SPT[index] == null)
             {
                 break;
@@ -202,8 +202,8 @@ public class AStarAlgorithm : IAIAlgorithm
         }
 
         // Nodes were collected target-first, so they are added in reverse to run start -> target.
-        // A fixed path stops when full and keeps the start end. The method returns true in every
-        // case.
+        // A fixed path stops when full and keeps the start end. The method returns true when the
+        // walk reached the start.
         for (int i = count - 1; i >= 0; i--)
         {
             if (path.IsFixedLength)
@@ -219,7 +219,7 @@ public class AStarAlgorithm : IAIAlgorithm
         nodes.Clear();
         nodes = null;
 
-        return true;
+        return index == startIndex;
     }
 
     /// <summary>
@@ -270,7 +270,8 @@ public class AStarAlgorithm : IAIAlgorithm
 
         AINode n = s;
         // The walk stops at the target, at a node with no settled edge, or when the budget runs
-        // out.
+        // out. Only the start can lack a settled edge, when the target cannot reach it, and then
+        // the method returns false.
         while (index != targetIndex && _SPT[index] != null && count > 0)
         {
             AIEdge e = _SPT[index];
@@ -281,6 +282,6 @@ public class AStarAlgorithm : IAIAlgorithm
             count--;
         }
 
-        return true;
+        return index == targetIndex || _SPT[index] != null;
     }
 }

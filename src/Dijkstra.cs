@@ -145,7 +145,7 @@ public class Dijkstra : IAIAlgorithm
         path.Add(t);
         AINode n = t;
         // The walk stops at the start or at a node with no settled edge, which means the target
-        // was not reached.
+        // was not reached and the method returns false.
         while (index != endIndex && _SPT[index] != null)
         {
             AIEdge e = _SPT[index];
@@ -155,7 +155,7 @@ public class Dijkstra : IAIAlgorithm
             path.Add(n);
         }
         path.Reverse(); // adjust path order to flow from startNode -> targetNode
-        return true;
+        return index == endIndex;
     }
 
     /// <summary>
@@ -202,6 +202,7 @@ public class Dijkstra : IAIAlgorithm
         count--;
 
         AINode n = s;
+        // As in A*, only an unreached start lacks a settled edge, and then the method returns false.
         while (index != endIndex && _SPT[index] != null && count > 0)
         {
             AIEdge e = _SPT[index];
@@ -212,6 +213,6 @@ public class Dijkstra : IAIAlgorithm
             count--;
         }
 
-        return true;
+        return index == endIndex || _SPT[index] != null;
     }
 }

@@ -61,6 +61,8 @@ public class TestGuard : AIController
     }
 }
 
+public class TestRegulator : AIRegulator { }
+
 /// <summary>A behaviour tree root that records the agent it runs for.</summary>
 public class TestRoot : AISelector
 {
@@ -180,6 +182,17 @@ public class AITests
         generator.GetPath(Vector3.zero, n[2], ref path);
 
         Assert.Equal(new[] { n[0], n[1] }, Points(path));
+
+        path.Clear();
+        Assert.Empty(Points(path));
+        path.Add(n[0]);
+        path.Insert(1, n[3]);
+        Assert.Equal(new[] { n[0], n[3] }, Points(path));
+
+        AIPath pooled = new AIPath(generator.PathPool);
+        pooled.Insert(0, n[1]);
+        pooled.Add(n[2]);
+        Assert.Equal(new[] { n[1], n[2] }, Points(pooled));
     }
 
     [Theory]
@@ -209,9 +222,10 @@ public class AITests
         Scene(() => graph = MakeGraph(algorithm, points, new[] { 0, 1 }, out n));
 
         AIPath path = new AIPath();
-        Assert.True(graph.GetPath(ref path, Vector3.zero, new Vector3(9, 0, 9)));
+        Assert.False(graph.GetPath(ref path, Vector3.zero, new Vector3(9, 0, 9)));
 
         Assert.Equal(new[] { n[2] }, Points(path));
+        Assert.False(graph.GetPath(ref path, Vector3.zero, new Vector3(9, 0, 9), 3));
     }
 
     [Fact]
@@ -235,6 +249,9 @@ public class AITests
         Assert.Null(graph.GetGoal("Attic"));
         Assert.Same(n[3], graph.GetNearest(new Vector3(2, 5, -8)));
         Assert.True(graph.Contains(graph.GetRandomNode()));
+
+        n[0].Disconnect(n[1]);
+        Assert.False(n[1].IsConnected(n[0]));
     }
 
     private static float FlatDistance(Vector3 a, Vector3 b)
@@ -261,7 +278,7 @@ public class AITests
             go.transform.rotation = Quaternion.Euler(0, -90, 0);
             walker = go.AddComponent<AIGraphMovement>();
             Host.SetField(walker, "_graph", ground[0].transform.parent.GetComponent<AIGraph>());
-            Host.SetField(walker, "_destination", ground[2].position);
+            walker.SetDestination(ground[2].position);
         });
 
         Host.Run(0.25f);
@@ -355,6 +372,10 @@ public class AITests
 
         Host.Run(1.1f);
         Assert.Equal("end wait 2", slow.log[1]);
+
+        GameObject off = new GameObject("Off");
+        off.SetActive(false);
+        Assert.Null(AISystem.Instance.GetData(typeof(TestGuard.Wait), off.AddComponent<TestGuard>()));
     }
 
     [Fact]
@@ -442,6 +463,10 @@ public class AITests
         Assert.Equal(new[] { "Guard(Clone)", "Thug(Clone)" }, live.Select(c => c.transform.root.name).ToArray());
         Assert.Equal(new Vector3(3, 1, 0), live[0].position);
         Assert.False(spawner.CanSpawn);
+        spawner.enabled = false;
+        Assert.False(spawner.Spawn());
+        spawner.enabled = true;
+        Assert.False(new GameObject("Empty").AddComponent<AISpawner>().Spawn());
 
         UnityEngine.Object.Destroy(live[0].gameObject);
         Host.Run(1.5f);
@@ -451,6 +476,27 @@ public class AITests
         UnityEngine.Object.Destroy(live[1].transform.root.gameObject);
         Host.Run(1.5f);
         Assert.Single(Live());
+    }
+
+    [Fact]
+    public void RegulatorSortingSkipsADestroyedQueuedController()
+    {
+        AIController[] c = new AIController[3];
+        TestRegulator regulator = null;
+        Scene(() => {
+            regulator = Add<TestRegulator>(new GameObject("Regulator"), "_maxActive", 1);
+            for (int i = 0; i < 3; i++) {
+                c[i] = new GameObject("C" + i).AddComponent<AIController>();
+                c[i].transform.position = new Vector3(5 - 2 * i, 0, 0);
+            }
+        });
+        foreach (AIController a in c) {
+            regulator.Register(a);
+        }
+        UnityEngine.Object.Destroy(c[2].gameObject);
+
+        Host.Run(1f);
+        Assert.True(regulator.IsActive(c[1]));
     }
 
     [Fact]

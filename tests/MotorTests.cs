@@ -162,6 +162,12 @@ public class MotorTests
         Assert.True(walker.IsFacing(last));
         Assert.InRange(Vector3.Distance(t.position, last), 0.85f, 1f);
         Assert.Equal(0f, walker.normalizedSpeed, 2);
+
+        // Arrived (the destination is 1 m above the floor): turned away, he stays put.
+        walker.transitionDistance = 0.5f;
+        t.rotation = Quaternion.Euler(0f, -90f, 0f);
+        Host.Run(2f);
+        Assert.InRange(Vector3.Distance(t.position, last), 0.85f, 1f);
     }
 
     /// <summary>The thief standing at the origin facing +Z with his HUD, and the House with its
