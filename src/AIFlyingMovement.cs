@@ -237,9 +237,8 @@ public class AIFlyingMovement : MonoBehaviour {
 	/// </summary>
 	public static float RelativeTurnAngle(Transform turn, Vector3 target) {
 		Vector3 relative = turn.InverseTransformPoint(target);
-		float angle = Mathf.Atan2(relative.x, relative.z) * Mathf.Rad2Deg;
 
-		return angle;
+		return Mathf.Atan2(relative.x, relative.z) * Mathf.Rad2Deg;
 	}
 
 	/// <summary>
@@ -266,7 +265,7 @@ public class AIFlyingMovement : MonoBehaviour {
 
 		// The last node uses the stopping distance; any other node switches to the next one once
 		// within _nodeChangeDistance.
-		if ((object)_currentPathNode == (object)_path.Last) {
+		if (_currentPathNode == _path.Last) {
 			if (Vector3.Distance(_rigidbody.position, _currentPathNode.Point.position) <= _stoppingDistance) {
 				_velocity = Vector3.zero;
 

@@ -314,7 +314,7 @@ public class AIGraphMovement : AIMovement {
             Vector3 currentNodePosition = AIHelper.FlattenY(_currentPathNode.Point.position);
             Vector3 direction = currentPosition;
 
-            if ((object)_currentPathNode == (object)_path.Last) {
+            if (_currentPathNode == _path.Last) {
                 if (Vector3.Distance(currentPosition, currentNodePosition) <= _stoppingDistance) {
                     _velocity = Vector3.zero;
 
@@ -449,7 +449,7 @@ public class AIGraphMovement : AIMovement {
 			Gizmos.color = Color.red;
 
 			for (AIPath.Node pathNode = _path.First; pathNode != null; pathNode = pathNode.Next) {
-				if ((object)pathNode == (object)_currentPathNode) {
+				if (pathNode == _currentPathNode) {
 					Color color = Gizmos.color;
 
 					Gizmos.color = Color.red;

@@ -339,7 +339,7 @@ public class AIPath : IEnumerable
     /// <returns></returns>
     public IEnumerator GetEnumerator()
     {
-        return (IEnumerator)new AIPathEnum(_pathList);
+        return new AIPathEnum(_pathList);
     }
 
     /// <summary>

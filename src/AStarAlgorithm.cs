@@ -82,7 +82,6 @@ public class AStarAlgorithm : IAIAlgorithm
         int target = _NodeIndices[targetNode];
 
         _IndexPQ.Insert(_NodeIndices[startNode]);
-        int count = 0;
         int currIndex = 0;
         AINode next = null;
 
@@ -93,7 +92,6 @@ public class AStarAlgorithm : IAIAlgorithm
 
             // Once popped, a node's best incoming edge becomes final.
             _SPT[currIndex] = _SF[currIndex];
-            count++;
 
             // The search stops at the target, so other nodes may stay unsettled.
             if (currIndex == target)
