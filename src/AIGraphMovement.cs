@@ -312,7 +312,7 @@ public class AIGraphMovement : AIMovement {
         if (_currentPathNode != null) {
             Vector3 currentPosition = AIHelper.FlattenY(_transform.position);
             Vector3 currentNodePosition = AIHelper.FlattenY(_currentPathNode.Point.position);
-            Vector3 direction = currentPosition;
+            Vector3 targetPosition = currentPosition;
 
             if (_currentPathNode == _path.Last) {
                 if (Vector3.Distance(currentPosition, currentNodePosition) <= _stoppingDistance) {
@@ -330,15 +330,15 @@ public class AIGraphMovement : AIMovement {
                     return;
                 }
 
-				direction = currentNodePosition;
+				targetPosition = currentNodePosition;
             }
             else {
-				direction = AIHelper.FlattenY(_currentPathNode.Point.position);
+				targetPosition = AIHelper.FlattenY(_currentPathNode.Point.position);
 
 				Debug.DrawRay(currentPosition, Vector3.up, Color.green);
-    			Debug.DrawRay(direction, Vector3.up, Color.blue);
+    			Debug.DrawRay(targetPosition, Vector3.up, Color.blue);
 
-                if (Vector3.Distance(currentPosition, direction) <= _transitionDistance) {
+                if (Vector3.Distance(currentPosition, targetPosition) <= _transitionDistance) {
                     // The next node is taken from the linked list each time, so _nextPathNode goes
                     // stale here and is only refreshed by UpdatePath.
                     _currentPathNode = _currentPathNode.Next;
@@ -347,17 +347,17 @@ public class AIGraphMovement : AIMovement {
             }
 
             // Stops forward input while turning so the walker pivots in place before moving off.
-            if (!IsFacing(direction)) {
+            if (!IsFacing(targetPosition)) {
 				_movement.inputMoveDirection = Vector3.zero;
 				
-                Face(direction);
+                Face(targetPosition);
 
                 return;
             }
 
-			Face(direction);
+			Face(targetPosition);
 
-			Vector3 movement = direction - currentPosition;
+			Vector3 movement = targetPosition - currentPosition;
 
 			movement.Normalize();
 

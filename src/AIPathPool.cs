@@ -21,10 +21,10 @@ public class AIPathPool : IDisposable
     public AIPathPool(int totalNodes, int blockSize)
     {
         //	determine the number of blocks for poolSize by block size
-        int poolCount = (totalNodes / blockSize) + 1;
+        int blockCount = (totalNodes / blockSize) + 1;
 
         //	allocate all of the block nodes at once for fast random retrieval
-        _blocks = new NodeBlock[poolCount];
+        _blocks = new NodeBlock[blockCount];
         // The block count is totalNodes / blockSize + 1, so there is always one extra block. 128
         // nodes at 32 per block gives 5 blocks (160 nodes), and 100 nodes gives 4 blocks (128).
         // blockSize must be positive.

@@ -83,12 +83,12 @@ public class AStarAlgorithm : IAIAlgorithm
 
         _IndexPQ.Insert(_NodeIndices[startNode]);
         int currIndex = 0;
-        AINode next = null;
+        AINode current = null;
 
         while (!_IndexPQ.IsEmpty)
         {
             currIndex = _IndexPQ.Pop();
-            next = _graph.GetNode(currIndex);
+            current = _graph.GetNode(currIndex);
 
             // Once popped, a node's best incoming edge becomes final.
             _SPT[currIndex] = _SF[currIndex];
@@ -100,10 +100,10 @@ public class AStarAlgorithm : IAIAlgorithm
                 return;
             }
 
-            for (int i = 0; i < next.EdgeCount; i++)
+            for (int i = 0; i < current.EdgeCount; i++)
             {
-                AIEdge edge = next.GetEdge(i);
-                AINode to = edge.NextFrom(next);
+                AIEdge edge = current.GetEdge(i);
+                AINode to = edge.NextFrom(current);
                 int nextIndex = _NodeIndices[to];
 
                 // The heuristic is the straight-line distance, which never exceeds the real cost.
