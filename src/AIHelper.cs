@@ -16,12 +16,12 @@ public static class AIHelper
     {
         // The distance is uniform in [0, radius], not uniform over the disc's area, so results
         // gather nearer the origin than the rim.
-        float radiusD = Random.Range(0.0f, radius);
+        float distance = Random.Range(0.0f, radius);
         float angle = Random.Range(-180.0f, 180.0f);
         // Rotating forward about the up axis gives a unit vector on the XZ plane, so the result
         // keeps point.y.
         Vector3 random = Quaternion.AngleAxis(angle, Vector3.up) * Vector3.forward;
-        return (random * radiusD) + point;
+        return (random * distance) + point;
     }
 
 
@@ -100,53 +100,53 @@ public static class AIHelper
         // edges replace the arcs.
         if (segments > 1)
         {
-            Vector3 prevMin = dirMinF;
+            Vector3 prev = dirMinF;
             Vector3 prevMax = dirMaxF;
-            Vector3 tempMax;
+            Vector3 temp;
 
             // Each pass draws one step on the right and its mirror on the left by negating x.
             for (int i = 1; i < segments; ++i)
             {
-                tempMax.x = (Mathf.Sin(segDeg * i)) * minDistance;
-                tempMax.y = 0;
-                tempMax.z = (Mathf.Cos(segDeg * i)) * minDistance;
+                temp.x = (Mathf.Sin(segDeg * i)) * minDistance;
+                temp.y = 0;
+                temp.z = (Mathf.Cos(segDeg * i)) * minDistance;
 
-                Gizmos.DrawLine(prevMin, tempMax);
+                Gizmos.DrawLine(prev, temp);
 
-                Vector3 minM = prevMin;
-                minM.x = -minM.x;
+                Vector3 prevM = prev;
+                prevM.x = -prevM.x;
                 
-                prevMin = tempMax;
-                tempMax.x = -tempMax.x;
+                prev = temp;
+                temp.x = -temp.x;
 
-                Gizmos.DrawLine(minM, tempMax);
+                Gizmos.DrawLine(prevM, temp);
             }
             // Close both arcs onto the edge points, which sit at the exact half angle rather than
             // a multiple of 5.
-            Gizmos.DrawLine(prevMin, dirMin);
-            prevMin.x = -prevMin.x;
-            Gizmos.DrawLine(prevMin, dirMinM);
+            Gizmos.DrawLine(prev, dirMin);
+            prev.x = -prev.x;
+            Gizmos.DrawLine(prev, dirMinM);
 
-            prevMin = dirMaxF;
+            prev = dirMaxF;
 
             for (int i = 1; i < segments; ++i)
             {
-                tempMax.x = (Mathf.Sin(segDeg * i)) * maxDistance;
-                tempMax.y = 0;
-                tempMax.z = (Mathf.Cos(segDeg * i)) * maxDistance;
+                temp.x = (Mathf.Sin(segDeg * i)) * maxDistance;
+                temp.y = 0;
+                temp.z = (Mathf.Cos(segDeg * i)) * maxDistance;
 
-                Gizmos.DrawLine(prevMin, tempMax);
-                Vector3 minM = prevMin;
-                minM.x = -minM.x;
+                Gizmos.DrawLine(prev, temp);
+                Vector3 prevM = prev;
+                prevM.x = -prevM.x;
                 
-                prevMin = tempMax;
-                tempMax.x = -tempMax.x;
+                prev = temp;
+                temp.x = -temp.x;
 
-                Gizmos.DrawLine(minM, tempMax);
+                Gizmos.DrawLine(prevM, temp);
             }
-            Gizmos.DrawLine(prevMin, dirMax);
-            prevMin.x = -prevMin.x;
-            Gizmos.DrawLine(prevMin, dirMaxM);
+            Gizmos.DrawLine(prev, dirMax);
+            prev.x = -prev.x;
+            Gizmos.DrawLine(prev, dirMaxM);
             
         }
         else
@@ -173,19 +173,19 @@ public static class AIHelper
         float halfAngle = (angle * 0.5f) * Mathf.Deg2Rad;
         Vector3 edgeR = forward * distance;
         edgeR += center;
-        Vector3 left = new Vector3(
+        Vector3 right = new Vector3(
             Mathf.Sin(halfAngle) * distance, 0.0f, Mathf.Cos(halfAngle) * distance
             );
-        Vector3 right = left;
-        right.x = -left.x;
+        Vector3 left = right;
+        left.x = -right.x;
 
         // Get the local forward as a pivot point and convert
         // the local forward into world space
-        left = (rot * left) + center;
         right = (rot * right) + center;
+        left = (rot * left) + center;
 
-        Gizmos.DrawLine(center, left);
         Gizmos.DrawLine(center, right);
+        Gizmos.DrawLine(center, left);
 
         // The angle now is the angle for each segment
         float segDeg = 5.0f;
@@ -217,15 +217,15 @@ public static class AIHelper
 
                 Gizmos.DrawLine((rot * prevL) + center, (rot * temp) + center);
             }
-            Gizmos.DrawLine((rot * prevR) + center, left);
-            prevR.x = -prevR.x;
             Gizmos.DrawLine((rot * prevR) + center, right);
+            prevR.x = -prevR.x;
+            Gizmos.DrawLine((rot * prevR) + center, left);
         }
         else
         {
             // Pie slice outline
-            Gizmos.DrawLine(edgeR, left);
             Gizmos.DrawLine(edgeR, right);
+            Gizmos.DrawLine(edgeR, left);
         }
     }
 
@@ -236,15 +236,15 @@ public static class AIHelper
     /// </summary>
     public static void DrawGizmoCircleX(Vector3 center, float radius, int segments)
     {
-        float segF = 360.0f / segments;
-        float segD = segF * Mathf.Deg2Rad;
+        float segDeg = 360.0f / segments;
+        float segRad = segDeg * Mathf.Deg2Rad;
 
         Vector3 pos = new Vector3(0, radius);
         Vector3 prev = pos;
         for (int i = 1; i <= segments; ++i)
         {
-            pos.y = Mathf.Cos(segD * i) * radius;
-            pos.z = Mathf.Sin(segD * i) * radius;
+            pos.y = Mathf.Cos(segRad * i) * radius;
+            pos.z = Mathf.Sin(segRad * i) * radius;
 
             Gizmos.DrawLine(center + prev, center + pos);
 
@@ -257,15 +257,15 @@ public static class AIHelper
     /// </summary>
     public static void DrawGizmoCircleY(Vector3 center, float radius, int segments)
     {
-        float segF = 360.0f / segments;
-        float segD = segF * Mathf.Deg2Rad;
+        float segDeg = 360.0f / segments;
+        float segRad = segDeg * Mathf.Deg2Rad;
 
         Vector3 pos = new Vector3(radius, 0);
         Vector3 prev = pos;
         for (int i = 1; i <= segments; ++i)
         {
-            pos.x = Mathf.Cos(segD * i) * radius;
-            pos.z = Mathf.Sin(segD * i) * radius;
+            pos.x = Mathf.Cos(segRad * i) * radius;
+            pos.z = Mathf.Sin(segRad * i) * radius;
 
             Gizmos.DrawLine(center + prev, center + pos);
 
@@ -290,15 +290,15 @@ public static class AIHelper
             DrawGizmoCircleY(newCenter, radius, segments);
         }
 
-        float segF = 360.0f / segments;
-        float segD = segF * Mathf.Deg2Rad;
+        float segDeg = 360.0f / segments;
+        float segRad = segDeg * Mathf.Deg2Rad;
 
         Vector3 pos = new Vector3(radius, 0);
         Vector3 top = new Vector3(radius, height, 0);
         for (int i = 1; i <= segments; ++i)
         {
-            top.x = pos.x = Mathf.Cos(segD * i) * radius;
-            top.z = pos.z = Mathf.Sin(segD * i) * radius;
+            top.x = pos.x = Mathf.Cos(segRad * i) * radius;
+            top.z = pos.z = Mathf.Sin(segRad * i) * radius;
 
             Gizmos.DrawLine(center + pos, center + top);
 
