@@ -3,7 +3,7 @@ using UnityEngine;	//	for Vector3 & MonoBehavior
 /// <summary>
 /// Represents a position in world space, but allows for informational tracking
 /// without the need of visual representation.  Typically used in scripting
-/// to allow an arbitratry point-of-interest to be broadcast in world space
+/// to allow an arbitrary point-of-interest to be broadcast in world space
 /// </summary>
 public class AIFollowPoint : IAITransform
 {

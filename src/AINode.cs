@@ -6,7 +6,7 @@ using UnityEngine;	//	for Vector3 & MonoBehavior
 //	particularly for 2D & 3D nodes
 public abstract class AINode : MonoBehaviour, IAITransform
 {
-    #region Properies
+    #region Properties
 
     /// <summary>
     /// Cached in Awake. It stays null until Awake runs, which is why the position getter falls back
@@ -49,7 +49,7 @@ public abstract class AINode : MonoBehaviour, IAITransform
 
 
     /// <summary>
-    /// Virutal method to allow child implementation to create the correct implementation of AIEdge
+    /// Virtual method to allow child implementation to create the correct implementation of AIEdge
     /// </summary>
     /// <param name="fromNode"></param>
     /// <param name="toNode"></param>
@@ -60,7 +60,7 @@ public abstract class AINode : MonoBehaviour, IAITransform
 	}
 
 	/// <summary>
-	///	Addes an existing AIEdge to the collection of edges.  Checks for duplicates.
+	///	Adds an existing AIEdge to the collection of edges.  Checks for duplicates.
 	/// </summary>
 	/// <param name="edge"></param>
 	public void AddEdge(AIEdge edge)

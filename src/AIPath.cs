@@ -253,7 +253,7 @@ public class AIPath : IEnumerable
     }
 
     /// <summary>
-    /// Adds a point to the list; position is not checked, just a matter of connetion
+    /// Adds a point to the list; position is not checked, just a matter of connection
     /// </summary>
     /// <param name="transform"></param>
     public bool Add(IAITransform transform)
@@ -307,7 +307,7 @@ public class AIPath : IEnumerable
     }
 
     /// <summary>
-    /// Desctructor; releases the path list
+    /// Destructor; releases the path list
     /// </summary>
     ~AIPath()
     {

@@ -1,7 +1,7 @@
 using UnityEngine;	//	for Vector3 & MonoBehavior
 
 /// <summary>
-/// Represents a destination in a world map; usually to commandicate an
+/// Represents a destination in a world map; usually to communicate an
 /// NPC or Agent has arrived at their destination.  Holds index numbers
 /// to manage path plans when executed by the "AIPath" library
 /// </summary>
@@ -28,7 +28,7 @@ public class AIWaypoint : AINode
     }
 
     /// <summary>
-    /// OVveride method to Draw indicators for development mode when
+    /// Override method to Draw indicators for development mode when
     /// the node is selected
     /// </summary>
     protected override void OnDrawGizmosSelected()
@@ -45,7 +45,7 @@ public class AIWaypoint : AINode
     }
 
     /// <summary>
-    /// OVveride method to Draw indicators for development mode
+    /// Override method to Draw indicators for development mode
     /// </summary>
     protected override void OnDrawGizmos()
     {
