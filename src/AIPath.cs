@@ -253,7 +253,7 @@ public class AIPath : IEnumerable
     }
 
     /// <summary>
-    /// Adds a point to the list; position is not checked, just a matter of connetion
+    /// Adds a point to the list; position is not checked, just a matter of connection
     /// </summary>
     /// <param name="transform"></param>
     public bool Add(IAITransform transform)
@@ -307,7 +307,7 @@ public class AIPath : IEnumerable
     }
 
     /// <summary>
-    /// Desctructor; releases the path list
+    /// Destructor; releases the path list
     /// </summary>
     ~AIPath()
     {
@@ -339,7 +339,7 @@ public class AIPath : IEnumerable
     /// <returns></returns>
     public IEnumerator GetEnumerator()
     {
-        return (IEnumerator)new AIPathEnum(_pathList);
+        return new AIPathEnum(_pathList);
     }
 
     /// <summary>
