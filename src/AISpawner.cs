@@ -50,7 +50,7 @@ public class AISpawner : MonoBehaviour {
 
   AIController[] _releasedPool              = null;
   SphereCollider _collider                  = null;
-  Transform      _tranform                  = null;
+  Transform      _transform                 = null;
   AISpawnPoint[] _spawnPoints               = null;
 
   //===========================================================================
@@ -66,7 +66,7 @@ public class AISpawner : MonoBehaviour {
     Debug.Log("Awakening SPAWNER!");
     _releasedPool = new AIController[_maxReleased];
     _collider = GetComponent<SphereCollider>();
-    _tranform = transform;
+    _transform = transform;
     _collider.isTrigger = true;
 
     // Spawn points are gathered only for Points or Both, so in Self mode _spawnPoints stays null.
@@ -119,7 +119,7 @@ public class AISpawner : MonoBehaviour {
     get {
       // Only layers in _blockedMask count, and the sphere is taken in world space around the
       // trigger's center.
-      return Physics.CheckSphere(_tranform.position + _collider.center, _collider.radius, _blockedMask.value);
+      return Physics.CheckSphere(_transform.position + _collider.center, _collider.radius, _blockedMask.value);
     }
   }
 
@@ -159,7 +159,7 @@ public class AISpawner : MonoBehaviour {
         // itself an equal share. With 2 points, each of the three gets 1/3.
         int randomIndex = UnityEngine.Random.Range(0, _spawnPoints.Length + 1);
         if (randomIndex == _spawnPoints.Length) {
-          return _tranform;
+          return _transform;
         }
         else {
           return _spawnPoints[randomIndex].transform;
@@ -171,7 +171,7 @@ public class AISpawner : MonoBehaviour {
 
       case SpawnMethod.Self:
       default:
-        return _tranform;
+        return _transform;
     }
   }
 
