@@ -55,16 +55,16 @@ public sealed class AIFSM {
 	}
 
 
-	public bool IsRegistered(Type gameObj) {
-		return _registered.ContainsKey(gameObj);
+	public bool IsRegistered(Type objectType) {
+		return _registered.ContainsKey(objectType);
 	}
 
-	public bool RegisterState<T>(Type gameObj) where T : IAIState {
+	public bool RegisterState<T>(Type objectType) where T : IAIState {
 		StateRegistry states;
 
-		if (!_registered.TryGetValue(gameObj, out states)) {
+		if (!_registered.TryGetValue(objectType, out states)) {
 			states = new StateRegistry();
-			_registered.Add(gameObj, states);
+			_registered.Add(objectType, states);
 		}
 
 		states.Add<T>();
@@ -72,12 +72,12 @@ public sealed class AIFSM {
 		return true;
 	}
 
-	public void UnregisterState<T>(Type gameObj) where T : IAIState {
-		if (!_registered.ContainsKey(gameObj)) {
+	public void UnregisterState<T>(Type objectType) where T : IAIState {
+		if (!_registered.ContainsKey(objectType)) {
 			return;
 		}
 
-		StateRegistry states = _registered[gameObj];
+		StateRegistry states = _registered[objectType];
 
 		states.Remove<T>();
 	}

@@ -123,14 +123,14 @@ public class AISystem {
 
   //===========================================================================
 
-  public bool IsRegistered(Type gameObj) {
-    return _fsm.IsRegistered(gameObj);
+  public bool IsRegistered(Type objectType) {
+    return _fsm.IsRegistered(objectType);
   }
 
   //===========================================================================
 
-  public bool RegisterState<T>(Type gameObj) where T : IAIState {
-    return _fsm.RegisterState<T>(gameObj);
+  public bool RegisterState<T>(Type objectType) where T : IAIState {
+    return _fsm.RegisterState<T>(objectType);
   }
   
   //===========================================================================
@@ -176,8 +176,8 @@ public class AISystem {
 
   //===========================================================================
 
-  public void UnregisterState<T>(Type gameObj) where T : IAIState {
-    _fsm.UnregisterState<T>(gameObj);
+  public void UnregisterState<T>(Type objectType) where T : IAIState {
+    _fsm.UnregisterState<T>(objectType);
   }
 
   //===========================================================================
