@@ -3,7 +3,7 @@ using Xunit;
 using static TestScene;
 
 /// <summary>
-/// Detection (issue 3, job 5): AIDetector's near and scope tests over the scene's colliders, its
+/// Detection: AIDetector's near and scope tests over the scene's colliders, its
 /// AIDetectorCache trigger, and the Torch's light and beam.
 /// </summary>
 public class DetectionTests
