@@ -20,7 +20,7 @@ public class AIDetector : MonoBehaviour {
 
     public Shape shape = Shape.Sphere;
     public float radius = 3.0f;
-    public float height = 2.0f;  // only effective for Cyliders
+    public float height = 2.0f;  // only effective for Cylinders
     public float transitionLength = 0.5f;
   }
 
@@ -144,7 +144,7 @@ public class AIDetector : MonoBehaviour {
   /// <summary>
   /// Returns the eye position; used for line-of-sight. If an eye transform was
   /// supplied, its position is used as the origin of the eyes. If not, eye level
-  /// is added to the transform's posiiton and used.
+  /// is added to the transform's position and used.
   /// </summary>
   public Vector3 eyePosition {
     get {
@@ -166,9 +166,9 @@ public class AIDetector : MonoBehaviour {
   //===========================================================================
   /// <summary>
   /// Returns the eye's forward direction. If eye transform is not specified, 
-  /// this objects tranform is used to calcualte forward. Notice the conversion
+  /// this object's transform is used to calculate forward. Notice the conversion
   /// to a 2D vector (y = 0) that's needed to prevent vertical angle to affect
-  /// the correct fowards vector to use!
+  /// the correct forwards vector to use!
   /// </summary>
   public Vector3 eyeForwards {
     get {

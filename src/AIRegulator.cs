@@ -10,11 +10,11 @@ using System.Collections.Generic;
 /// as the way they turn or even the distance they are from the player.
 /// 
 /// The limitations of using a simple ordering system is AI can pass each
-/// other the worst case is they fight each other in confusion. To accomodate
+/// other the worst case is they fight each other in confusion. To accommodate
 /// this we use different orders.
 /// 
 /// Ordering when inside the trigger from their default ordering system will purely
-/// just change the way they are currently ordered. The actuall ordering of who is
+/// just change the way they are currently ordered. The actual ordering of who is
 /// allowed to attack is sustained within the actual AI.
 /// </summary>
 public abstract class AIRegulator : MonoBehaviour

@@ -25,7 +25,7 @@ public interface IFTransition
 
 
     /// <summary>
-    /// Callback to do when transtion is end
+    /// Callback to do when transition ends
     /// </summary>
     void DoExit(IFClientObject obj);
 }
