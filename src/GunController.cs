@@ -153,13 +153,13 @@ public class GunController : MonoBehaviour {
 	/// Each requested firearm fires, except that when both modes are requested at once with both
 	/// firearms assigned, neither fires unless dual fire is allowed.
 	/// </summary>
-	public bool DoFire(FireModes internalWeapon)
+	public bool DoFire(FireModes fireModes)
 	{
 		bool fired = false;
 		
-		if (_primary && (internalWeapon & FireModes.Primary) != 0)
+		if (_primary && (fireModes & FireModes.Primary) != 0)
         {
-			if (!_secondary || (internalWeapon & FireModes.Secondary) == 0 || _allowDualFire)
+			if (!_secondary || (fireModes & FireModes.Secondary) == 0 || _allowDualFire)
 			{
 				// fired reports that a shot was attempted, not that it succeeded, so OnFired is
 				// raised even when DoFire returns false.
@@ -173,9 +173,9 @@ public class GunController : MonoBehaviour {
 			}
 		}
 		
-		if (_secondary && (internalWeapon & FireModes.Secondary) != 0)
+		if (_secondary && (fireModes & FireModes.Secondary) != 0)
         {
-			if (!_primary || (internalWeapon & FireModes.Primary) == 0 || _allowDualFire)
+			if (!_primary || (fireModes & FireModes.Primary) == 0 || _allowDualFire)
 			{
 				if (_secondary.DoFire())
                 {
@@ -197,18 +197,18 @@ public class GunController : MonoBehaviour {
 	/// <summary>
 	/// Returns true when any requested firearm exists, whether or not its reload actually starts.
 	/// </summary>
-	public bool DoReload(FireModes internalWeapon)
+	public bool DoReload(FireModes fireModes)
 	{
 		bool reloading = false;
 		
-		if (_primary && (internalWeapon & FireModes.Primary) != 0)
+		if (_primary && (fireModes & FireModes.Primary) != 0)
         {
 			reloading = true;
 
 			_primary.DoReload();
 		}
 		
-		if (_secondary && (internalWeapon & FireModes.Secondary) != 0)
+		if (_secondary && (fireModes & FireModes.Secondary) != 0)
         {
 			reloading = true;
 

@@ -17,20 +17,20 @@ public class WeaponInput : MonoBehaviour {
 		
 		// Each fire counts as pressed from either its button or its axis; Fire1 reads a negative
 		// axis and Fire2 a positive one, with a 0.1 dead zone.
-		bool primaryDoubleFire = Input.GetButton("Fire1") || Input.GetAxis("Fire1") < -0.1f;
-		bool secondaryDoubleFire = Input.GetButton("Fire2") || Input.GetAxis("Fire2") > 0.1f;
+		bool primaryPressed = Input.GetButton("Fire1") || Input.GetAxis("Fire1") < -0.1f;
+		bool secondaryPressed = Input.GetButton("Fire2") || Input.GetAxis("Fire2") > 0.1f;
 
 		// Both modes fire together only when the gun allows dual fire; otherwise primary takes
 		// precedence.
-		if (_weapon.allowDualFire && primaryDoubleFire && secondaryDoubleFire)
+		if (_weapon.allowDualFire && primaryPressed && secondaryPressed)
         {
 			_weapon.DoFire(GunController.FireModes.Primary | GunController.FireModes.Secondary);
 		}
-		else if (primaryDoubleFire)
+		else if (primaryPressed)
         {
 			_weapon.DoFire(GunController.FireModes.Primary);
 		}
-		else if (secondaryDoubleFire)
+		else if (secondaryPressed)
         {
 			_weapon.DoFire(GunController.FireModes.Secondary);
 		}
