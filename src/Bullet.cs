@@ -30,7 +30,7 @@ public class Bullet : Projectile
     [SerializeField]
     private AudioClip _impactSound;
 
-    private float _sqrMinumumExtent;
+    private float _sqrMinimumExtent;
     private float _minimumExtent;
     private float _partialExtent;
     private Vector3 _startPosition;
@@ -77,7 +77,7 @@ public class Bullet : Projectile
         // hit point so its collider reaches the surface.
         _partialExtent = _minimumExtent * (1.0f - _impactSkinWidth);
         // Squared so it can be compared with sqrMagnitude without a square root.
-        _sqrMinumumExtent = _minimumExtent * _minimumExtent;
+        _sqrMinimumExtent = _minimumExtent * _minimumExtent;
     }
 
     private void Start()
@@ -99,12 +99,12 @@ public class Bullet : Projectile
         _rigidBody.position += v;
         // Simple raytrace
         Vector3 rayDir = (_rigidBody.position - _previousPosition);
-        float lengthOfTravel = rayDir.sqrMagnitude;
+        float sqrLengthOfTravel = rayDir.sqrMagnitude;
         // Only traces when a step is longer than the half-extent. Shorter steps are left to the
         // collider itself.
-        if (lengthOfTravel > _sqrMinumumExtent)
+        if (sqrLengthOfTravel > _sqrMinimumExtent)
         {
-            float len = Mathf.Sqrt(lengthOfTravel);
+            float len = Mathf.Sqrt(sqrLengthOfTravel);
             RaycastHit hitInfo;
             // Cast
             if (Physics.Raycast(_previousPosition, rayDir, out hitInfo, len, layerMask.value))

@@ -62,7 +62,7 @@ public class Flame : Projectile
         _minimumExtent = (Mathf.Min(Mathf.Min(collider.bounds.extents.x, GetComponent<Collider>().bounds.extents.y), GetComponent<Collider>().bounds.extents.z));
         // Calculate effective extent
         _partialExtent = _minimumExtent * (1.0f - _impactSkinWidth);
-        // Seperate radius valye
+        // Separate radius value
         _radius = (collider as SphereCollider).radius;
     }
 
@@ -116,12 +116,12 @@ public class Flame : Projectile
         _rigidBody.position += v;
         // Simple raytrace
         Vector3 rayDir = (_rigidBody.position - _previousPosition);
-        float lengthOfTravel = rayDir.sqrMagnitude;
+        float sqrLengthOfTravel = rayDir.sqrMagnitude;
 
         // Cast
-        if (lengthOfTravel > 0f)
+        if (sqrLengthOfTravel > 0f)
         {
-            float len = Mathf.Sqrt(lengthOfTravel);
+            float len = Mathf.Sqrt(sqrLengthOfTravel);
             // SphereCastAll reports every collider along the segment. SphereCast reports only the
             // first.
             if (_castMethod == CastMethod.SphereCastAll)
