@@ -130,24 +130,24 @@ public class SweepStrike : MeleeStrike
 
                 // Angle 0 points along forward and positive angles turn toward local +X, in the
                 // plane set by forward and up.
-                Vector3 pos = rotation * new Vector3(Mathf.Sin(angle), 0, Mathf.Cos(angle)).normalized;
+                Vector3 dir = rotation * new Vector3(Mathf.Sin(angle), 0, Mathf.Cos(angle)).normalized;
 
-                Vector3 start = pos * _minDistance + this._transform.position;
-                Debug.DrawLine(start, pos * _maxDistance + this._transform.position, Color.red);
+                Vector3 start = dir * _minDistance + this._transform.position;
+                Debug.DrawLine(start, dir * _maxDistance + this._transform.position, Color.red);
 
                 RaycastHit hit;
                 // The ray starts minDistance out and covers the remaining span to maxDistance.
-                if (Physics.Raycast(start, pos, out hit, this._maxDistance - this._minDistance, this._layerMask.value))
+                if (Physics.Raycast(start, dir, out hit, this._maxDistance - this._minDistance, this._layerMask.value))
                 {
                     if (this._hitOnce)
                     {
-                        int hashCode = hit.collider.GetInstanceID();
+                        int instanceId = hit.collider.GetInstanceID();
 
-                        if (_strikeTable.Contains(hashCode))
+                        if (_strikeTable.Contains(instanceId))
                         {
                             continue;
                         }
-                        _strikeTable.Add(hashCode);
+                        _strikeTable.Add(instanceId);
                     }
 
                     DoHit(hit);
@@ -182,7 +182,7 @@ public class SweepStrike : MeleeStrike
 
         float delta = (_steps <= 1) ? 1.0f : _speed / (_steps - 1);
 
-        Color arc = Gizmos.color;
+        Color savedColor = Gizmos.color;
         Gizmos.color = Color.yellow;
         for (int i = 0; i < _steps; ++i)
         {
@@ -204,7 +204,7 @@ public class SweepStrike : MeleeStrike
         }
 
         Gizmos.matrix = savedMatrix;
-        Gizmos.color = arc;
+        Gizmos.color = savedColor;
     }
 
     public static void DrawWedgeSegment(Matrix4x4 matrix, float start, float end, float minDistance, float maxDistance)
@@ -220,8 +220,8 @@ public class SweepStrike : MeleeStrike
         float endRadian = Mathf.Max(start, end) * Mathf.Deg2Rad;
 
         // Define points
-        Vector3 origin = Vector3.forward * maxDistance;
-        Vector3 center = Vector3.forward * minDistance;
+        Vector3 forwardMax = Vector3.forward * maxDistance;
+        Vector3 forwardMin = Vector3.forward * minDistance;
         Vector3 startMax = new Vector3(Mathf.Sin(startRadian), 0, Mathf.Cos(startRadian)) * maxDistance;
         Vector3 endMax = new Vector3(Mathf.Sin(endRadian), 0, Mathf.Cos(endRadian)) * maxDistance;
         Vector3 startMin = startMax.normalized * minDistance;
@@ -248,10 +248,10 @@ public class SweepStrike : MeleeStrike
         }
         else
         {
-            Gizmos.DrawLine(center, startMin);
-            Gizmos.DrawLine(center, endMin);
-            Gizmos.DrawLine(origin, startMax);
-            Gizmos.DrawLine(origin, endMax);
+            Gizmos.DrawLine(forwardMin, startMin);
+            Gizmos.DrawLine(forwardMin, endMin);
+            Gizmos.DrawLine(forwardMax, startMax);
+            Gizmos.DrawLine(forwardMax, endMax);
         }
 
         Gizmos.matrix = save;
