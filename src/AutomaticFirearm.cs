@@ -29,17 +29,17 @@ public class AutomaticFirearm : FireArm
         /// </summary>
         public void DrawGizmo(Transform t)
         {
-            Vector3 dist = t.forward * 1f + t.position;
-            Gizmos.DrawLine(t.position, dist);
+            Vector3 circleCenter = t.forward * 1f + t.position;
+            Gizmos.DrawLine(t.position, circleCenter);
 
-            DrawHelper.DrawGizmoCircle(dist, t.forward, maxInaccuracyRadius, 16);
+            DrawHelper.DrawGizmoCircle(circleCenter, t.forward, maxInaccuracyRadius, 16);
 
             if (inaccuracy != 0)
             {
                 // Restores the caller's gizmo colour so later gizmo drawing is not tinted red.
                 Color col = Gizmos.color;
                 Gizmos.color = Color.red;
-                DrawHelper.DrawGizmoCircle(dist, t.forward, inaccuracy, 16);
+                DrawHelper.DrawGizmoCircle(circleCenter, t.forward, inaccuracy, 16);
                 Gizmos.color = col;
             }
         }

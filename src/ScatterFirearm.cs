@@ -198,9 +198,9 @@ public class ScatterFirearm : FireArm
     void OnDrawGizmos()
     {
         Transform t = _firePoint ? _firePoint : transform;
-        Vector3 dist = t.forward * _scatterDistance + t.position;
-        Gizmos.DrawLine(t.position, dist);
+        Vector3 circleCenter = t.forward * _scatterDistance + t.position;
+        Gizmos.DrawLine(t.position, circleCenter);
 
-        DrawHelper.DrawGizmoCircle(dist, t.forward, _scatterRadius, 16);
+        DrawHelper.DrawGizmoCircle(circleCenter, t.forward, _scatterRadius, 16);
     }
 }
