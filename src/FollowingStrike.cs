@@ -61,12 +61,12 @@ public class FollowingStrike : MeleeStrike
     {
         HashSet<int> alreadyHit = new HashSet<int>();
 
-        float time = Time.time;
+        float startTime = Time.time;
 
         _prevBasePosition = _baseTransform.position;
         _prevTipPosition = _tipTransform.position;
 
-        while (Time.time - time <= length)
+        while (Time.time - startTime <= length)
         {
             yield return new WaitForEndOfFrame();
 

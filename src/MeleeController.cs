@@ -39,14 +39,14 @@ public class MeleeController : MonoBehaviour {
 	/// <summary>
 	/// Targets without a Health component are ignored.
 	/// </summary>
-	protected virtual void ComputeDamage(StrikeInfo strike)
+	protected virtual void ComputeDamage(StrikeInfo info)
 	{
-		Health health = strike.GetHealth();
+		Health health = info.GetHealth();
 		
 		if (!health)
 			return;
 		
-		health.DealDamage(strike.damage);
+		health.DealDamage(info.damage);
 	}
 
     public int damagePoints {
@@ -79,7 +79,7 @@ public class MeleeController : MonoBehaviour {
 	}
 
 	private InternalState _internalState = InternalState.None;
-	private float _internalStartTime;
+	private float _delayStartTime;
 	
 	private void FixedUpdate()
   	{
@@ -88,7 +88,7 @@ public class MeleeController : MonoBehaviour {
 		if (_internalState == InternalState.None)
       		return;
 		
-		if (Time.time - _internalStartTime >= _delayLength)
+		if (Time.time - _delayStartTime >= _delayLength)
         {
 		    Strike();
 
@@ -153,7 +153,7 @@ public class MeleeController : MonoBehaviour {
 			if (_internalState == InternalState.None)
 			{
 				_internalState = InternalState.Delay;
-				_internalStartTime = Time.time;
+				_delayStartTime = Time.time;
 			}
 			return;
 		}
