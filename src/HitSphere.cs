@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// 	Triggered on hit box events
+/// 	Triggered on hit sphere events
 /// </summary>
 [RequireComponent(typeof(SphereCollider))]
 public class HitSphere : MonoBehaviour {
@@ -19,7 +19,7 @@ public class HitSphere : MonoBehaviour {
 	public event HitSphereHandler Exited;
 	
 	//====================================================
-	//	Properies 
+	//	Properties 
 	//====================================================
 	public int id { 
 		get { return _id; }
