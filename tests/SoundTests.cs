@@ -4,7 +4,7 @@ using Xunit;
 using static TestScene;
 
 /// <summary>
-/// Sound (issue 3, job 3): the audio table and its players, variations, the repeater, the trigger
+/// Sound: the audio table and its players, variations, the repeater, the trigger
 /// zone and the contact emitter, heard through their AudioSources in game time.
 /// </summary>
 public class SoundTests
