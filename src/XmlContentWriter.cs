@@ -230,11 +230,10 @@ public class XmlContentWriter : ContentWriter {
     }
     public override void WriteFilepath(string name, string filepath)
     {
-        string final = filepath;
         if (!IsCapitalized(name)) {
-            Current.Attributes.Append(XmlHelper.CreateAttribute(_document, name, final));
+            Current.Attributes.Append(XmlHelper.CreateAttribute(_document, name, filepath));
         } else {
-            Current.AppendChild(XmlHelper.CreateElement(_document, name, final));
+            Current.AppendChild(XmlHelper.CreateElement(_document, name, filepath));
         }
     }
 }

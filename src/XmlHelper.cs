@@ -90,9 +90,7 @@ public static class XmlHelper {
 
 		}
 
-		bool v = element.InnerText == "true" ? true : false;
-
-		return v;
+		return element.InnerText == "true";
 
 	}
 
@@ -114,9 +112,7 @@ public static class XmlHelper {
 
 		}
 
-		bool v = attribute.Value == "true" ? true : false;
-
-		return v;
+		return attribute.Value == "true";
 
 	}
 
@@ -270,11 +266,9 @@ public static class XmlHelper {
 
 	public static XmlNode CreateElement(XmlDocument doc, string name, bool value){
 
-		string v = value ? "true" : "false";
-
 		XmlNode e = doc.CreateElement(name);
 
-		e.InnerText = v;
+		e.InnerText = value ? "true" : "false";
 
 		return e;
 
@@ -622,14 +616,12 @@ public static class XmlHelper {
 
 		string[] values = attribute.Value.Split(',');
 
-		Color color= new Color(
+		return new Color(
 			XmlConvert.ToSingle(values[0]),
 			XmlConvert.ToSingle(values[1]),
 			XmlConvert.ToSingle(values[2]),
 			XmlConvert.ToSingle(values[3])
 		);
-
-		return color;
 
 	}
 
@@ -655,9 +647,7 @@ public static class XmlHelper {
 		float B = XmlConvert.ToSingle(child.Attributes["b"].Value);
 		float A = XmlConvert.ToSingle(child.Attributes["a"].Value);
 
-		Color color = new Color(R, G, B, A) ;
-
-		return color;
+		return new Color(R, G, B, A);
 
 	}
 
