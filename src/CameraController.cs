@@ -227,8 +227,7 @@ public class CameraController : MonoBehaviour
 	{
 		Vector3 direction = new Vector3(0, 0, -distance);
 		Quaternion rotation = Quaternion.Euler(rotationX, rotationY, 0);
-		Vector3 targetPosition = TargetPosition;
-		return targetPosition + rotation * direction;
+		return TargetPosition + rotation * direction;
 	}
 	
 	// If the camera clipped with a wall it will see if it can reposition closer so it does not clip with walls and ceilings, it is the responsibility of 

@@ -22,8 +22,8 @@ public static class DrawHelper
 		lastPos = pos;
 		for( int i = 1; i <= segments; ++i )
 		{
-			pos.x = Mathf.Sin(radsDegree * (float) i) * radius;
-			pos.y = Mathf.Cos(radsDegree * (float) i) * radius;
+			pos.x = Mathf.Sin(radsDegree * i) * radius;
+			pos.y = Mathf.Cos(radsDegree * i) * radius;
 			
 			Gizmos.DrawLine(lastPos, pos);
 			
