@@ -28,8 +28,8 @@ public class CameraCullDistances : MonoBehaviour {
 	void Awake() { _camera = camera; }
 	void Start() {
 		// Works on a copy because the array has to be assigned back to the camera to take effect.
-		var cullConditions = _camera.layerCullDistances.Clone() as float[];
-		print(string.Format("Distance Length:{0}", cullConditions.Length));
+		var cullDistances = _camera.layerCullDistances.Clone() as float[];
+		print(string.Format("Distance Length:{0}", cullDistances.Length));
 
 		int layer = 0;
 		foreach (var l in _Layers) {
@@ -39,8 +39,8 @@ public class CameraCullDistances : MonoBehaviour {
 			if ((layer = LayerMask.NameToLayer(l._LayerName)) < 0 || layer >= 32) continue;
 			
 			// With duplicate names the later entry wins.
-			cullConditions[layer] = l._FarDistance;
+			cullDistances[layer] = l._FarDistance;
 		}
-		_camera.layerCullDistances = cullConditions;
+		_camera.layerCullDistances = cullDistances;
 	}
 }

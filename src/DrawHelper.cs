@@ -8,22 +8,22 @@ public static class DrawHelper
 	/// </summary>
 	public static void DrawGizmoCircle(Vector3 center, Vector3 forward, float radius, int segments)
 	{
-		Quaternion oldOrientation = Quaternion.LookRotation(forward);
+		Quaternion orientation = Quaternion.LookRotation(forward);
 		Matrix4x4 oldMatrix = Gizmos.matrix;
-		Gizmos.matrix = Matrix4x4.TRS(center, oldOrientation, Vector3.one);
+		Gizmos.matrix = Matrix4x4.TRS(center, orientation, Vector3.one);
 		
 		float segmentWidth = 360f / segments;
-		float radsDegree = segmentWidth * Mathf.Deg2Rad;
+		float segmentRadians = segmentWidth * Mathf.Deg2Rad;
 		
 		Vector3 pos, lastPos;
 		pos = new Vector3();
-		pos.x = Mathf.Sin(radsDegree * 0) * radius;
-		pos.y = Mathf.Cos(radsDegree * 0) * radius;
+		pos.x = Mathf.Sin(segmentRadians * 0) * radius;
+		pos.y = Mathf.Cos(segmentRadians * 0) * radius;
 		lastPos = pos;
 		for( int i = 1; i <= segments; ++i )
 		{
-			pos.x = Mathf.Sin(radsDegree * i) * radius;
-			pos.y = Mathf.Cos(radsDegree * i) * radius;
+			pos.x = Mathf.Sin(segmentRadians * i) * radius;
+			pos.y = Mathf.Cos(segmentRadians * i) * radius;
 			
 			Gizmos.DrawLine(lastPos, pos);
 			

@@ -26,40 +26,40 @@ public class FreeCamera : MonoBehaviour {
 
 	void Update () {
 
-		float vel = 0.0f;
-		float hel = 0.0f;
+		float forwardSpeed = 0.0f;
+		float sideSpeed = 0.0f;
 
 		if ( Input.GetKey (KeyCode.W) ) {
 
-			// Opposite keys cancel: W and S together leave vel at zero.
-			vel += _MoveSpeed;
+			// Opposite keys cancel: W and S together leave forwardSpeed at zero.
+			forwardSpeed += _MoveSpeed;
 
 		}
 
 		if ( Input.GetKey (KeyCode.S) ) {
 
-			vel -= _MoveSpeed;
+			forwardSpeed -= _MoveSpeed;
 
 		}
 
 		if ( Input.GetKey (KeyCode.A) ) {
 
-			hel -= _MoveSpeed;
+			sideSpeed -= _MoveSpeed;
 
 		}
 
 		if ( Input.GetKey (KeyCode.D) ) {
 
-			hel += _MoveSpeed;
+			sideSpeed += _MoveSpeed;
 
 		}
 
-		Vector3 velocity = _transform.forward * vel;
-		Vector3 helocity = _transform.right * hel;
+		Vector3 forwardVelocity = _transform.forward * forwardSpeed;
+		Vector3 sideVelocity = _transform.right * sideSpeed;
 
 		// Scaling by deltaTime makes _MoveSpeed units per second; diagonal movement is faster by
 		// about 1.41, since the two axes are not normalised.
-		_transform.position += ( velocity + helocity ) *  Time.deltaTime;
+		_transform.position += ( forwardVelocity + sideVelocity ) *  Time.deltaTime;
 
 	}
 
