@@ -95,11 +95,11 @@ public class GUITextSlider : MonoBehaviour
 		// at x=0, max at x=4, range -1..1, value 0 gives vstep 2 and x=2.
 		var vec = _MaxTransform.position - _MinTransform.position;
 		var len = vec.magnitude;
-		var val = (_MaxValue - _MinValue);
+		var range = (_MaxValue - _MinValue);
 		vec.Normalize();
-		var vstep = len / val;
-		float hv = (_CurrentValue - _MinValue) * vstep;
-		vec = (vec * hv) + _MinTransform.position;
+		var vstep = len / range;
+		float distance = (_CurrentValue - _MinValue) * vstep;
+		vec = (vec * distance) + _MinTransform.position;
 		_SliderTransform.position = vec;
 	}
 }
