@@ -32,10 +32,10 @@ public static class AnimUtil
 		float tdif = tMax - tMin;
 		float step = tdif / cdif;
 		float val = ((current - cMin) * step) + tMin;
-		float cmin = (tMin < tMax ? tMin : tMax);
-		float cmax = (tMax > tMin ? tMax : tMin);
+		float lower = (tMin < tMax ? tMin : tMax);
+		float upper = (tMax > tMin ? tMax : tMin);
 		
-		return Mathf.Clamp(val, cmin, cmax);
+		return Mathf.Clamp(val, lower, upper);
 	}
 
 	/// <summary>

@@ -302,11 +302,11 @@ public class FQueue {
 		}
 		else
 		{
-			Item newBack = _Back;
+			Item oldBack = _Back;
 			_Back = new Item(item);
-			_Back._Prev = newBack;
+			_Back._Prev = oldBack;
 			
-			newBack._Next = _Back;
+			oldBack._Next = _Back;
 		}
 
 		_Count++;

@@ -352,9 +352,9 @@ public static class XmlHelper {
 
 		}
 
-		string[] co = element.InnerText.Split(',');
+		string[] values = element.InnerText.Split(',');
 
-		return new Vector2(XmlConvert.ToSingle(co[0]), XmlConvert.ToSingle(co[1]));
+		return new Vector2(XmlConvert.ToSingle(values[0]), XmlConvert.ToSingle(values[1]));
 
 	}
 
