@@ -100,7 +100,7 @@ public class CameraShaker : MonoBehaviour
 				_CurrentShake = 0.0f;
 			}
 			
-			// See how close we are to the next shack
+			// See how close we are to the next shake
 			if (_CurrentShake != 0) {
 				// A fraction from 0 to 1 across the interval toward the next offset.
 				float		val = _CurrentShake / _Speed;
@@ -122,7 +122,7 @@ public class CameraShaker : MonoBehaviour
 								 Mathf.Clamp(_CurrentShake / _Speed, 0.0f, 1.0f));
 			}
 		} else if (_DisableOnComplete) {
-			// Disable toe mainteance
+			// Disable to stop further updates
 			enabled = false;
 		}
 	}

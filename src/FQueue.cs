@@ -16,7 +16,7 @@ public class FQueue {
 	}
 
 	/// <summary>
-	/// 	Holds infinate items
+	/// 	Holds any number of items
 	/// </summary>
 	public class DynamicPool : IFQueuePool {
 		int					_Count;
@@ -98,7 +98,7 @@ public class FQueue {
 			//=====================================================================
 			//	INITIALIZE pool
 			//=====================================================================
-			// Setup the first availiability item
+			// Setup the first available item
 			_AvailableFront = new FQueue.Item(null);
 			FQueue.Item next = _AvailableFront;
 
@@ -221,7 +221,7 @@ public class FQueue {
 				curr = next;
 				next = next._Next;
 				
-				// clep
+				// clean
 				curr._Item = null;
 				curr._Next = null;
 				
