@@ -4,7 +4,7 @@ using Xunit;
 using static TestScene;
 
 /// <summary>
-/// The house level's jobs (issue 7): doors and drawers, lights and the breaker box, the safe, the
+/// The house level: doors and drawers, lights and the breaker box, the safe, the
 /// owner's arrival, the owner, the game's flow, the intro and the thief's hands.
 /// </summary>
 public class HouseTests : IDisposable
