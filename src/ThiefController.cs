@@ -280,12 +280,12 @@ public class ThiefController : FPSController {
 
 	public bool TestInteract(out RaycastHit hit) {
 		// NameToLayer returns a layer index, which the hit object's layer must equal.
-		int layerMask = LayerMask.NameToLayer("Interactive");
+		int interactiveLayer = LayerMask.NameToLayer("Interactive");
 
 		Transform ct = attachedCamera.transform;
 		Vector3 dir  = ct.forward;
 		if (Physics.Raycast(ct.position, dir, out hit, _interaction.pickDistance, _interaction.pickMask.value)) {
-			if (hit.collider.gameObject.layer == layerMask) {
+			if (hit.collider.gameObject.layer == interactiveLayer) {
 				return true;
 			}
 		}
@@ -412,14 +412,14 @@ public class ThiefController : FPSController {
 
 	void Pickup(Collider collider) {
 		Rigidbody rigidBody = collider.attachedRigidbody;
-		Transform ct        = rigidBody.transform;
+		Transform bodyTransform = rigidBody.transform;
 
 		// The holding flag is set before the coroutine starts, since HandleHold loops while it is
 		// true.
 		_interaction.holding            = true;
 		_interaction.holdingInteractive = rigidBody.GetComponent<Interactive>();
 		_interaction.holdingBody        = rigidBody;
-		_interaction.holdingObject        = ct.gameObject;
+		_interaction.holdingObject        = bodyTransform.gameObject;
 
 		// Gravity is off while held; HandleHold turns it back on at release.
 		rigidBody.useGravity = false;
@@ -437,9 +437,9 @@ public class ThiefController : FPSController {
 		}
 
 		// Parent before starting the hold so HandleHold's localPosition is relative to the head.
-		ct.parent = headTransform;
+		bodyTransform.parent = headTransform;
 
-		StartCoroutine(HandleHold(ct, offset));
+		StartCoroutine(HandleHold(bodyTransform, offset));
 	}
 
 	public void DoInteract() {
