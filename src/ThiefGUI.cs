@@ -65,13 +65,13 @@ public class ThiefGUI : MonoBehaviour {
 		}
 	}
 
-	public bool displayInteractHint {
+	public bool showingInteractHint {
 		get {
 			return _interactHint && _interactHint.enabled;
 		}
 	}
 
-	public bool showMoveHint {
+	public bool showingMoveHint {
 		get {
 			return _moveHint && _moveHint.enabled;
 		}

@@ -48,7 +48,7 @@ public class ThiefInput : FPSInput {
             Input.GetKeyDown(KeyCode.D)) {
 
             // Any movement key hides the move hint, and only while it is showing.
-            if (ThiefGUI.Instance.showMoveHint) {
+            if (ThiefGUI.Instance.showingMoveHint) {
                 ThiefGUI.Instance.HideMoveHint();
             }
 
@@ -89,7 +89,7 @@ public class ThiefInput : FPSInput {
         } else if (Input.GetKeyUp(KeyCode.Space) || Input.GetButtonUp("Fire1")) {
 
             // hide hints
-            if (ThiefGUI.Instance.displayInteractHint) {
+            if (ThiefGUI.Instance.showingInteractHint) {
                 ThiefGUI.Instance.HideInteractHint();
             }
         }
