@@ -213,9 +213,9 @@ public class ThiefInput : FPSInput {
                         // With the power off, every switch reads "No Power" whatever its state,
                         // and the switch component is not looked up.
                         if (House.Instance.hasPower) {
-                            LightSwitch btn = hit.collider.GetComponent<LightSwitch>();
+                            LightSwitch lightSwitch = hit.collider.GetComponent<LightSwitch>();
                                
-                            if (btn.isTurnedOn) {
+                            if (lightSwitch.isTurnedOn) {
                                 ThiefGUI.Instance.SetActionText("Turn Off");
                             } else {
                                 ThiefGUI.Instance.SetActionText("Turn On");
