@@ -198,7 +198,6 @@ public class ThiefGUI : MonoBehaviour {
 		_retryText.text = "Press 'Space' play again";
 		StartCoroutine(HandleGUIFade(_retryText, 1.0f));
 
-		string s = "with $";
 		float totalStolen = 0.0f;
 		// Only positive totals count toward the shown loot, which is truncated to whole dollars.
 		if (thief.totalStolenCost > 0.0f) {
@@ -208,7 +207,7 @@ public class ThiefGUI : MonoBehaviour {
 			totalStolen += thief.totalMoneyStolen;
 		}
 
-		_lootResultText.text = s + string.Format("{0} of loot", (int) totalStolen);
+		_lootResultText.text = "with $" + string.Format("{0} of loot", (int) totalStolen);
 
 		// 125.7 seconds gives 2 minutes 5 seconds.
 		int minutes = Mathf.FloorToInt(time / 60);
