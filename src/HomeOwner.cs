@@ -455,8 +455,6 @@ public class HomeOwner : AIController
             _animator.SetFloat(ThiefController.SpeedID, Mathf.MoveTowards(speed, _movement.normalizedSpeed, Time.deltaTime));
         }
         
-        Vector3 interactPosition = detector.eyeForwards * _interactDistance;
-        
         // Doors are dealt with only while searching or chasing. Doors ahead are unlocked and
         // opened; open cabinet doors are closed. The Door component is looked up on the parent of
         // the collider that was hit.
