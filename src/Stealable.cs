@@ -57,9 +57,9 @@ public class Stealable : Interactive
     {
         List<Identity> identities = new List<Identity>();
 
-        // Hard-coded to 1 to 20, so items added after DigitalCamera are never picked unless this
+        // Runs from Vase to DigitalCamera, so items added after it are never picked unless this
         // bound changes.
-        for(int i = 1; i <= 20; i++) {
+        for(int i = (int)Identity.Vase; i <= (int)Identity.DigitalCamera; i++) {
             identities.Add((Identity)i);
         }
 
