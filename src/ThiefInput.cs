@@ -48,7 +48,7 @@ public class ThiefInput : FPSInput {
             Input.GetKeyDown(KeyCode.D)) {
 
             // Any movement key hides the move hint, and only while it is showing.
-            if (ThiefGUI.Instance.showMoveHint) {
+            if (ThiefGUI.Instance.showingMoveHint) {
                 ThiefGUI.Instance.HideMoveHint();
             }
 
@@ -89,7 +89,7 @@ public class ThiefInput : FPSInput {
         } else if (Input.GetKeyUp(KeyCode.Space) || Input.GetButtonUp("Fire1")) {
 
             // hide hints
-            if (ThiefGUI.Instance.displayInteractHint) {
+            if (ThiefGUI.Instance.showingInteractHint) {
                 ThiefGUI.Instance.HideInteractHint();
             }
         }
@@ -213,9 +213,9 @@ public class ThiefInput : FPSInput {
                         // With the power off, every switch reads "No Power" whatever its state,
                         // and the switch component is not looked up.
                         if (House.Instance.hasPower) {
-                            LightSwitch btn = hit.collider.GetComponent<LightSwitch>();
+                            LightSwitch lightSwitch = hit.collider.GetComponent<LightSwitch>();
                                
-                            if (btn.isTurnedOn) {
+                            if (lightSwitch.isTurnedOn) {
                                 ThiefGUI.Instance.SetActionText("Turn Off");
                             } else {
                                 ThiefGUI.Instance.SetActionText("Turn On");
